@@ -1,0 +1,26 @@
+using UnityEngine;
+
+
+[RequireComponent(typeof(isFlammableScript))]
+public class destroyIfBurnsForScript : MonoBehaviour {
+
+	public Object destroyFx;
+	public float destroyAfterTime=5;
+
+	private isFlammableScript f;
+
+	// Use this for initialization
+	void Start () {
+		f=GetComponent<isFlammableScript>();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if (f!=null && f.burningTimer>destroyAfterTime) {
+			GameObject effect = Instantiate(destroyFx, transform.position, transform.rotation) as GameObject;
+			// Clearing f stops the effect spawning again before the deferred Destroy takes effect.
+			f=null;
+            Destroy(gameObject);
+		}
+	}
+}
