@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
 
 /// <summary>
 /// Requires a CharacterJoint on the same object. Its methods are empty.

@@ -184,7 +184,7 @@ public class bearScript : standardMonsterScript {
 			state = STATE.COLLAPSED; // if missing controller
 		}
 		
-		if(state==STATE.unset){
+		if(state==STATE.DEFAULT){
 			state = STATE.PATROL;
 		}
 

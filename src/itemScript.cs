@@ -1,5 +1,4 @@
 using UnityEngine;
-using XInputDotNetPure;
 
 public class itemScript : MonoBehaviour
 {

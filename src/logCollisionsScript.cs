@@ -1,5 +1,4 @@
 using UnityEngine;
-using Holoville.HOTween;
 
 /// <summary>
 /// Logs trigger events as "tobject" and solid collisions as "object", and each frame logs the

@@ -104,7 +104,7 @@ public class magicLineScript : MonoBehaviour {
 			}
 			
 			
-			if (gameData.Instance.gfxQuality () == gameData.GFX_QUALITY.LOW) {
+			if (gameData.Instance.gfxQuality () == gameData.renderQuality.MIN) {
 				foreach (Light l in lightEffect.GetComponentsInChildren<Light>()) {
 					l.enabled = false;
 				}

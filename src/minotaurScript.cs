@@ -296,7 +296,7 @@ public class minotaurScript : standardMonsterScript {
 		breath_sfx="BREATH";
 		
 		// doNothing forces patrol every frame, so it never keeps any other state.
-		if(doNothing==true || state == STATE.unset){
+		if(doNothing==true || state == STATE.DEFAULT){
 			state = STATE.PATROL;
 		}
 		

@@ -16,7 +16,7 @@ public class particleCloudScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		GetComponent<ParticleEmitter>().maxEmission=particle_count;
-		if(gameData.Instance.gfxQuality()!=graphicsQuality.LOW)
+		if(gameData.Instance.gfxQuality()!=gameData.renderQuality.MIN)
 			GetComponent<ParticleEmitter>().Emit(particle_count);
 	}
 	

@@ -55,7 +55,7 @@ public class PathFinder {
 	 /// <summary>
 	 /// Clears earlier results and seeds the open list with the start node at cost zero.
 	 /// </summary>
-	 public void Begin(waypointNode s, waypointNode f, bool checkPathForDynamics)
+	 public void Begin(waypointNode s, waypointNode f, bool checkPathForDynamics = false)
     {
         // clear all the old data
         reset();

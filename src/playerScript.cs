@@ -659,7 +659,7 @@ public class playerScript : basicCreatureScript
 				movementAppend = "_walk";
 			}
 
-			if (animproperties[currentanim].animstack == complexAnimatedEntity.animStackMode.LOOKANIM) {
+			if (animproperties[currentanim].animstack == complexAnimatedEntity.animStackMode.NORMAL) {
 				// Horizontal look offset converted to degrees and scaled by lookextents gives the
 				// blend weight; additive here, plain blend for the overlay-look stack.
 				AnimationBlendStatic("look" + currentR + movementAppend, 11, -(facinglookingdelta/Mathf.PI*180)/lookextents, Time.deltaTime);

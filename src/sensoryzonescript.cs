@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Holoville.HOTween;
 
 /// <summary>
 /// Sensing zone attached below a creature. Each check tick it walks the global list of interesting

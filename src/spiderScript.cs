@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using HydrogenNet;
 
 /// <summary>
 /// Spider monster: patrols until it hears a hostile or unidentified target, spits volleys from
@@ -149,7 +148,7 @@ public class spiderScript : standardMonsterScript
 		if (creepyNoiseTimer<0) resetCreepyNoiseTimer();
 		
 		if (controller==null) state=STATE.COLLAPSED;
-		if (state==STATE.NONE) state=STATE.PATROL;
+		if (state==STATE.DEFAULT) state=STATE.PATROL;
 		
 		// More than 20 seconds of burning ragdolls the creature and forces COLLAPSED, from any
 		// state.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Holoville.HOTween;
 
 /// <summary>
 /// Monster state logic: patrol, ambush, track, melee. Each behaviour method is meant to be called

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using HydrogenNet;
 
 /// <summary>
 /// Stick creature: waits at an ambush point, charges visible hostiles and fights in melee.
@@ -154,7 +153,7 @@ public class stickmanScript : standardMonsterScript
 		if (creepyNoiseTimer<0) resetCreepyNoiseTimer();
 		
 		if (controller==null) state=STATE.COLLAPSED;
-		if (state==STATE.NONE) state=STATE.PATROL;
+		if (state==STATE.DEFAULT) state=STATE.PATROL;
 		
 		if ((state!=STATE.COLLAPSED) && (flammable.burningTimer>20)) { enableRagDoll(); state=STATE.COLLAPSED; }
 		

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using HydrogenNet;
 
 /// <summary>
 /// Ghost: wanders with randomly changing gaits, flickers its transparency and can be neither burned
@@ -167,7 +166,7 @@ void switchWalkType()
 		if (creepyNoiseTimer<0) resetCreepyNoiseTimer();
 		
 		if (controller==null) state=STATE.COLLAPSED;
-		if (state==STATE.NONE) state=STATE.PATROL;
+		if (state==STATE.DEFAULT) state=STATE.PATROL;
 		
 		// Alpha drifts by alphaDelta per second, e.g. 0.05 per second for 2 seconds adds 0.1.
 		alpha.alpha+=alphaDelta*Time.deltaTime;

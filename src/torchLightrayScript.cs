@@ -20,7 +20,7 @@ public class torchLightrayScript : MonoBehaviour
     {
         rays = new List<lightrayScript>();
         Object prefab = Resources.Load("effect_prefabs/lightray");
-        if (prefab && gameData.Instance.gfxQuality() != gameData.GFX_QUALITY.LOW)
+        if (prefab && gameData.Instance.gfxQuality() != gameData.renderQuality.MIN)
         {
             for (int i = 0; i < rings; i++)
             {

@@ -62,7 +62,7 @@ public class torchScript : ExpandedMonoBehaviour
         // zero.
         float falloff = Mathf.Clamp(intensity - (intensity * distance * lightfalloff_permetre), 0.0f, intensity);
 
-        if (!lightHolder.GetComponent<toggleableItemPart>().isOn || gameData.Instance.gfxQuality() == GameData.GFX_QUALITY.LOW)
+        if (!lightHolder.GetComponent<toggleableItemPart>().isOn || gameData.Instance.gfxQuality() == gameData.renderQuality.MIN)
         {
             bouncelight.intensity = 0;
         }

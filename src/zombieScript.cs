@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using XInputDotNetPure; 
 
 
  
@@ -223,7 +222,7 @@ public class zombieScript : standardMonsterScript
 		if (controller==null) state=STATE.COLLAPSED;
 
 		
-		if (state == STATE.NONE) state = STATE.PATROL;
+		if (state == STATE.DEFAULT) state = STATE.PATROL;
 
 		if (state!=STATE.COLLAPSED)
 		{
@@ -406,7 +405,7 @@ public class zombieScript : standardMonsterScript
 			}
 			else
 			{
-				meleeAttack();
+				meleeAttack(0.43333330f, 0.60f);
 			}
 
 			attackTimer+=Time.deltaTime;
