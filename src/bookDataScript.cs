@@ -66,8 +66,8 @@ public class bookDataScript : MonoBehaviour
                     }
                     else
                     {
-                        // Without a tint, the text is written onto the source texture itself
-                        // instead of a copy.
+                        // Without a tint, no tinted copy is made: the text is written onto a copy
+                        // of the source texture by writeString.
                         newTexture = coverTexture as Texture2D;
                     }
 

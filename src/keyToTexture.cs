@@ -81,7 +81,7 @@ public class keyToTexture
 		else
 		{ tD.offset.y = 12; }
 
-		// The text is drawn straight onto the loaded texture.
+		// The text is drawn onto a copy of the loaded texture; the cached blank stays blank.
 		Texture2D fintex = textureText.writeString(tD, basetex, fD);
 		fintex.Apply();
 

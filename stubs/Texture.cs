@@ -2,6 +2,7 @@
 // real pixel buffer that nothing draws; Resources.Load reads Assets/Resources/<path>.<ext> from disk.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
 
 namespace UnityEngine
@@ -71,8 +72,9 @@ namespace UnityEngine
     }
 
     // Loads Path.Combine(Application.dataPath, "Resources", path + ext) afresh on every call (nothing cached):
-    // the engine's text-asset extensions give a TextAsset, .png a blank Texture2D of the image's size (read from
-    // its IHDR header); the asset's name is the file name without extension. Nothing there (prefabs, scenes): null.
+    // the engine's text-asset extensions give a TextAsset, .png a Texture2D of the image's size (read from its
+    // IHDR header) holding its pixels when they are 8-bit grey, grey-alpha, RGB or RGBA without interlacing, or
+    // else blank; the asset's name is the file name without extension. Nothing there (prefabs, scenes): null.
     public static class Resources
     {
         static readonly string[] textExtensions = { ".txt", ".xml", ".bytes", ".json", ".fnt", ".csv", ".yaml", ".html", ".htm" };
@@ -92,9 +94,62 @@ namespace UnityEngine
                     || Encoding.ASCII.GetString(b, 12, 4) != "IHDR") return null;
                 int width = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
                 int height = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
-                return new Texture2D(width, height, TextureFormat.RGBA32, false) { name = name };
+                var tex = new Texture2D(width, height, TextureFormat.RGBA32, false) { name = name };
+                int channels = b[25] switch { 0 => 1, 2 => 3, 4 => 2, 6 => 4, _ => 0 };
+                if (b[24] == 8 && channels > 0 && b[28] == 0) DecodePixels(b, tex, channels);
+                return tex;
             }
             return null;
+        }
+
+        // The IDAT chunks' zlib data, unfiltered (filter types 0-4) row by row; PNG rows run from the top.
+        static void DecodePixels(byte[] b, Texture2D tex, int channels)
+        {
+            var idat = new MemoryStream();
+            for (int at = 8; at + 8 <= b.Length;)
+            {
+                int len = (b[at] << 24) | (b[at + 1] << 16) | (b[at + 2] << 8) | b[at + 3];
+                if (Encoding.ASCII.GetString(b, at + 4, 4) == "IDAT") idat.Write(b, at + 8, len);
+                at += 12 + len;
+            }
+            idat.Position = 0;
+            var raw = new MemoryStream();
+            using (var z = new ZLibStream(idat, CompressionMode.Decompress)) z.CopyTo(raw);
+            byte[] d = raw.ToArray();
+            int stride = tex.width * channels;
+            var prev = new byte[stride];
+            for (int y = 0; y < tex.height; y++)
+            {
+                var row = new byte[stride];
+                int filter = d[y * (stride + 1)];
+                for (int i = 0; i < stride; i++)
+                {
+                    int x = d[y * (stride + 1) + 1 + i], a = i >= channels ? row[i - channels] : 0, up = prev[i];
+                    int c = i >= channels ? prev[i - channels] : 0;
+                    int p = a + up - c, pa = Math.Abs(p - a), pb = Math.Abs(p - up), pc = Math.Abs(p - c);
+                    int pred = filter switch
+                    {
+                        1 => a, 2 => up, 3 => (a + up) / 2,
+                        4 => pa <= pb && pa <= pc ? a : pb <= pc ? up : c,
+                        _ => 0
+                    };
+                    row[i] = (byte)(x + pred);
+                }
+                for (int px = 0; px < tex.width; px++)
+                {
+                    int o = px * channels;
+                    float g = row[o] / 255f;
+                    Color col = channels switch
+                    {
+                        1 => new Color(g, g, g, 1),
+                        2 => new Color(g, g, g, row[o + 1] / 255f),
+                        3 => new Color(g, row[o + 1] / 255f, row[o + 2] / 255f, 1),
+                        _ => new Color(g, row[o + 1] / 255f, row[o + 2] / 255f, row[o + 3] / 255f)
+                    };
+                    tex.SetPixel(px, tex.height - 1 - y, col);
+                }
+                prev = row;
+            }
         }
     }
 }
