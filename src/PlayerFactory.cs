@@ -154,7 +154,7 @@ public class playerFactory {
 		foreach (UnityEngine.GameObject thisPlayer in gameData.Instance.playerList) {
 			if (thisPlayer.GetComponentInChildren<playerCameraScript>().getCamera())
 				thisPlayer.GetComponentInChildren<playerCameraScript>().getCamera().rect = 
-					screens.Instance.getScreen(thisPlayer.GetComponent<playerScript>().playerNumber);
+					screens.Instance.getScreen(gameData.Instance.playerList.IndexOf(thisPlayer));
 		}
 		
 		// With two or three players every camera mount is moved back 0.3 on z to suit the smaller

@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class PlayerCameraTests
+{
+    // A player as the prefab holds it: lookAxis at the head with a close mount behind it, and the
+    // camera that attachCameraScript would have loaded.
+    static playerScript Player(int number)
+    {
+        // gameData, which a player reads as it is made, first reads xml/settings.xml.
+        string data = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(data + "/xml");
+        File.WriteAllText(data + "/xml/settings.xml", "<settings></settings>");
+        managedFileSystem.Instance.basepath = data;
+        managedFileSystem.Instance.staticbasepath = data;
+        var root = new GameObject("player");
+        var look = new GameObject("lookAxis");
+        look.transform.parent = root.transform;
+        look.transform.localPosition = new Vector3(0, 1.6f, 0);
+        var close = new GameObject("closeMount");
+        close.AddComponent<cameraMountScript>();
+        close.transform.parent = look.transform;
+        close.transform.localPosition = new Vector3(0.3f, 0.2f, -1f);
+        var cam = new GameObject("player_camera");
+        cam.AddComponent<Camera>();
+        cam.transform.parent = root.transform;
+        root.AddComponent<playerCameraScript>();
+        var player = root.AddComponent<playerScript>();
+        player.playerNumber = number;
+        return player;
+    }
+
+    // Job 9: the factory splits the screen by list order (not by player number) and moves both
+    // players' mounts back before the players' Start has set the mounts up.
+    [Fact]
+    public void TwoPlayersSplitTheScreenAndMoveTheirMountsBack()
+    {
+        EngineHost.Reset();
+        var key = Player(characterInput.ID_RANGE_KEYBOARD);
+        var pad = Player(characterInput.ID_RANGE_XBOX[0]);
+        gameData.Instance.playerList = new List<GameObject> { key.gameObject, pad.gameObject };
+        playerFactory.setupScreens();
+        Assert.Equal(new Rect(0, 0, 0.5f, 1), key.GetComponentInChildren<Camera>().rect);
+        Assert.Equal(new Rect(0.5f, 0, 0.5f, 1), pad.GetComponentInChildren<Camera>().rect);
+        foreach (var p in new[] { key, pad })
+        {
+            p.setupCamera();
+            Assert.Equal("closeMount", p.camScript.closeMount.name);
+            Assert.True(p.camScript.closeMount.transform.localPosition == new Vector3(0.3f, 0.2f, -1.3f));
+        }
+    }
+
+    // Job 10: aiming puts the camera at the aim mount, hiding the body from it when that is close
+    // to the head; clearing aim brings it back to the close mount and shows the body.
+    [Fact]
+    public void AimingMovesTheCameraToTheAimMountAndBack()
+    {
+        EngineHost.Reset();
+        var p = Player(characterInput.ID_RANGE_KEYBOARD);
+        var body = new GameObject("body");
+        body.transform.parent = p.transform;
+        p.renderables = new List<GameObject> { body };
+        p.setupCamera();
+        var view = p.camScript;
+        view.cameraID = 1;
+        view.hideClosePlayer = true;
+        var sight = new GameObject("aimMount");
+        sight.AddComponent<cameraMountScript>();
+        sight.transform.position = new Vector3(0.1f, 1.6f, 0.3f);
+        view.aimMount = sight.GetComponent<cameraMountScript>();
+        view.aim = true;
+        view.updateCamera(false);
+        Camera cam = view.getCamera();
+        Assert.True(cam.transform.position == sight.transform.position);
+        Assert.Equal(0, cam.cullingMask & (1 << body.layer));
+
+        view.aim = false;
+        view.updateCamera(false);
+        Assert.True(cam.transform.position == view.closeMount.transform.position);
+        Assert.Equal(0, body.layer);
+    }
+}
