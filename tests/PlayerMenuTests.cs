@@ -1,0 +1,90 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The player options menu (job 30) and the options it saves (job 7), on an in-memory player that
+// stands where the player prefab's would.
+public class PlayerMenuTests
+{
+    static playerMenuScript MenuOnPlayer(out playerScript p)
+    {
+        EngineHost.Reset();
+        string data = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(data + "/xml");
+        Directory.CreateDirectory(data + "/config");
+        File.WriteAllText(data + "/xml/settings.xml", "<settings></settings>");
+        managedFileSystem.Instance.basepath = data;
+        managedFileSystem.Instance.staticbasepath = data;
+
+        p = new GameObject("player").AddComponent<playerScript>();
+        p.enabled = false;
+        p.playerNumber = 1;
+        p.input = new characterInput(characterInput.ControllerType.NONE, 1);
+        p.input.config.map[(int)inputConfig.id.UP] = "w";
+        p.input.config.map[(int)inputConfig.id.RUN] = "left shift";
+        p.controlguide = new GameObject("controlguide").AddComponent<controlGuideScript>();
+        p.controlguide.enabled = false;
+
+        var g = new GameObject("playerMenu");
+        var menu = g.AddComponent<playerMenuScript>();
+        menu.text = g.AddComponent<Text>();
+        menu.init(p);
+        return menu;
+    }
+
+    static void Command(playerScript p, int command)
+    {
+        p.input.menuCommand = command;
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void MenuShowsThePlayersOptionsAndKeys()
+    {
+        var menu = MenuOnPlayer(out _);
+        string shown = menu.text.text;
+        Assert.Contains("> invert look: off", shown);
+        Assert.Contains("sensitivity: 1.0", shown);
+        Assert.Contains("control guide: on", shown);
+        Assert.Contains("up: w", shown);
+        Assert.Contains("run: left shift", shown);
+    }
+
+    [Fact]
+    public void MenuChangesSurviveSaveAndLoad()
+    {
+        var menu = MenuOnPlayer(out playerScript p);
+        p.input.menuMode = true;
+        Command(p, 2);
+        Command(p, 3);
+        Command(p, 1);
+        Command(p, 1);
+        Command(p, 5);
+        Command(p, 0);
+        EngineHost.SetKey("right ctrl", true);
+        EngineHost.Step();
+
+        p.input = new characterInput(characterInput.ControllerType.NONE, 1);
+        savePlayer.loadConfig(p);
+        Assert.Equal(1.1f, p.input.config.sensitivity);
+        Assert.Equal("right ctrl", p.input.config.button(inputConfig.id.MENU));
+        Assert.False(p.input.config.isDefault);
+        menu.updateText();
+        Assert.Contains("> menu: right ctrl", menu.text.text);
+    }
+
+    // Key caps (job 12) draw a key as wide when its name contains one of these, and rebinding
+    // reads each with Input.GetKey, which throws on a name the engine does not know.
+    [Fact]
+    public void SpecialKeysAreEngineKeyNames()
+    {
+        EngineHost.Reset();
+        foreach (string s in playerMenuScript.specialChars())
+        {
+            Assert.True(s.Length > 1, s);
+            Assert.False(Input.GetKey(s));
+        }
+        Assert.Contains(playerMenuScript.specialChars(), s => "left shift".Contains(s));
+    }
+}
