@@ -35,7 +35,7 @@ public class boundedPlane
         plane.Raycast(new Ray(start, end - start), out distance);
         Vector3 intersect = start + (end - start).normalized * distance;
         // Maps the hit point into the plane's local frame to compare it against the size.
-        Vector3 local = rotation * (intersect - position);
+        Vector3 local = Quaternion.Inverse(rotation) * (intersect - position);
 
         if (local.x < -size.x / 2f || local.x > size.x / 2f)
         {

@@ -33,6 +33,7 @@ public class occlusionZoneChildScript : MonoBehaviour
         }
         _zone = zone;
         _zone.zoneChildren.Add(this);
+        lastPosition = transform.position;
     }
 
     public void setVisibility(bool isVisible)

@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
         static readonly List<(MonoBehaviour b, string method, float due, long seq)> invokes = new List<(MonoBehaviour, string, float, long)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
-        static bool inFrame, cancelQuit;
+        static bool inFrame, cancelQuit, quitPending;
         static int building, dead;
         static long invokeSeq;
         static double fixedAccum;
@@ -103,6 +103,7 @@ namespace UnityEngine
                 }
             }
             finally { inFrame = false; }
+            if (quitPending) { quitPending = false; Quit(); }
             if (pendingScene != null) { string s = pendingScene; pendingScene = null; DoLoad(s); }
         }
 
@@ -120,7 +121,7 @@ namespace UnityEngine
             inFrame = false; pendingScene = null; building = 0;
             foreach (GameObject go in LiveObjects().ToArray()) if (!go.destroyed) DestroyGameObject(go);
             objects.Clear(); behaviours.Clear(); destroys.Clear(); invokes.Clear(); dead = 0;
-            loadedScene = null; quitRequested = cancelQuit = false;
+            loadedScene = null; quitRequested = cancelQuit = quitPending = false;
             Time.Reset(); fixedAccum = 0;
             frameTime = 0.02f;
             held.Clear(); down.Clear(); heldLastFrame.Clear(); axes.Clear();
@@ -254,6 +255,7 @@ namespace UnityEngine
 
         internal static void Quit()
         {
+            if (inFrame) { quitPending = true; return; }
             cancelQuit = false;
             foreach (MonoBehaviour b in Behaviours()) if (!b.destroyed && b.go.activeInHierarchy) Call(b, "OnApplicationQuit");
             if (!cancelQuit) quitRequested = true;
@@ -412,7 +414,8 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static string dataPath => EngineHost.dataPath;
         public static string persistentDataPath => EngineHost.persistentDataPath;
-        // Sends OnApplicationQuit to the scripts; the quit stands (EngineHost.quitRequested) unless one calls CancelQuit.
+        // At the end of the frame (at once outside one) sends OnApplicationQuit to the scripts; the quit stands
+        // (EngineHost.quitRequested) unless one calls CancelQuit.
         public static void Quit() => EngineHost.Quit();
         public static void CancelQuit() => EngineHost.CancelQuit();
         public static void LoadLevel(string name) => EngineHost.LoadScene(name);
