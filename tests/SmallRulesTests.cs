@@ -54,6 +54,10 @@ public class SmallRulesTests
         Assert.True(door.hasCrossed(new Vector3(0.5f, 1, -1), new Vector3(0.5f, 1, 1)));
         Assert.False(door.hasCrossed(new Vector3(0.5f, 1, -1), new Vector3(0.5f, 1, -0.5f)));
         Assert.False(door.hasCrossed(new Vector3(3, 1, -1), new Vector3(3, 1, 1)));
+        Quaternion q = Quaternion.Euler(0, 45, 0); // a turned door: a move beside it is no crossing
+        var turned = new boundedPlane(q * new Vector3(-1, 2, 0), q * new Vector3(-1, 0, 0), q * new Vector3(1, 2, 0));
+        Assert.False(turned.hasCrossed(q * new Vector3(3, 1, -1), q * new Vector3(3, 1, 1)));
+        Assert.True(turned.hasCrossed(q * new Vector3(0.5f, 1, -1), q * new Vector3(0.5f, 1, 1)));
     }
 
     // Job 24: the decoration catalogue is read from assetlist.xml and written back.
