@@ -1,0 +1,106 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class SaveLoadTests
+{
+    static GameObject Saved(saveItemScript.TYPE type, string path, Vector3 pos, Quaternion rot, params string[] data)
+    {
+        var g = new GameObject(path);
+        g.transform.position = pos;
+        g.transform.rotation = rot;
+        var s = g.AddComponent<saveItemScript>();
+        s.initialize(type, path);
+        s.data.itemdata.AddRange(data);
+        return g;
+    }
+
+    // Job 6: the floor's objects, with the floor number, gate and grunt, written and read back.
+    [Fact]
+    public void FloorObjectsSavedAndReadBack()
+    {
+        var game = TestWorld.Fresh();
+        game.currentFloorNum = 3; game.gateUnlocked = true; game.floorIsGated = false; game.currentGrunt = "grunt_b";
+        Saved(saveItemScript.TYPE.ROOM, "room_prefabs/hall", new Vector3(1, 2, 3), Quaternion.Euler(0, 90, 0), "77", "start");
+        Saved(saveItemScript.TYPE.ITEM, "items/axe", new Vector3(-4, 0, 5), Quaternion.Euler(30, 0, 0), "1toggle:axe");
+        Saved(saveItemScript.TYPE.ITEM, "items/held", Vector3.zero, Quaternion.identity).GetComponent<saveItemScript>().saveMe = false;
+        new GameObject("uninitialised").AddComponent<saveItemScript>();
+        string file = gameData.saveDir + "3";
+        SaveLoad.Save(file);
+
+        game.currentFloorNum = -1; game.gateUnlocked = false; game.floorIsGated = true; game.currentGrunt = "";
+        var loaded = new sortedLoadData(SaveLoad.Load(file));
+        Assert.Equal(2, loaded.all.Count);
+        saveItemData room = loaded.rooms[0], axe = loaded.items[0];
+        Assert.Equal("room_prefabs/hall", room.resource);
+        Assert.Equal(new Vector3(1, 2, 3), room.position);
+        Assert.True(Quaternion.Euler(0, 90, 0) == room.rotation);
+        Assert.Equal(new[] { "77", "start" }, room.itemdata);
+        Assert.Equal(saveItemData.sourcetype.LOADED, room.dataSource);
+        Assert.Equal("items/axe", axe.resource);
+        Assert.Equal(new Vector3(-4, 0, 5), axe.position);
+        Assert.True(Quaternion.Euler(30, 0, 0) == axe.rotation);
+        Assert.Equal("1toggle:axe", axe.getItem("toggle:axe"));
+        Assert.Equal((3, true, false, "grunt_b"), (game.currentFloorNum, game.gateUnlocked, game.floorIsGated, game.currentGrunt));
+    }
+
+    // Job 5: the level builder restores a floor from its file; a file of another version is erased and the floor built anew.
+    [Fact]
+    public void BuilderLoadsTheSavedFloorAndRefusesAnotherVersion()
+    {
+        var game = TestWorld.Fresh();
+        game.level = gameData.saveDir + "4";
+        File.WriteAllBytes(game.level, System.BitConverter.GetBytes(gameData.VERSION - 1));
+        Assert.False(SaveLoad.correctVersion(game.level));
+        new GameObject("levelmaker").AddComponent<levelbuilderScript>();
+        EngineHost.Step();
+        Assert.False(File.Exists(game.level));
+        Assert.True(game.isBuilding);
+
+        game = TestWorld.Fresh();
+        game.level = gameData.saveDir + "4";
+        game.currentFloorNum = 4; game.currentGrunt = "grunt_c";
+        Saved(saveItemScript.TYPE.ROOM, "room_prefabs/hall", Vector3.zero, Quaternion.identity, "5", "start");
+        SaveLoad.Save(game.level);
+        EngineHost.Reset();
+        game.currentFloorNum = -1; game.currentGrunt = "";
+        var builder = new GameObject("levelmaker").AddComponent<levelbuilderScript>();
+        EngineHost.Step();
+        Assert.True(game.isLoading);
+        Assert.False(game.isBuilding);
+        Assert.Equal(1, builder.buildstage);
+        Assert.Equal((4, "grunt_c"), (game.currentFloorNum, game.currentGrunt));
+        Assert.NotNull(GameObject.Find("scenery_root"));
+    }
+
+    static GameObject Lamp(GameObject fx)
+    {
+        var lamp = new GameObject("lamp");
+        lamp.AddComponent<saveItemScript>().initialize(saveItemScript.TYPE.ITEM, "items/lamp");
+        lamp.AddComponent<isFlammableScript>().burningFxPrefab = fx;
+        lamp.AddComponent<interestingObjectScript>();
+        return lamp;
+    }
+
+    // Item data: a lamp lit before the save comes back lit when the builder restores its record onto a new lamp.
+    [Fact]
+    public void ALitLampComesBackLit()
+    {
+        TestWorld.Fresh();
+        var fx = new GameObject("flames");
+        var lamp = Lamp(fx);
+        EngineHost.Step();
+        lamp.GetComponent<interestingObjectScript>().toggleItemOn();
+        string file = gameData.saveDir + "5";
+        SaveLoad.Save(file);
+
+        EngineHost.Reset();
+        saveItemData record = SaveLoad.Load(file)[0];
+        fx = new GameObject("flames");
+        lamp = Lamp(fx);
+        lamp.GetComponent<saveItemScript>().restoreSavedState(record);
+        EngineHost.Run(10);
+        Assert.True(lamp.GetComponent<isFlammableScript>().isLit);
+        Assert.True(lamp.transform.Find("burnFx").gameObject.activeSelf);
+    }
+}
