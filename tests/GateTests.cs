@@ -20,7 +20,7 @@ public class GateTests
     [Fact]
     public void TriggerUnlocksAndRaisesTheGateAndTheExitLeads()
     {
-        var game = TestWorld.Fresh();
+        var game = Game.Fresh();
         game.floorIsGated = true;
         var gate = Gate();
         EngineHost.Run(110);

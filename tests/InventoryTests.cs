@@ -35,7 +35,7 @@ public class InventoryTests
     // A creature with two small pockets and a big one on its torso, and a touch zone; its Start runs in the first frame.
     static basicCreatureScript Creature()
     {
-        TestWorld.Fresh();
+        Game.Fresh();
         var body = new GameObject("creature");
         body.AddComponent<CharacterController>();
         Child("lookPoint", Child("lookAxis", body));

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,12 +8,6 @@ public class PlayerCameraTests
     // camera that attachCameraScript would have loaded.
     static playerScript Player(int number)
     {
-        // gameData, which a player reads as it is made, first reads xml/settings.xml.
-        string data = Directory.CreateTempSubdirectory().FullName;
-        Directory.CreateDirectory(data + "/xml");
-        File.WriteAllText(data + "/xml/settings.xml", "<settings></settings>");
-        managedFileSystem.Instance.basepath = data;
-        managedFileSystem.Instance.staticbasepath = data;
         var root = new GameObject("player");
         var look = new GameObject("lookAxis");
         look.transform.parent = root.transform;
@@ -37,7 +30,7 @@ public class PlayerCameraTests
     [Fact]
     public void TwoPlayersSplitTheScreenAndMoveTheirMountsBack()
     {
-        EngineHost.Reset();
+        Game.Fresh();
         var key = Player(characterInput.ID_RANGE_KEYBOARD);
         var pad = Player(characterInput.ID_RANGE_XBOX[0]);
         gameData.Instance.playerList = new List<GameObject> { key.gameObject, pad.gameObject };
@@ -57,7 +50,7 @@ public class PlayerCameraTests
     [Fact]
     public void AimingMovesTheCameraToTheAimMountAndBack()
     {
-        EngineHost.Reset();
+        Game.Fresh();
         var p = Player(characterInput.ID_RANGE_KEYBOARD);
         var body = new GameObject("body");
         body.transform.parent = p.transform;

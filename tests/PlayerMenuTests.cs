@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,14 +8,7 @@ public class PlayerMenuTests
 {
     static playerMenuScript MenuOnPlayer(out playerScript p)
     {
-        EngineHost.Reset();
-        string data = Directory.CreateTempSubdirectory().FullName;
-        Directory.CreateDirectory(data + "/xml");
-        Directory.CreateDirectory(data + "/config");
-        File.WriteAllText(data + "/xml/settings.xml", "<settings></settings>");
-        managedFileSystem.Instance.basepath = data;
-        managedFileSystem.Instance.staticbasepath = data;
-
+        Game.Fresh();
         p = new GameObject("player").AddComponent<playerScript>();
         p.enabled = false;
         p.playerNumber = 1;

@@ -19,7 +19,7 @@ public class SaveLoadTests
     [Fact]
     public void FloorObjectsSavedAndReadBack()
     {
-        var game = TestWorld.Fresh();
+        var game = Game.Fresh();
         game.currentFloorNum = 3; game.gateUnlocked = true; game.floorIsGated = false; game.currentGrunt = "grunt_b";
         Saved(saveItemScript.TYPE.ROOM, "room_prefabs/hall", new Vector3(1, 2, 3), Quaternion.Euler(0, 90, 0), "77", "start");
         Saved(saveItemScript.TYPE.ITEM, "items/axe", new Vector3(-4, 0, 5), Quaternion.Euler(30, 0, 0), "1toggle:axe");
@@ -48,7 +48,7 @@ public class SaveLoadTests
     [Fact]
     public void BuilderLoadsTheSavedFloorAndRefusesAnotherVersion()
     {
-        var game = TestWorld.Fresh();
+        var game = Game.Fresh();
         game.level = gameData.saveDir + "4";
         File.WriteAllBytes(game.level, System.BitConverter.GetBytes(gameData.VERSION - 1));
         Assert.False(SaveLoad.correctVersion(game.level));
@@ -57,7 +57,7 @@ public class SaveLoadTests
         Assert.False(File.Exists(game.level));
         Assert.True(game.isBuilding);
 
-        game = TestWorld.Fresh();
+        game = Game.Fresh();
         game.level = gameData.saveDir + "4";
         game.currentFloorNum = 4; game.currentGrunt = "grunt_c";
         Saved(saveItemScript.TYPE.ROOM, "room_prefabs/hall", Vector3.zero, Quaternion.identity, "5", "start");
@@ -86,7 +86,7 @@ public class SaveLoadTests
     [Fact]
     public void ALitLampComesBackLit()
     {
-        TestWorld.Fresh();
+        Game.Fresh();
         var fx = new GameObject("flames");
         var lamp = Lamp(fx);
         EngineHost.Step();

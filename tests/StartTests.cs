@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,7 +12,7 @@ public class StartTests
         string saves = Directory.CreateTempSubdirectory().FullName;
         managedFileSystem.Instance.basepath = saves;
         managedFileSystem.Instance.staticbasepath = Application.dataPath;
-        typeof(gameData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        Game.Forget(typeof(gameData));
         return saves;
     }
 

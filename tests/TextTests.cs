@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -77,11 +76,7 @@ public class TextTests
     [Fact]
     public void MapDarkensTheRoomZones()
     {
-        EngineHost.Reset();
-        string data = Directory.CreateTempSubdirectory().FullName;
-        Directory.CreateDirectory(data + "/xml");
-        File.WriteAllText(data + "/xml/settings.xml", "<settings></settings>");
-        managedFileSystem.Instance.basepath = managedFileSystem.Instance.staticbasepath = data;
+        Game.Fresh();
         var room = new GameObject("room");
         var zone = new GameObject("RoomZone");
         zone.transform.parent = room.transform;
