@@ -5,7 +5,7 @@ using Xunit;
 // Jobs 16, 17 and 19: walk and sight tests over in-memory floors and walls, and the waypoint graph built with them.
 public class ConnectionCheckerTests
 {
-    static GameObject Box(string name, Vector3 min, Vector3 max, int layer)
+    internal static GameObject Box(string name, Vector3 min, Vector3 max, int layer)
     {
         var g = new GameObject(name) { layer = layer };
         var mesh = new Mesh { vertices = new[] { min, max } };
@@ -14,7 +14,7 @@ public class ConnectionCheckerTests
         return g;
     }
 
-    static GameObject Floor(float fromX, float toX) => Box("floor", new Vector3(fromX, -0.5f, -7), new Vector3(toX, 0, 4), 8);
+    internal static GameObject Floor(float fromX, float toX) => Box("floor", new Vector3(fromX, -0.5f, -7), new Vector3(toX, 0, 4), 8);
 
     [Fact]
     public void WalkIsClearOverFloorBlockedByTheMaskButNotByTheIgnored()

@@ -32,4 +32,21 @@ public class RuneTests
         var line = Stroke(new Vector2(0, 0), new Vector2(6, 0));
         Assert.Equal(runes.TYPE.NONE, shapeRecognition.match(line));
     }
+
+    // Job 15, the ribbon: magicLineScript.add over a straight stroke, as magicDrawScript feeds a
+    // fresh line: no rune, and a ribbon with two vertices 4 cm apart across the line at each kept
+    // point; the straight run's middle points (3 to 5) are dropped.
+    [Fact]
+    public void AStraightStrokeGetsARibbonAtItsEnds()
+    {
+        EngineHost.Reset();
+        var line = new GameObject("drawline");
+        line.transform.position = new Vector3(0, 1, 5);
+        line.AddComponent<MeshFilter>();
+        var draw = line.AddComponent<magicLineScript>();
+        for (int i = 0; i < 8; i++) draw.add(new Vector3(i * 0.05f, 1, 5), Vector3.back);
+        Mesh ribbon = line.GetComponent<MeshFilter>().mesh;
+        Assert.Equal((10, 24, false), (ribbon.vertices.Length, ribbon.triangles.Length, draw.isFinished));
+        Assert.True(ribbon.vertices[8] == new Vector3(0.35f, 0.02f, -0.001f) && ribbon.vertices[9] == new Vector3(0.35f, -0.02f, -0.001f));
+    }
 }

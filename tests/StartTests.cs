@@ -7,7 +7,7 @@ using Xunit;
 public class StartTests
 {
     // The game as at start-up: the repo's Assets/, an empty save folder and no gameData yet.
-    static string FreshStart()
+    internal static string FreshStart()
     {
         EngineHost.Reset();
         string saves = Directory.CreateTempSubdirectory().FullName;

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class MonsterTests
+{
+    static GameObject Point(string tag, float x, float y = 1, float z = 0)
+    {
+        var g = new GameObject(tag) { tag = tag };
+        g.transform.position = new Vector3(x, y, z);
+        return g;
+    }
+
+    // The monster prefab as addMonster looks into it: a root with an attachPoint child below it,
+    // served by a fresh virtualResources under the prefab's path.
+    static void MonsterPrefab(string path)
+    {
+        var prefab = new GameObject("monster");
+        new GameObject("attachPoint").transform.parent = prefab.transform;
+        prefab.transform.Find("attachPoint").localPosition = new Vector3(0, -1, 0);
+        typeof(virtualResources).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        var cache = (Dictionary<string, Object>)typeof(virtualResources).GetField("items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(virtualResources.Instance);
+        cache[path] = prefab;
+    }
+
+    // Job 17: the spawn point whose nearest visible waypoints the start can't walk to is dropped;
+    // the forced monster fills the two others, its attach point on them. When a monster dies a
+    // grunt comes up the stairs, but not while a player stands within 3 m of them.
+    [Fact]
+    public void MonstersSpawnOnlyWithinReachAndAGruntReplacesTheDead()
+    {
+        StartTests.FreshStart();
+        ConnectionCheckerTests.Floor(-1, 9);
+        ConnectionCheckerTests.Floor(20, 30);
+        Point("waypoint", 0);
+        Point("waypoint", 22);
+        Point("waypoint", 28);
+        var stairs = Point("waypoint", 8);
+        stairs.AddComponent<exitPointScript>().doNotSpawnIfPlayerWithin = 3;
+        var spawns = new[] { Point("monsterSpawn", 2, 1, 2), Point("monsterSpawn", 6, 1, 2), Point("monsterSpawn", 25, 1, 2) };
+        var levelmaker = new GameObject("levelmaker");
+        levelmaker.AddComponent<pathfindingScript>().buildPaths(new GameObject("start").transform);
+        MonsterPrefab("monster_prefabs/StickMan");
+        gameData g = gameData.Instance;
+        (g.FORCE_MONSTER, g.FORCE_MONSTER_NUM, g.monsterList) = ("StickMan", 2, new List<GameObject>());
+
+        creatureFactory.addMonsters(4);
+        Assert.False(spawns[2]);
+        Vector3[] feet = g.monsterList.Select(m => m.transform.Find("attachPoint").position).OrderBy(p => p.x).ToArray();
+        Assert.True(feet.Length == 2 && feet[0] == spawns[0].transform.position && feet[1] == spawns[1].transform.position);
+        Assert.Equal((2, "monster_prefabs/StickMan", false), (g.aliveCreatures, g.currentGrunt, g.floorIsGated));
+
+        var player = Point("player", 9);
+        g.playerList = new List<GameObject> { player };
+        levelmaker.AddComponent<addMoreMonstersIfNeededScript>();
+        EngineHost.Run(1);
+        g.aliveCreatures--;
+        EngineHost.Run(1);
+        Assert.Equal(2, g.monsterList.Count);
+        player.transform.position = Vector3.zero;
+        g.aliveCreatures--;
+        EngineHost.Run(1);
+        Assert.Equal(3, g.monsterList.Count);
+        Assert.True(g.monsterList[2].transform.Find("attachPoint").position == new Vector3(8, 0.1f, 0));
+    }
+
+    static interestingObjectScript Thing(string name, int team, Vector3 at)
+    {
+        var g = new GameObject(name);
+        g.transform.position = at;
+        var i = g.AddComponent<interestingObjectScript>();
+        i.team = team;
+        return i;
+    }
+
+    // Job 19: a monster's senses looking along +z: the player ahead is seen, identified as hostile
+    // and chosen; a cat right behind is seen (all round within 4 m) but is no foe; a goblin of the
+    // player's team behind a wall and a bird far behind are not seen.
+    [Fact]
+    public void TheMonsterSeesAndPicksThePlayerAhead()
+    {
+        StartTests.FreshStart();
+        ConnectionCheckerTests.Floor(-10, 10);
+        ConnectionCheckerTests.Box("wall", new Vector3(1.5f, 0, 5), new Vector3(8, 3, 5.2f), 8);
+        var monster = Thing("monster", 2, Vector3.zero);
+        var senses = new GameObject("senses").AddComponent<sensoryZoneScript>();
+        senses.transform.parent = monster.transform;
+        senses.transform.localPosition = new Vector3(0, 1.6f, 0);
+        GameObject player = Thing("player", 1, new Vector3(0, 1, 10)).gameObject, cat = Thing("cat", 0, new Vector3(0, 1, -3)).gameObject;
+        GameObject goblin = Thing("goblin", 1, new Vector3(5, 1, 9)).gameObject, bird = Thing("bird", 1, new Vector3(0, 1, -9)).gameObject;
+        EngineHost.Run(250);
+
+        var items = senses.items;
+        Assert.Equal(4, items.Count);
+        Assert.Equal((true, true, true), (items[player].isVisible, items[player].isIdentified, items[player].isHostile));
+        Assert.Equal((true, false), (items[cat].isVisible, items[cat].isHostile));
+        Assert.Equal((false, false), (items[goblin].isVisible, items[bird].isVisible));
+        Assert.Same(items[player], senses.ReturnTopItem());
+    }
+}
