@@ -32,6 +32,11 @@ public static class Program
             levelOverlayScript overlay = levelmaker.AddComponent<levelOverlayScript>();
             overlay.levelnumBox = new GUIStyle();
             overlay.pauseBox = new GUIStyle();
+            levelmaker.AddComponent<addMoreMonstersIfNeededScript>();
+            levelmaker.AddComponent<addMorePlayersScript>();
+            levelmaker.AddComponent<kioskModeScript>();
+            // The fail screen slows time through timeControl: back from a fifth to full speed in a second.
+            levelmaker.AddComponent<timeControl>().slowdownButton = AnimationCurve.Linear(0, 0.2f, 1, 1);
         });
         Scene("_end_scene", () => new GameObject("endscreen").AddComponent<endScreenScript>());
     }
