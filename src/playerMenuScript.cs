@@ -10,6 +10,7 @@ using System.Collections.Generic;
 public class playerMenuScript : MonoBehaviour {
 
 	public Text text;
+	public applyKeyToTextureScript keyCap; //the menu's key cap, showing the key being pressed
 	protected playerScript player;
 	protected int selected = 0;
 	protected bool waitingForKey = false;
@@ -70,17 +71,6 @@ public class playerMenuScript : MonoBehaviour {
 		return FIRSTKEYLINE + player.input.config.map.Length;
 	}
 
-	/// <summary>
-	/// Named keys first, then a single typed character, as applyKeyToTextureScript reads them.
-	/// </summary>
-	string pressedKey() {
-		foreach (string s in specialChars()) {
-			if (Input.GetKey(s)) return s;
-		}
-		if (Input.inputString.Length == 1) return Input.inputString;
-		return string.Empty;
-	}
-
 	void Update () {
 		text.enabled = player.input.menuMode;
 		if (!player.input.menuMode) {
@@ -89,7 +79,7 @@ public class playerMenuScript : MonoBehaviour {
 		}
 
 		inputConfig c = player.input.config;
-		string key = pressedKey();
+		string key = keyCap.getCurrentlyPressedKey();
 		if (waitingForKey) {
 			// The key must go down after confirm, so the confirm key itself is not taken.
 			if (key != string.Empty && heldKey == string.Empty) {

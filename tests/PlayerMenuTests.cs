@@ -21,6 +21,9 @@ public class PlayerMenuTests
         var g = new GameObject("playerMenu");
         var menu = g.AddComponent<playerMenuScript>();
         menu.text = g.AddComponent<Text>();
+        var cap = new GameObject("keyCap");
+        cap.AddComponent<MeshRenderer>();
+        menu.keyCap = cap.AddComponent<applyKeyToTextureScript>();
         menu.init(p);
         return menu;
     }
