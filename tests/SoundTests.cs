@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 26: sounds heard by every local listener.
+// Job 26: sounds heard by every local listener; rumble by distance on the listener's pad.
 public class SoundTests
 {
     [Fact]
@@ -41,5 +41,42 @@ public class SoundTests
         SoundScript.soundVol("hum", 0, door);
         EngineHost.Step();
         Assert.Equal(new[] { 0f, 0f }, Copies("hum"));
+    }
+
+    // A buzzing torch 2 m from a player on pad 2: its flat patterns, times the falloff at 2 m (0.5), reach
+    // the pad's motors while the sound plays, and stop when its clip has run out.
+    [Fact]
+    public void RumbleByDistanceReachesThePadWhileTheSoundPlays()
+    {
+        Game.Fresh();
+        Game.Forget(typeof(multiSoundManager));
+        Game.Forget(typeof(rumbleEntityTracker));
+        XInputDotNetPure.GamePad.Reset();
+        var player = new GameObject("player");
+        player.transform.position = new Vector3(2, 0, 0);
+        foreach (string axis in new[] { "lookAxis/lookPoint", "aimAxis/aimPoint" })
+        {
+            var a = new GameObject(axis.Split('/')[0]);
+            a.transform.parent = player.transform;
+            new GameObject(axis.Split('/')[1]).transform.parent = a.transform;
+        }
+        player.AddComponent<basicCreatureScript>().input = new characterInput(characterInput.ControllerType.XBOX, characterInput.ControllerID(3));
+        player.AddComponent<multiListenerScript>();
+        player.AddComponent<RumbleListenerScript>();
+        var prefab = new GameObject("sound");
+        prefab.AddComponent<AudioSource>();
+        prefab.AddComponent<RumbleFalloffScript>().falloff = AnimationCurve.Linear(0, 1, 4, 0);
+        var torch = new GameObject("torch");
+        var buzz = torch.AddComponent<SoundScript>();
+        (buzz.id, buzz.type, buzz.soundPrefab, buzz.clip) = ("buzz", SoundScript.soundType.TRIGGERED, prefab, new AudioClip { name = "buzz", length = 1 });
+        var rumble = torch.AddComponent<RumbleEmitterScript>();
+        (rumble.heavy_pattern, rumble.light_pattern) = (AnimationCurve.Linear(0, 0.8f, 1, 0.8f), AnimationCurve.Linear(0, 0.4f, 1, 0.4f));
+        EngineHost.Run(3);
+        Assert.Equal((0f, 0f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.Two));
+        SoundScript.triggerAttached("buzz", torch);
+        EngineHost.Run(2);
+        Assert.Equal((0.4f, 0.2f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.Two));
+        EngineHost.Run(50);
+        Assert.Equal((0f, 0f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.Two));
     }
 }

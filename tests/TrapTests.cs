@@ -1,0 +1,69 @@
+using UnityEngine;
+using Xunit;
+using static ConnectionCheckerTests;
+
+// Job 18: a wire trap placed by the trap setter in an in-memory room.
+public class TrapTests
+{
+    static GameObject Child(string name, GameObject parent)
+    {
+        var g = new GameObject(name);
+        g.transform.parent = parent.transform;
+        return g;
+    }
+
+    // The bomb wire finds the room's walls, whichever way it turns, and sets its pot on the floor under it; once
+    // it is armed, a crate pushed through the wire lights the fuse, and two seconds later the pot blows up.
+    [Fact]
+    public void BombWireSpansTheRoomAndWhenCrossedLightsTheFuseThenBlowsUp()
+    {
+        EngineHost.Reset();
+        Game.Forget(typeof(virtualResources));
+        Box("floor", new Vector3(-3, -0.5f, -3), new Vector3(3, 0, 3), 8);
+        Box("west", new Vector3(-2.2f, 0, -2.2f), new Vector3(-2, 3, 2.2f), 8);
+        Box("east", new Vector3(2, 0, -2.2f), new Vector3(2.2f, 3, 2.2f), 8);
+        Box("south", new Vector3(-2.2f, 0, -2.2f), new Vector3(2.2f, 3, -2), 8);
+        Box("north", new Vector3(-2.2f, 0, 2), new Vector3(2.2f, 3, 2.2f), 8);
+        var node = new GameObject("waypoint").AddComponent<waypointNode>();
+        node.transform.position = new Vector3(0, 1, 0);
+        node.init();
+
+        // The prefabs: only what the trap looks up in them, kept out of the scene under an inactive shelf.
+        var shelf = new GameObject("prefabs");
+        shelf.SetActive(false);
+        var bomb = Child("tripwire_bomb", shelf);
+        Child("trapzone", bomb).AddComponent<SphereCollider>();
+        var potPrefab = Child("pot", bomb);
+        potPrefab.AddComponent<playerTriggeredScript>();
+        Child("fusepoint", potPrefab).transform.localPosition = new Vector3(0, 0.2f, 0);
+        bomb.AddComponent<tripwireBombScript>();
+        Game.Prefab("trap_prefabs/tripwire_bomb", bomb);
+        Game.Prefab("effect_prefabs/fuse", Child("fuse", shelf));
+        Game.Prefab("effect_prefabs/explosion_bigdeadly", Child("explosion", shelf));
+
+        creatureFactory.addWireTrap("trap_prefabs/tripwire_bomb", new[] { node.gameObject }, Vector3.zero);
+        EngineHost.Run(260); // past its five seconds of arming
+        var trap = GameObject.Find("tripwire_bomb(Clone)");
+        Assert.Equal(new Vector3(0, 0.3f, 0), trap.transform.position);
+        Assert.True(node.trapped);
+        var wire = trap.GetComponentsInChildren<MeshFilter>(); // two halves, each 0.1 in from a wall, looking along the wire
+        Assert.Equal(2, wire.Length);
+        foreach (var half in wire)
+        {
+            Vector3 wall = half.transform.position - half.transform.rotation * Vector3.forward * 0.1f;
+            Assert.Equal(2, Mathf.Max(Mathf.Abs(wall.x), Mathf.Abs(wall.z)), 3);
+        }
+        var pot = trap.transform.Find("pot");
+        Assert.Equal(0, pot.position.y);
+        Assert.Null(pot.Find("fuse(Clone)"));
+
+        Box("crate", new Vector3(-0.3f, 0, -0.3f), new Vector3(0.3f, 1, 0.3f), 9);
+        EngineHost.Step();
+        Assert.Equal(0, Vector3.Distance(pot.Find("fusepoint").position, pot.Find("fuse(Clone)").position), 4);
+        Assert.False(trap.transform.Find("trapzone").GetComponent<Collider>().enabled);
+        EngineHost.Run(101);
+        Assert.True(pot == null);
+        Assert.NotNull(GameObject.Find("explosion(Clone)"));
+        Assert.False(node.trapped);
+    }
+}
