@@ -424,10 +424,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(Text(message));
-        public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + Text(message));
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + Text(message));
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void Break() { }
         static string Text(object m) => m is null ? "Null" : m.ToString();
     }
