@@ -1,36 +1,36 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 15: a stroke (up, a hairpin back down, then a square zigzag) drawn on a wall, segment by segment as magicLineScript.add builds it, is matched to a rune.
+// Job 15: strokes drawn on a wall through magicLineScript.add, point by point as magicDrawScript feeds them.
 public class RuneTests
 {
-    static List<magicLineSeg> Stroke(params Vector2[] corners)
+    static magicLineScript Draw(params Vector2[] corners)
     {
-        var segs = new List<magicLineSeg>();
+        var draw = new GameObject("drawline").AddComponent<magicLineScript>();
+        draw.gameObject.AddComponent<MeshFilter>();
         for (int c = 0; c + 1 < corners.Length; c++)
             for (int s = 0; s < 8; s++)
             {
                 Vector2 p = corners[c] + (corners[c + 1] - corners[c]) * (s / 8f);
-                var seg = new magicLineSeg { position = new Vector3(p.x, p.y, 5), normal = Vector3.back };
-                if (segs.Count > 0)
-                {
-                    seg.calculate(segs[segs.Count - 1].position, Vector3.zero);
-                    seg.calculate2d(segs[0], segs[segs.Count - 1]);
-                }
-                else seg.calculate2d(seg, null);
-                segs.Add(seg);
+                draw.add(new Vector3(p.x, p.y, 5), Vector3.back);
             }
-        return segs;
+        return draw;
     }
 
+    // Up, a hairpin back down, then a square zigzag is the filament rune: its effect is made and the
+    // special mark counted; a straight line is no rune.
     [Fact]
     public void ASquareZigzagIsFilamentAndAScribbleIsNothing()
     {
-        var filament = Stroke(new Vector2(0, 0), new Vector2(0, 4), new Vector2(0.3f, 0.2f), new Vector2(4, 0.2f), new Vector2(4, 4), new Vector2(8, 4));
-        Assert.Equal(runes.TYPE.FILAMENT, shapeRecognition.match(filament));
-        var line = Stroke(new Vector2(0, 0), new Vector2(6, 0));
-        Assert.Equal(runes.TYPE.NONE, shapeRecognition.match(line));
+        Game.Fresh();
+        statKeeper.Instance.resetAll();
+        var effect = new GameObject("rune_filament");
+        effect.AddComponent<MeshFilter>();
+        Game.Prefab("effect_prefabs/rune_filament", effect);
+        var filament = Draw(new Vector2(0, 0), new Vector2(0, 4), new Vector2(0.3f, 0.2f), new Vector2(4, 0.2f), new Vector2(4, 4), new Vector2(8, 4));
+        Assert.NotNull(filament.transform.Find("rune_filament(Clone)"));
+        Assert.Equal(1, statKeeper.Instance.stats[statKeeper.TYPE.SPECIAL_MARKS_MADE].number);
+        Assert.Equal(0, Draw(new Vector2(0, 0), new Vector2(6, 0)).transform.childCount);
     }
 
     // Job 15, the ribbon: magicLineScript.add over a straight stroke, as magicDrawScript feeds a
