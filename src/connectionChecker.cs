@@ -9,7 +9,7 @@ public class connectionChecker {
 	public float size;
 	public float height;
 	public GameObject selfGameObject;
-	public bool onlyTestTheFirstFewPoints; //cheap per-frame tests look only a few points ahead
+	public bool onlyTestTheFirstFewPoints; //cheap per-frame tests probe the floor only a few points ahead
 	public List<GameObject> ignoreList=new List<GameObject>(); //these objects and their children never block a walk
 	public bool debug; //draws the test lines
 	public float accuracy=1f; //sample points per unit along a walk
@@ -52,13 +52,12 @@ public class connectionChecker {
 		if (onlyTestTheFirstFewPoints && points>firstFewPoints){
 			points=firstFewPoints;
 		}
-		Vector3 end=from+step*points;
 		
 		// The nearest blocker of all the lines is kept, whatever order the hits come in.
 		float nearest=float.MaxValue;
 		foreach(Vector3 offset in spread(from,to)){
-			if (debug) Debug.DrawLine(from+offset,end+offset,Color.cyan);
-			foreach(RaycastHit hit in Physics.RaycastAll(from+offset,end-from,(end-from).magnitude,layerMask)){
+			if (debug) Debug.DrawLine(from+offset,to+offset,Color.cyan);
+			foreach(RaycastHit hit in Physics.RaycastAll(from+offset,to-from,(to-from).magnitude,layerMask)){
 				if (hit.distance<nearest && !isIgnored(hit.collider)){
 					nearest=hit.distance;
 					collider=hit.collider;

@@ -31,14 +31,14 @@ public class statisticItem
         switch (type)
         {
             case TYPE.INCREMENTAL_INT:
-                return title + ": " + number;
+                return title + number;
             case TYPE.OVERWRITE_TEXT:
                 return title + " " + text;
             case TYPE.TIMEKEEP:
                 System.TimeSpan ts = System.TimeSpan.FromSeconds( endTime - startTime );
                 // Units that are zero are left out, so a run under one second prints only the
                 // title.
-                return title + " " + (ts.Hours > 0 ? ts.Hours + " hour" + (ts.Hours > 1 ? "s " : " ") : string.Empty) + (ts.Minutes > 0 ? ts.Minutes + " minute" + (ts.Minutes > 1 ? "s " : " ") : string.Empty) + (ts.Seconds > 0 ? ts.Seconds + " second" + (ts.Seconds > 1 ? "s " : " ") : string.Empty);
+                return title + (ts.Hours > 0 ? ts.Hours + " hour" + (ts.Hours > 1 ? "s " : " ") : string.Empty) + (ts.Minutes > 0 ? ts.Minutes + " minute" + (ts.Minutes > 1 ? "s " : " ") : string.Empty) + (ts.Seconds > 0 ? ts.Seconds + " second" + (ts.Seconds > 1 ? "s " : " ") : string.Empty);
             case TYPE.RANDOM_INT:
                 // Picks a new label on every call, so repeated output differs.
                 return statKeeper.randomIncStat() + ": " + number;

@@ -58,6 +58,8 @@ public class ConnectionCheckerTests
         Box("low wall", new Vector3(5, 0, -2), new Vector3(5.2f, 0.8f, 2), 8);
         Assert.False(cc.canSeeAllOf(from, to));
         Assert.True(cc.canSeeAnyOf(from, to));
+        Assert.False(cc.canWalkTo(from, to)); // beyond the first few points, the wall still blocks the body
+        Assert.Equal("low wall", cc.collider.gameObject.name);
         Box("wall", new Vector3(6, 0, -2), new Vector3(6.2f, 3, 2), 8);
         Assert.False(cc.canSeeAnyOf(from, to));
     }

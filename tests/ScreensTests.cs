@@ -19,7 +19,7 @@ public class ScreensTests
         EngineHost.SetKey(KeyCode.Space, true);
         EngineHost.Run(95);
         string blurb = (string)typeof(failScreenScript).GetField("blurbstring", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fail);
-        Assert.Contains("Shots fired: : 3\n", blurb);
+        Assert.Contains("Shots fired: 3\n", blurb);
         Assert.EndsWith("Press a button to end", blurb);
         Assert.Null(EngineHost.loadedScene);
         EngineHost.Run(10);

@@ -23,12 +23,12 @@ public class SmallRulesTests
         stats.stats[statKeeper.TYPE.KILLED_BY].text = "a bear";
         var time = stats.stats[statKeeper.TYPE.TIME_SURVIVED];
         time.endTime = 3725;
-        Assert.Equal("Shots fired: : 3", stats.stats[statKeeper.TYPE.SHOTS_FIRED].outputString());
+        Assert.Equal("Shots fired: 3", stats.stats[statKeeper.TYPE.SHOTS_FIRED].outputString());
         Assert.Equal("Killed by a bear", stats.stats[statKeeper.TYPE.KILLED_BY].outputString());
-        Assert.Equal("after  1 hour 2 minutes 5 seconds ", time.outputString());
+        Assert.Equal("after 1 hour 2 minutes 5 seconds ", time.outputString());
         stats.resetAll();
         Assert.Equal(0, stats.stats[statKeeper.TYPE.SHOTS_FIRED].number);
-        Assert.Equal("after  ", time.outputString());
+        Assert.Equal("after ", time.outputString());
     }
 
     // Job 20: the launch solution reaches its target.
