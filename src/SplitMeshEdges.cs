@@ -52,7 +52,7 @@ public class SplitMeshEdges {
 		foreach(PolygonEdge edge in edges) {
 			ave += verts[edge.v1];
 		}
-		return Vector3.zero ;
+		return edges.Count == 0 ? ave : ave / edges.Count ;
 	}
 	
 	/// <summary>

@@ -40,11 +40,11 @@ public class ordinalNumberGenerator
 		}
 		if (ones == 0 && tenners > 1)
 		{
-			s+= tenstrings[tenners] + "tieth";
+			s+= (tenners == 4 ? "for" : tenstrings[tenners]) + "tieth";
 		}
 		if (ones > 0 && tenners > 1)
 		{
-			s+= tenstrings[tenners] + "ty ";	
+			s+= (tenners == 4 ? "for" : tenstrings[tenners]) + "ty ";	
 		}
 		
 		if (tenners == 1 && ones == 1)

@@ -32,6 +32,7 @@ public class CombatAndFireTests
         Assert.Equal(6, cut.inner.vertices.Length);
         var edge = Assert.Single(cut.edges.edges);
         Assert.Equal((3, 2), (edge.v1, edge.v2));
+        Assert.Equal(new Vector3(1, 1, 0), cut.pointOfCut);
         Assert.Equal(new[] { 0, 2, 1, 1, 2, 3, 2, 4, 3, 3, 4, 5 }, mesh.triangles);
     }
 

@@ -10,6 +10,8 @@ public class SmallRulesTests
     {
         Assert.Equal("third", ordinalNumberGenerator.fromInt(3));
         Assert.Equal("twelfth", ordinalNumberGenerator.fromInt(12));
+        Assert.Equal("forty second", ordinalNumberGenerator.fromInt(42));
+        Assert.Equal("fortieth", ordinalNumberGenerator.fromInt(40));
         Assert.Equal("zeroth", ordinalNumberGenerator.fromInt(0));
     }
 
@@ -60,14 +62,19 @@ public class SmallRulesTests
         Assert.True(turned.hasCrossed(q * new Vector3(0.5f, 1, -1), q * new Vector3(0.5f, 1, 1)));
     }
 
-    // Job 24: the decoration catalogue is read from assetlist.xml and written back.
+    // Job 24: the decoration catalogue is read from assetlist.xml and written back; the shipped one, empty, stays as it is.
     [Fact]
     public void DecorationCatalogueReadAndRewritten()
     {
         string data = Directory.CreateTempSubdirectory().FullName;
         Directory.CreateDirectory(data + "/xml");
-        File.WriteAllText(data + "/xml/assetlist.xml", "<xml v=\"1\"><barrel><item>oak</item><item>iron</item></barrel><book><item>red</item></book></xml>");
+        File.Copy(Application.dataPath + "/xml/assetlist.xml", data + "/xml/assetlist.xml");
         managedFileSystem.Instance.staticbasepath = data;
+        decorationList._list = null;
+        Assert.Empty(new decorationList().list);
+        Assert.Equal(File.ReadAllText(Application.dataPath + "/xml/assetlist.xml"), File.ReadAllText(data + "/xml/assetlist.xml"));
+
+        File.WriteAllText(data + "/xml/assetlist.xml", "<xml v=\"1\"><barrel><item>oak</item><item>iron</item></barrel><book><item>red</item></book></xml>");
         decorationList._list = null;
         var list = new decorationList();
         Assert.Equal(new[] { "oak", "iron" }, list.GetCategory("barrel3").ToArray());
