@@ -52,12 +52,21 @@ public static class Program
         string line;
         while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null)
         {
-            string key = line.Trim();
-            try { if (key != "") EngineHost.SetKey(key, true); }
-            catch (ArgumentException e) { Console.WriteLine(e.Message); key = ""; }
-            EngineHost.Step();
-            if (key != "") EngineHost.SetKey(key, false);
-            EngineHost.Run(FramesPerLine - 1);
+            Type(line);
         }
+    }
+
+    // A typed line's key is held for one frame; "p" also holds the virtual axis "pause" that the
+    // game's input settings would give it.
+    public static void Type(string line)
+    {
+        string key = line.Trim();
+        try { if (key != "") EngineHost.SetKey(key, true); }
+        catch (ArgumentException e) { Console.WriteLine(e.Message); key = ""; }
+        EngineHost.SetAxis("pause", key == "p" ? 1 : 0);
+        EngineHost.Step();
+        EngineHost.SetAxis("pause", 0);
+        if (key != "") EngineHost.SetKey(key, false);
+        EngineHost.Run(FramesPerLine - 1);
     }
 }

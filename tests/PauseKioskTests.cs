@@ -4,17 +4,15 @@ using Xunit;
 // Job 25: pausing and the kiosk's quit word.
 public class PauseKioskTests
 {
+    // The game scene as the player builds it: a held axis toggles the pause once, and a typed "p" toggles it back.
     [Fact]
     public void PauseAxisTogglesScaledTimeOncePerPress()
     {
         gameData game = Game.Fresh();
         game.aliveplayers = 0;
         timeControl.paused = false;
-        var level = new GameObject("levelmaker");
-        level.AddComponent<levelbuilderScript>().enabled = false;
-        var overlay = level.AddComponent<levelOverlayScript>();
-        overlay.levelnumBox = overlay.pauseBox = new GUIStyle();
-        level.AddComponent<timeControl>();
+        Program.RegisterScenes();
+        EngineHost.LoadScene("_game_scene");
         EngineHost.Run(2);
         Assert.Equal(1f, Time.timeScale);
         EngineHost.SetAxis("pause", 1);
@@ -25,8 +23,7 @@ public class PauseKioskTests
         Assert.Equal(t, Time.time);
         EngineHost.SetAxis("pause", 0);
         EngineHost.Step();
-        EngineHost.SetAxis("pause", 1);
-        EngineHost.Run(2);
+        Program.Type("p");
         Assert.Equal(1f, Time.timeScale);
         timeControl.paused = false;
     }
