@@ -11,16 +11,13 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go?.tf;
-        public string tag { get => go.tag; set => go.tag = value; }
         internal override string GetName() => go is null ? base.GetName() : go.name;
         internal override void SetName(string value) { if (go is null) base.SetName(value); else go.name = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
         internal override void DestroyNow() => EngineHost.DestroyComponent(this);
     }

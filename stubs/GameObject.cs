@@ -112,14 +112,7 @@ namespace UnityEngine
             foreach (Component c in g.components) if (c is T t) r.Add(t);
             foreach (Transform ch in g.tf.children) Collect(ch.go, r);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = tf; !(t is null); t = t.par)
-                if (t.go.activeInHierarchy) { T c = t.go.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
         {
             bool found = false;

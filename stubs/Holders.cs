@@ -11,7 +11,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         // The first enabled camera, on an active object, tagged "MainCamera".
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera");
         // Set by the engine only while a camera renders; nothing renders here.
         public static Camera current => null;
 
@@ -202,7 +202,6 @@ namespace UnityEngine
     {
         Particle[] held = new Particle[0]; // never changed in place
 
-        public bool enabled { get; set; } = true;
         public bool emit { get; set; } = true;
         public float minEmission { get; set; } = 50f;
         public float maxEmission { get; set; } = 50f;
@@ -300,7 +299,6 @@ namespace UnityEngine
         List<AnimationEvent> added = new List<AnimationEvent>();
         public float length { get; set; } // settable here: there are no keyframes to measure
         public void AddEvent(AnimationEvent evt) => added.Add(evt);
-        public AnimationEvent[] events => added.ToArray();
     }
 
     public class AnimationState : TrackedReference
@@ -328,14 +326,7 @@ namespace UnityEngine
 
         // Null for a name with no clip, as in the engine.
         public AnimationState this[string name] => states.Find(s => s.name == name);
-        // Stand-in for the clips a prefab gives: adds (or replaces) the state of that name.
-        public void AddClip(AnimationClip clip, string name)
-        {
-            states.RemoveAll(s => s.name == name);
-            states.Add(new AnimationState(name, clip));
-        }
 
-        public bool isPlaying => states.Any(s => s.enabled);
         public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
         // Enables the state at full weight and stops the others of its layer (or all of them).
         public bool Play(string animation, PlayMode mode)

@@ -32,8 +32,7 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object exists) => !Dead(exists);
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) { if (!Dead(obj)) EngineHost.QueueDestroy(obj, t); }
+        public static void Destroy(Object obj) { if (!Dead(obj)) EngineHost.QueueDestroy(obj, 0f); }
         public static void DestroyImmediate(Object obj) { if (!Dead(obj)) obj.DestroyNow(); }
         internal virtual void DestroyNow() => destroyed = true;
 

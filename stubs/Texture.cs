@@ -68,7 +68,6 @@ namespace UnityEngine
                 using (var r = new StreamReader(new MemoryStream(data), Encoding.UTF8, true)) return r.ReadToEnd();
             }
         }
-        public byte[] bytes => (byte[])data.Clone();
     }
 
     // Loads Path.Combine(Application.dataPath, "Resources", path + ext) afresh on every call (nothing cached):

@@ -72,7 +72,7 @@ namespace UnityEngine
             get => par is null ? lr : par.rotation * lr;
             set => lr = N(par is null ? value : Quaternion.Inverse(par.rotation) * value);
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         internal Vector3 lossyScale => par is null ? ls : Vector3.Scale(par.lossyScale, ls);
 
         public Vector3 TransformPoint(Vector3 position)
