@@ -490,11 +490,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         Keyframe[] _keys;
-        AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public Keyframe[] keys
-        {
-            set { _keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Array.Sort(_keys, (p, q) => p.time.CompareTo(q.time)); }
-        }
+        AnimationCurve(params Keyframe[] keys) { _keys = keys; Array.Sort(_keys, (p, q) => p.time.CompareTo(q.time)); }
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         public float Evaluate(float time)
