@@ -17,7 +17,6 @@ public class playerCameraScript : MonoBehaviour {
 	public cameraMountScript aimMount;
 	public cameraMountScript closeMount;
 
-	private cameraMountScript leanMount;
 	private cameraMountScript introMount;
 	private List<cameraMountScript> mounts;
 	// AdjustMounts can come before the mounts exist (before the player's Start); kept until then.
@@ -43,12 +42,11 @@ public class playerCameraScript : MonoBehaviour {
 		cam = getCamera();
 		player = GetComponent<playerScript>();
 		lookAxis = transform.Find("lookAxis");
-		// Found under lookAxis, or made there where the prefab has none (over the shoulder, out to the
-		// side, in front looking back); there they turn with the player's look.
+		// Found under lookAxis, or made there where the prefab has none (over the shoulder, in front
+		// looking back); there they turn with the player's look.
 		closeMount = findOrMakeMount("closeMount", new Vector3(0.4f, 0.25f, -1.2f), Quaternion.identity);
-		leanMount = findOrMakeMount("leanMount", new Vector3(0.8f, 0.25f, -1.2f), Quaternion.identity);
 		introMount = findOrMakeMount("introMount", new Vector3(0, 0, 1.5f), Quaternion.Euler(0, 180, 0));
-		mounts = new List<cameraMountScript>() {closeMount, leanMount, introMount};
+		mounts = new List<cameraMountScript>() {closeMount, introMount};
 		AdjustMounts(Vector3.zero); // applies what was asked before the mounts existed
 	}
 
@@ -82,9 +80,6 @@ public class playerCameraScript : MonoBehaviour {
 		cam.cullingMask = layers.VISIBLETOCAM(cameraID);
 
 		cameraMountScript mount = closeMount;
-		if (lean) {
-			mount = leanMount;
-		}
 		if (aim) {
 			mount = aimMount;
 		}

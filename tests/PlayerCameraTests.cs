@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -26,7 +27,7 @@ public class PlayerCameraTests
     }
 
     // Job 9: the factory splits the screen by list order (not by player number) and moves both
-    // players' mounts back before the players' Start has set the mounts up.
+    // players' mounts back before the players' Start has set the mounts up; the intro mount is made.
     [Fact]
     public void TwoPlayersSplitTheScreenAndMoveTheirMountsBack()
     {
@@ -41,6 +42,7 @@ public class PlayerCameraTests
         {
             p.setupCamera();
             Assert.Equal("closeMount", p.camScript.closeMount.name);
+            Assert.Equal(new[] { "closeMount", "introMount" }, p.transform.Find("lookAxis").Cast<Transform>().Select(t => t.name));
             Assert.True(p.camScript.closeMount.transform.localPosition == new Vector3(0.3f, 0.2f, -1.3f));
         }
     }
