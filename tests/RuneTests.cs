@@ -4,33 +4,44 @@ using Xunit;
 // Job 15: strokes drawn on a wall through magicLineScript.add, point by point as magicDrawScript feeds them.
 public class RuneTests
 {
-    static magicLineScript Draw(params Vector2[] corners)
+    // From the origin heading up, each leg turns by its corner, then runs its steps of 0.5 turning by its arc
+    // over them; each point goes to magicLineScript.add.
+    static magicLineScript Draw(params (float corner, int steps, float arc)[] legs)
     {
         var draw = new GameObject("drawline").AddComponent<magicLineScript>();
         draw.gameObject.AddComponent<MeshFilter>();
-        for (int c = 0; c + 1 < corners.Length; c++)
-            for (int s = 0; s < 8; s++)
+        float heading = 90;
+        Vector2 p = Vector2.zero;
+        draw.add(new Vector3(0, 0, 5), Vector3.back);
+        foreach (var (corner, steps, arc) in legs)
+        {
+            heading += corner;
+            for (int s = 0; s < steps; s++)
             {
-                Vector2 p = corners[c] + (corners[c + 1] - corners[c]) * (s / 8f);
+                heading += arc / steps;
+                p = p + new Vector2(Mathf.Cos(heading * Mathf.Deg2Rad), Mathf.Sin(heading * Mathf.Deg2Rad)) * 0.5f;
                 draw.add(new Vector3(p.x, p.y, 5), Vector3.back);
             }
+        }
         return draw;
     }
 
-    // Up, a hairpin back down, then a square zigzag is the filament rune: its effect is made and the
-    // special mark counted; a straight line is no rune.
+    // A circle, a sharp left turn, then three right angles is the summon rune: its effect is made and the
+    // special mark counted. The other stroke is the filament rune with its first line curved, then again
+    // with its corners 35-40 degrees off: no rune.
     [Fact]
-    public void ASquareZigzagIsFilamentAndAScribbleIsNothing()
+    public void ASummonStrokeMakesItsEffectAndAnUnlikeStrokeNothing()
     {
         Game.Fresh();
         statKeeper.Instance.resetAll();
-        var effect = new GameObject("rune_filament");
+        var effect = new GameObject("rune_summon");
         effect.AddComponent<MeshFilter>();
-        Game.Prefab("effect_prefabs/rune_filament", effect);
-        var filament = Draw(new Vector2(0, 0), new Vector2(0, 4), new Vector2(0.3f, 0.2f), new Vector2(4, 0.2f), new Vector2(4, 4), new Vector2(8, 4));
-        Assert.NotNull(filament.transform.Find("rune_filament(Clone)"));
+        Game.Prefab("effect_prefabs/rune_summon", effect);
+        var summon = Draw((-90, 20, 360), (120, 8, 0), (-90, 8, 0), (-90, 8, 0), (-90, 8, 0));
+        Assert.NotNull(summon.transform.Find("rune_summon(Clone)"));
         Assert.Equal(1, statKeeper.Instance.stats[statKeeper.TYPE.SPECIAL_MARKS_MADE].number);
-        Assert.Equal(0, Draw(new Vector2(0, 0), new Vector2(6, 0)).transform.childCount);
+        var unlike = Draw((0, 8, 90), (-180, 8, 0), (90, 8, 0), (90, 8, 0), (-140, 8, 0), (55, 8, 0), (55, 8, 0));
+        Assert.Equal(0, unlike.transform.childCount);
     }
 
     // Job 15, the ribbon: magicLineScript.add over a straight stroke, as magicDrawScript feeds a
