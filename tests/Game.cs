@@ -2,16 +2,15 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 
-// Starts a test from a fresh engine and a fresh gameData, whose files go to a new temporary folder.
+// Starts a test as the game starts: a fresh engine, the repository's Assets/ (settings, bindings) as
+// the game's data folder, a new temporary save folder, and a fresh gameData over them.
 static class Game
 {
     public static gameData Fresh()
     {
         EngineHost.Reset();
-        string dir = Directory.CreateTempSubdirectory().FullName;
-        Directory.CreateDirectory(dir + "/xml");
-        File.WriteAllText(dir + "/xml/settings.xml", "<settings><force_room></force_room></settings>");
-        managedFileSystem.Instance.basepath = managedFileSystem.Instance.staticbasepath = dir;
+        managedFileSystem.Instance.basepath = Directory.CreateTempSubdirectory().FullName;
+        managedFileSystem.Instance.staticbasepath = Application.dataPath;
         Forget(typeof(gameData));
         return gameData.Instance;
     }

@@ -31,7 +31,7 @@ public class MonsterTests
     [Fact]
     public void MonstersSpawnOnlyWithinReachAndAGruntReplacesTheDead()
     {
-        StartTests.FreshStart();
+        Game.Fresh();
         ConnectionCheckerTests.Floor(-1, 9);
         ConnectionCheckerTests.Floor(20, 30);
         Point("waypoint", 0);
@@ -81,7 +81,7 @@ public class MonsterTests
     [Fact]
     public void TheMonsterSeesAndPicksThePlayerAhead()
     {
-        StartTests.FreshStart();
+        Game.Fresh();
         ConnectionCheckerTests.Floor(-10, 10);
         ConnectionCheckerTests.Box("wall", new Vector3(1.5f, 0, 5), new Vector3(8, 3, 5.2f), 8);
         var monster = Thing("monster", 2, Vector3.zero);

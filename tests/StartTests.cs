@@ -5,31 +5,38 @@ using Xunit;
 
 public class StartTests
 {
-    // The game as at start-up: the repo's Assets/, an empty save folder and no gameData yet.
-    internal static string FreshStart()
-    {
-        EngineHost.Reset();
-        string saves = Directory.CreateTempSubdirectory().FullName;
-        managedFileSystem.Instance.basepath = saves;
-        managedFileSystem.Instance.staticbasepath = Application.dataPath;
-        Game.Forget(typeof(gameData));
-        return saves;
-    }
-
-    // Job 1: the first gameData makes levels/ and config/, erases old saves and reads settings.xml.
+    // Job 1: the first gameData, over the data and save folders the engine gives, makes levels/ and
+    // config/, erases old saves and reads settings.xml.
     [Fact]
     public void StartUpReadsTheSettings()
     {
-        string saves = FreshStart();
+        EngineHost.Reset();
+        string assets = Application.dataPath, data = Directory.CreateTempSubdirectory().FullName, saves = Directory.CreateTempSubdirectory().FullName;
+        Directory.CreateDirectory(data + "/xml");
+        File.WriteAllText(data + "/xml/settings.xml", "<settings><starting_floor>2</starting_floor><completion_floor>9</completion_floor><maximum_monsters>4</maximum_monsters>" +
+            "<maximum_rooms>20</maximum_rooms><kiosk_mode>true</kiosk_mode><screen_gamma>1.5</screen_gamma><starting_item>torch</starting_item>" +
+            "<seconds_reset_after>60</seconds_reset_after><force_monster num=\"3\">zombie</force_monster><force_room>hall</force_room><skip_title>true</skip_title>" +
+            "<sound_volume>0.5</sound_volume><fast_splitscreen>true</fast_splitscreen><gui_scaling>2</gui_scaling><oculus_mode>true</oculus_mode></settings>");
         Directory.CreateDirectory(saves + "/levels");
         File.WriteAllText(saves + "/levels/3", "old floor");
-        gameData g = gameData.Instance;
-        Assert.False(File.Exists(saves + "/levels/3"));
-        Assert.True(Directory.Exists(saves + "/config"));
-        Assert.Equal((1, 10, 10, 30, 120), (g.STARTING_FLOOR, g.MAX_FLOOR, g.MAX_MONSTER, g.MAX_ROOM, g.SECONDS_RESET_AFTER));
-        Assert.Equal((false, false, false, false), (g.SKIP_TITLE, g.KIOSK_MODE, g.FAST_SPLITSCREEN, g.OCULUS_MODE));
-        Assert.Equal(("", "", "", 1), (g.STARTING_ITEM, g.FORCE_ROOM, g.FORCE_MONSTER, g.FORCE_MONSTER_NUM));
-        Assert.Equal((1f, 1f, 1f), (g.SCREEN_GAMMA, g.SOUND_VOLUME, g.GUI_SCALING));
+        EngineHost.dataPath = data;
+        EngineHost.persistentDataPath = saves;
+        Game.Forget(typeof(managedFileSystem));
+        Game.Forget(typeof(gameData));
+        try
+        {
+            gameData g = gameData.Instance;
+            Assert.False(File.Exists(saves + "/levels/3"));
+            Assert.True(Directory.Exists(saves + "/config"));
+            Assert.Equal((2, 9, 4, 20, 60), (g.STARTING_FLOOR, g.MAX_FLOOR, g.MAX_MONSTER, g.MAX_ROOM, g.SECONDS_RESET_AFTER));
+            Assert.Equal((true, true, true, true), (g.SKIP_TITLE, g.KIOSK_MODE, g.FAST_SPLITSCREEN, g.OCULUS_MODE));
+            Assert.Equal(("torch", "hall", "zombie", 3), (g.STARTING_ITEM, g.FORCE_ROOM, g.FORCE_MONSTER, g.FORCE_MONSTER_NUM));
+            Assert.Equal((1.5f, 0.5f, 2f), (g.SCREEN_GAMMA, g.SOUND_VOLUME, g.GUI_SCALING));
+        }
+        finally
+        {
+            EngineHost.dataPath = assets;
+        }
     }
 
     // Jobs 2 and 3: the player's title scene fades in, takes space only after two seconds, then
@@ -37,9 +44,8 @@ public class StartTests
     [Fact]
     public void SpaceOnTheTitleStartsLevelOne()
     {
-        string saves = FreshStart();
+        gameData g = Game.Fresh();
         Program.RegisterScenes();
-        gameData g = gameData.Instance;
         File.WriteAllText(gameData.saveDir + "4", "old floor");
         EngineHost.LoadScene("_title_scene");
         Image fade = GameObject.Find("fadePanel").GetComponent<Image>();
@@ -63,7 +69,7 @@ public class StartTests
     [Fact]
     public void KeyboardBindingsMoveThePlayer()
     {
-        FreshStart();
+        Game.Fresh();
         var kbd = new characterInput(characterInput.ControllerType.KBD, 0);
         EngineHost.SetKey("w", true);
         kbd.update();
