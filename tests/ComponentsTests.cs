@@ -57,19 +57,4 @@ public class ComponentsTests
         Assert.True(light.enabled && glow.enabled);
         Assert.True(holder.GetComponent<toggleableItemPart>().isOn);
     }
-
-    // FindInside matches the exact name at any depth ("wall1" is not "wall12"), and gives null
-    // when there is no such child.
-    [Fact]
-    public void FindInsideMatchesExactNameOrGivesNull()
-    {
-        EngineHost.Reset();
-        var room = new GameObject("room");
-        Child(room, "wall12", Vector3.zero);
-        var wall1 = Child(Child(room, "walls", Vector3.zero), "wall1", Vector3.zero);
-
-        Assert.Same(wall1, ExpandedMonoBehaviour.FindInside(room, "wall1"));
-        Assert.Same(wall1, room.FindInside("wall1"));
-        Assert.Null(room.FindInside("wall3"));
-    }
 }

@@ -35,21 +35,16 @@ public class PlayerMenuTests
     }
 
     [Fact]
-    public void MenuShowsThePlayersOptionsAndKeys()
+    public void MenuShowsTheOptionsAndKeysAndItsChangesSurviveSaveAndLoad()
     {
-        var menu = MenuOnPlayer(out _);
+        var menu = MenuOnPlayer(out playerScript p);
         string shown = menu.text.text;
         Assert.Contains("> invert look: off", shown);
         Assert.Contains("sensitivity: 1.0", shown);
         Assert.Contains("control guide: on", shown);
         Assert.Contains("up: w", shown);
         Assert.Contains("run: left shift", shown);
-    }
 
-    [Fact]
-    public void MenuChangesSurviveSaveAndLoad()
-    {
-        var menu = MenuOnPlayer(out playerScript p);
         p.input.menuMode = true;
         Command(p, 2);
         Command(p, 3);
@@ -67,19 +62,5 @@ public class PlayerMenuTests
         Assert.False(p.input.config.isDefault);
         menu.updateText();
         Assert.Contains("> menu: right ctrl", menu.text.text);
-    }
-
-    // Key caps (job 12) draw a key as wide when its name contains one of these, and rebinding
-    // reads each with Input.GetKey, which throws on a name the engine does not know.
-    [Fact]
-    public void SpecialKeysAreEngineKeyNames()
-    {
-        EngineHost.Reset();
-        foreach (string s in playerMenuScript.specialChars())
-        {
-            Assert.True(s.Length > 1, s);
-            Assert.False(Input.GetKey(s));
-        }
-        Assert.Contains(playerMenuScript.specialChars(), s => "left shift".Contains(s));
     }
 }

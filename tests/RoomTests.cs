@@ -4,7 +4,8 @@ using Xunit;
 // Job 4: room snapping while a floor is built.
 public class RoomTests
 {
-    // An in-memory room prefab: only what sceneryFactory looks up in it, doorways with a doorway mesh.
+    // An in-memory room prefab: only what sceneryFactory looks up in it, doorways with a doorway mesh,
+    // and among its walls one for doorway 1.
     static GameObject Room(string name, string door)
     {
         var mesh = new Mesh { vertices = new[] { new Vector3(0, 0, -1), new Vector3(0, 0, 1), new Vector3(0, 2, -1), new Vector3(0, 2, 1) }, triangles = new[] { 0, 2, 1, 1, 2, 3 } };
@@ -17,6 +18,10 @@ public class RoomTests
             d.transform.localPosition = i == 0 ? new Vector3(5, 0, 0) : new Vector3(0, 0, 4);
             d.transform.localRotation = Quaternion.Euler(0, i == 0 ? 0 : -90, 0);
         }
+        var walls = new GameObject("walls");
+        walls.transform.parent = room.transform;
+        new GameObject("wall12").transform.parent = walls.transform;
+        new GameObject("wall1").transform.parent = walls.transform;
         Game.Prefab("room_prefabs/" + name, room);
         return room;
     }
@@ -43,6 +48,8 @@ public class RoomTests
         Assert.Equal(-1f, Vector3.Dot(other.transform.TransformDirection(Vector3.right), door.transform.TransformDirection(Vector3.right)), 3);
         Assert.Single(old.GetComponent<occlusionZoneScript>().portals);
         Assert.Single(game.rooms[1].GetComponent<occlusionZoneScript>().portals);
+        Assert.Same(old.transform.Find("walls/wall1").gameObject, old.transform.Find("doorway1").GetComponent<doorScript>().wall);
+        Assert.Null(old.transform.Find("doorway2").GetComponent<doorScript>().wall);
 
         // A room without a matching doorway is dropped again.
         GameObject free = sceneryFactory.pickRandomDoor(old);
