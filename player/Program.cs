@@ -28,6 +28,7 @@ public static class Program
         Scene("_game_scene", () =>
         {
             GameObject levelmaker = new GameObject("levelmaker");
+            levelmaker.AddComponent<pathfindingScript>().drawPathingData = false; // the build links its waypoints here
             levelmaker.AddComponent<levelbuilderScript>().blankpage = new Texture2D(512, 512, TextureFormat.RGBA32, false);
             levelOverlayScript overlay = levelmaker.AddComponent<levelOverlayScript>();
             overlay.levelnumBox = new GUIStyle();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,16 +12,13 @@ public class MonsterTests
         return g;
     }
 
-    // The monster prefab as addMonster looks into it: a root with an attachPoint child below it,
-    // served by a fresh virtualResources under the prefab's path.
+    // The monster prefab as addMonster looks into it: a root with an attachPoint child below it.
     static void MonsterPrefab(string path)
     {
         var prefab = new GameObject("monster");
         new GameObject("attachPoint").transform.parent = prefab.transform;
         prefab.transform.Find("attachPoint").localPosition = new Vector3(0, -1, 0);
-        typeof(virtualResources).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        var cache = (Dictionary<string, Object>)typeof(virtualResources).GetField("items", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(virtualResources.Instance);
-        cache[path] = prefab;
+        Game.Prefab(path, prefab);
     }
 
     // Job 17: the spawn point whose nearest visible waypoints the start can't walk to is dropped;

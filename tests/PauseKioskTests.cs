@@ -33,7 +33,8 @@ public class PauseKioskTests
     {
         gameData game = Game.Fresh();
         game.KIOSK_MODE = true;
-        new GameObject("kiosk").AddComponent<kioskModeScript>();
+        Program.RegisterScenes();
+        EngineHost.LoadScene("_game_scene");
         EngineHost.Step();
         Application.Quit();
         Assert.False(EngineHost.quitRequested);

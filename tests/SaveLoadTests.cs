@@ -52,7 +52,8 @@ public class SaveLoadTests
         game.level = gameData.saveDir + "4";
         File.WriteAllBytes(game.level, System.BitConverter.GetBytes(gameData.VERSION - 1));
         Assert.False(SaveLoad.correctVersion(game.level));
-        new GameObject("levelmaker").AddComponent<levelbuilderScript>();
+        Program.RegisterScenes();
+        EngineHost.LoadScene("_game_scene");
         EngineHost.Step();
         Assert.False(File.Exists(game.level));
         Assert.True(game.isBuilding);
@@ -62,9 +63,9 @@ public class SaveLoadTests
         game.currentFloorNum = 4; game.currentGrunt = "grunt_c";
         Saved(saveItemScript.TYPE.ROOM, "room_prefabs/hall", Vector3.zero, Quaternion.identity, "5", "start");
         SaveLoad.Save(game.level);
-        EngineHost.Reset();
+        EngineHost.LoadScene("_game_scene");
         game.currentFloorNum = -1; game.currentGrunt = "";
-        var builder = new GameObject("levelmaker").AddComponent<levelbuilderScript>();
+        var builder = GameObject.Find("levelmaker").GetComponent<levelbuilderScript>();
         EngineHost.Step();
         Assert.True(game.isLoading);
         Assert.False(game.isBuilding);

@@ -9,20 +9,19 @@ public class ScreensTests
     public void FailScreenListsTheStatsAndAKeyAfterTwoSecondsLoadsTheTitle()
     {
         Game.Fresh();
-        EngineHost.RegisterScene("_title_scene", () => { });
+        Program.RegisterScenes();
+        EngineHost.LoadScene("_game_scene");
         statKeeper.Instance.resetAll();
         statKeeper.Instance.stats[statKeeper.TYPE.SHOTS_FIRED].number = 3;
         timeControl.paused = false;
-        var screen = new GameObject("fail");
-        screen.AddComponent<timeControl>().slowdownButton = AnimationCurve.Linear(0, 1, 1, 1);
-        var fail = screen.AddComponent<failScreenScript>();
+        var fail = new GameObject("fail").AddComponent<failScreenScript>();
         EngineHost.SetKey(KeyCode.Space, true);
         EngineHost.Run(95);
         string blurb = (string)typeof(failScreenScript).GetField("blurbstring", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fail);
         Assert.Contains("Shots fired: 3\n", blurb);
         Assert.EndsWith("Press a button to end", blurb);
-        Assert.Null(EngineHost.loadedScene);
-        EngineHost.Run(10);
+        Assert.Equal("_game_scene", EngineHost.loadedScene);
+        EngineHost.Run(60); // the slowdown kept the game time under two seconds so far
         Assert.Equal("_title_scene", EngineHost.loadedScene);
     }
 
