@@ -6,7 +6,7 @@ public class enablePhysicsWhenStruckScript : MonoBehaviour {
 	//if it was disabled when spawned
 	public bool enable;
 	/// <summary>
-	/// enablePhysics is refused until this counts down below zero.
+	/// enablePhysics is refused until this counts down to zero.
 	/// </summary>
 	public float holdingPeriod;
 
@@ -34,8 +34,8 @@ public class enablePhysicsWhenStruckScript : MonoBehaviour {
 	}
 
 	public void enablePhysics(Vector3 velocity) {
-		// Runs at most once per disable. It acts only once holdingPeriod has gone negative.
-		if (!enabled && holdingPeriod<0) {
+		// Runs at most once per disable. It acts only once holdingPeriod has reached zero.
+		if (!enabled && holdingPeriod<=0) {
 			enabled=true;
 			Collider[] colliders=gameObject.transform.GetComponentsInChildren<Collider>();
 			foreach (Collider collider in colliders) {

@@ -1,7 +1,7 @@
 using UnityEngine;
 /// <summary>
-/// Spreads itself one level per Start: each child gets a copy, which in turn covers its own
-/// children.
+/// Spreads itself one level per Start when includeChildren is set: each child gets a copy, which in
+/// turn covers its own children.
 /// </summary>
 public class isFireProofScript : MonoBehaviour {
 
@@ -10,7 +10,7 @@ public class isFireProofScript : MonoBehaviour {
     void Start() {
         foreach (Transform child in this.transform)
         {
-            if (!child.gameObject.GetComponent<isFireProofScript>())
+            if (includeChildren && !child.gameObject.GetComponent<isFireProofScript>())
             {
                 isFireProofScript fire = child.gameObject.AddComponent<isFireProofScript>();
                 fire.includeChildren = true;

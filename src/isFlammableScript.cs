@@ -156,7 +156,7 @@ public class isFlammableScript : MonoBehaviour
                 {
                     if (child != null)
                     {
-                        inst = Instantiate(subBurningFxPrefab, child.position + transform.rotation * zoneOffset, child.rotation) as GameObject;
+                        inst = Instantiate(subBurningFxPrefab, child.position + child.rotation * zoneOffset, child.rotation) as GameObject;
                         inst.transform.parent = child;
                         inst.name = "burnFx";
                         inst.SetActive(false);
@@ -168,7 +168,7 @@ public class isFlammableScript : MonoBehaviour
             {
                 foreach (GameObject child in subObjects)
                 {
-                    inst = Instantiate(subBurningFxPrefab, child.transform.position + transform.rotation * zoneOffset, child.transform.rotation) as GameObject;
+                    inst = Instantiate(subBurningFxPrefab, child.transform.position + child.transform.rotation * zoneOffset, child.transform.rotation) as GameObject;
                     inst.transform.parent = child.transform;
                     inst.name = "burnFx";
                     inst.SetActive(false);
@@ -401,7 +401,7 @@ public class isFlammableScript : MonoBehaviour
 
         if (isMoving)
         {
-            if (sDeltaSpeed > igniteOthersRange * igniteOthersRange)
+            if (igniteOthersRange > 0 && sDeltaSpeed > igniteOthersRange * igniteOthersRange)
             {
 
                 // Divides the move into steps of about one range length. Example: range 0.2 and a

@@ -58,7 +58,7 @@ public class spearScript : MonoBehaviour
             scale = spearLength * (0.05f + 0.95f * Mathf.Min(timer / destinationTime, 1));
 
         // Small margin above the 5% floor so float rounding still counts as retracted.
-        isFullyRetracted = scale <= 0.051f;
+        isFullyRetracted = scale <= 0.051f * spearLength;
         shaft.transform.localScale = new Vector3(1, 1, scale);
 
         tip.transform.position = tipPoint.transform.position;

@@ -55,7 +55,7 @@ public class tripwireSpearScript : tripwireScript {
 			
 			// A wall whose normal is more than 45 degrees off the wire direction is rejected by
 			// zeroing its point, which the check below treats as a miss.
-			if(Vector3.Angle (hit.normal, (startpoint - endpoint).normalized) > 45){
+			if(Vector3.Angle (hit.normal, (transform.position - startpoint).normalized) > 45){
 				startpoint = Vector3.zero;
 			}
 			
@@ -65,7 +65,7 @@ public class tripwireSpearScript : tripwireScript {
 				endpoint = hit.point;
 			}
 			
-			if(Vector3.Angle (hit.normal, (endpoint - startpoint).normalized) > 45){
+			if(Vector3.Angle (hit.normal, (startpoint - endpoint).normalized) > 45){
 				endpoint = Vector3.zero;
 			}
 			

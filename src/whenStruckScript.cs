@@ -20,6 +20,11 @@ public class whenStruckScript : MonoBehaviour {
 		
 	private bool initialized=false;
 
+	// Until Start walks the hierarchy, a script with no root stands as its own, so a strike can reach it.
+	void Awake () {
+		if (!rootScript) rootScript=this;
+	}
+
 	// Use this for initialization
 	void Start () {
 		// Copies added by attachToChildren already have initialized set, so only the directly

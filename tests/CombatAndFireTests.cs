@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +35,32 @@ public class CombatAndFireTests
         Assert.Equal((3, 2), (edge.v1, edge.v2));
         Assert.Equal(new Vector3(1, 1, 0), cut.pointOfCut);
         Assert.Equal(new[] { 0, 2, 1, 1, 2, 3, 2, 4, 3, 3, 4, 5 }, mesh.triangles);
+    }
+
+    // Job 20: a strike wakes a ragdoll's limb (no holding period set) and pushes it, and pushes a crate whose
+    // strike handler has not yet had its first frame.
+    [Fact]
+    public void AStrikeWakesARagdollAndPushesWhatItHits()
+    {
+        EngineHost.Reset();
+        var doll = new GameObject("doll");
+        doll.AddComponent<whenStruckScript>();
+        doll.AddComponent<enablePhysicsWhenStruckScript>();
+        var arm = ConnectionCheckerTests.Box("arm", new Vector3(-0.5f, 0, -0.5f), new Vector3(0.5f, 1, 0.5f), layers.ID_DYNAMICCOLLIDERS());
+        arm.transform.parent = doll.transform;
+        var armBody = arm.AddComponent<Rigidbody>();
+        EngineHost.Step();
+        Assert.True(armBody.isKinematic);
+        var crate = ConnectionCheckerTests.Box("crate", new Vector3(2, 0, -0.5f), new Vector3(3, 1, 0.5f), layers.ID_DYNAMICCOLLIDERS());
+        crate.AddComponent<whenStruckScript>();
+        var crateBody = crate.AddComponent<Rigidbody>();
+
+        var hits = whenStruckScript.strikeRay(new Vector3(-5, 0.5f, 0), Quaternion.LookRotation(Vector3.right), 10, 1, 100, 0, "sword", false);
+        Assert.Equal(2, hits.Count);
+        Assert.False(armBody.isKinematic);
+        Assert.Equal(layers.ID_DYNAMICCOLLIDERS(), arm.layer);
+        Assert.True(armBody.velocity.x > 0);
+        Assert.True(crateBody.velocity.x > 0);
     }
 
     static isFlammableScript Flammable(string name, Vector3 at, GameObject fx)
@@ -103,5 +130,26 @@ public class CombatAndFireTests
         Assert.False(coal.transform.Find("burnFx").gameObject.activeSelf);
         Assert.Contains(coal, flammableItemsTracker.Instance.lightableByWhiteHot);
         Assert.DoesNotContain(coal, flammableItemsTracker.Instance.lightable);
+
+        // A fire-proof stem that doesn't cover its children leaves the leaf on it flammable.
+        var plant = Flammable("plant", new Vector3(0, 0, 10), fx);
+        plant.includeAllChildren = true;
+        var stem = new GameObject("stem");
+        stem.transform.parent = plant.transform;
+        stem.transform.position = new Vector3(0, 0, 8);
+        stem.AddComponent<isFireProofScript>().includeChildren = false;
+        var leaf = new GameObject("leaf");
+        leaf.transform.parent = stem.transform;
+        leaf.transform.position = new Vector3(3, 0, 8);
+        EngineHost.Step();
+        torch.transform.position = new Vector3(3, 0.1f, 8);
+        EngineHost.Run(10);
+        Assert.True(plant.isLit);
+
+        // A flame with no reach of its own, swung across the room while the stowed item is out, doesn't freeze the game.
+        stowed.isCurrentlyEnabled = true;
+        torch.igniteOthersRange = 0;
+        torch.transform.position = new Vector3(5, 0, 0);
+        Assert.True(Task.Run(() => EngineHost.Run(10)).Wait(10000));
     }
 }

@@ -66,4 +66,51 @@ public class TrapTests
         Assert.NotNull(GameObject.Find("explosion(Clone)"));
         Assert.False(node.trapped);
     }
+
+    // The spear wire takes the room's short span (the long one is past its five units); once armed, with its
+    // spears drawn in, a crate crossing the wire thrusts them out.
+    [Fact]
+    public void SpearWireSpansTheNarrowWayAndThrustsWhenCrossed()
+    {
+        EngineHost.Reset();
+        Game.Forget(typeof(virtualResources));
+        Box("floor", new Vector3(-7, -0.5f, -4), new Vector3(7, 0, 4), 8);
+        Box("west", new Vector3(-6.2f, 0, -2.7f), new Vector3(-6, 3, 2.7f), 8);
+        Box("east", new Vector3(6, 0, -2.7f), new Vector3(6.2f, 3, 2.7f), 8);
+        Box("south", new Vector3(-6.2f, 0, -2.7f), new Vector3(6.2f, 3, -2.5f), 8);
+        Box("north", new Vector3(-6.2f, 0, 2.5f), new Vector3(6.2f, 3, 2.7f), 8);
+        var point = new GameObject("waypoint");
+        point.transform.position = new Vector3(0, 1, 0);
+
+        var shelf = new GameObject("prefabs");
+        shelf.SetActive(false);
+        var trapPrefab = Child("tripwire_spear", shelf);
+        Child("trapzone", trapPrefab);
+        var retractSound = Child("retract", trapPrefab).AddComponent<SoundScript>();
+        (retractSound.id, retractSound.type) = ("RETRACT", SoundScript.soundType.TRIGGERED);
+        trapPrefab.AddComponent<tripwireSpearScript>();
+        Game.Prefab("trap_prefabs/tripwire_spear", trapPrefab);
+        var spearPrefab = Child("spear", shelf);
+        Child("headpoint", Child("SpearShaft", spearPrefab));
+        Child("SpearHead", spearPrefab);
+        spearPrefab.AddComponent<spearScript>();
+        Game.Prefab("trap_prefabs/spear", spearPrefab);
+
+        creatureFactory.addWireTrap("trap_prefabs/tripwire_spear", new[] { point }, Vector3.zero);
+        EngineHost.Run(260);
+        var trap = GameObject.Find("tripwire_spear(Clone)");
+        Assert.NotNull(trap);
+        foreach (var half in trap.GetComponentsInChildren<MeshFilter>())
+        {
+            Vector3 wall = half.transform.position - half.transform.rotation * Vector3.forward * 0.1f;
+            Assert.Equal(2.5f, Mathf.Abs(wall.z), 3);
+        }
+        var spears = trap.GetComponentsInChildren<spearScript>();
+        Assert.Equal(4, spears.Length);
+        Assert.All(spears, s => Assert.True(s.isFullyRetracted));
+
+        Box("crate", new Vector3(-0.3f, 0, -0.3f), new Vector3(0.3f, 1, 0.3f), 9);
+        EngineHost.Run(2);
+        Assert.All(spears, s => Assert.False(s.isFullyRetracted));
+    }
 }
