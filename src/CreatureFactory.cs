@@ -8,11 +8,10 @@ public class creatureFactory {
 		return addMonster(name, pts, posit, UnityEngine.Quaternion.identity);
 	}
 	/// <summary>
-	/// Counts a living creature before loading, so aliveCreatures also goes up when the load or
-	/// placement fails and null is returned.
+	/// Counts a living creature only once it is placed, so aliveCreatures stays as it was when the
+	/// load or placement fails and null is returned.
 	/// </summary>
 	public static UnityEngine.GameObject addMonster(string name, UnityEngine.GameObject[] pts, UnityEngine.Vector3 posit, UnityEngine.Quaternion rot) {
-		gameData.Instance.aliveCreatures+=1;
 		UnityEngine.Object myobj = virtualResources.Instance.Load( name);
 		if (myobj) {
 			int MAXITER=1000;
@@ -28,6 +27,7 @@ public class creatureFactory {
 			// MAXITER only reaches zero or below when the retries ran out, so with pts null this
 			// branch is always taken.
 			if (MAXITER > 0) {
+				gameData.Instance.aliveCreatures+=1;
                 UnityEngine.GameObject cret = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(myobj, UnityEngine.Vector3.zero, rot);
 				cret.AddComponent<saveItemScript>();
 				cret.GetComponent<saveItemScript>().initialize(saveItemScript.TYPE.MONSTER, name);
@@ -162,11 +162,11 @@ public class creatureFactory {
 	
 	
     /// <summary>
-    /// True only for creatures with basicAICreatureScript whose canCarryItems is set; throws on a
-    /// null object.
+    /// True only for creatures with basicAICreatureScript whose canCarryItems is set; false for a
+    /// null object (no monster placed).
     /// </summary>
     private static bool CanCarry(UnityEngine.GameObject obj) {
-        return obj.GetComponent<basicAICreatureScript>() && obj.GetComponent<basicAICreatureScript>().canCarryItems;
+        return obj && obj.GetComponent<basicAICreatureScript>() && obj.GetComponent<basicAICreatureScript>().canCarryItems;
     }
 
     private static void SetupKeybearers(System.Collections.Generic.List<UnityEngine.GameObject> keyBearers) {
@@ -234,7 +234,7 @@ public class creatureFactory {
 	
 			UnityEngine.GameObject a = creatureFactory.addMonster("monster_prefabs/"+monst.monster, null, monst.transform.position, monst.transform.rotation);
 
-			// addMonster can return null, and CanCarry on null throws.
+			// addMonster can return null, which CanCarry treats as no carrier.
 			if (CanCarry(a)) keyBearers.Add(a);
 		}
 		}

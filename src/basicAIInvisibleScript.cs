@@ -91,13 +91,13 @@ public class basicAIInvisibleScript : MonoBehaviour {
 		List<waypointNode> points = GameObject.Find("levelmaker").gameObject.GetComponent<pathfindingScript>().points;
 		// Needs a non-empty points list. If no node passes canMoveTo, points[0] is returned even
 		// though it cannot be reached.
-		waypointNode closestPoint = points[0];
+		waypointNode closestPoint = null;
 		
-		foreach (waypointNode closeNode in points) if ((closeNode.gameObject.transform.position - gameObject.transform.position).sqrMagnitude < (closestPoint.gameObject.transform.position - gameObject.transform.position).sqrMagnitude && canMoveTo(closeNode)) {
+		foreach (waypointNode closeNode in points) if ((closestPoint == null || (closeNode.gameObject.transform.position - gameObject.transform.position).sqrMagnitude < (closestPoint.gameObject.transform.position - gameObject.transform.position).sqrMagnitude) && canMoveTo(closeNode)) {
 			closestPoint = closeNode;
 		}
 		
-		return closestPoint;
+		return closestPoint != null ? closestPoint : points[0];
 	}
 	
 	public bool canMoveTo(waypointNode node) {

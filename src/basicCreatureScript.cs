@@ -177,7 +177,8 @@ public class basicCreatureScript:complexAnimatedEntity{
 				continue;
 			if(isRendered(c.gameObject))
 				continue;
-			if(c.gameObject.layer != layers.ID_DYNAMICCOLLIDERS())
+			// Parts that kept their skeleton layer were made physical too, so they are made kinematic again.
+			if(c.gameObject.layer != layers.ID_DYNAMICCOLLIDERS() && !(c.gameObject.layer == layers.ID_ANIMATEDSKELETONS() && c.GetComponent<dontChangeLayerScript>()))
 				continue;
 			if(c.gameObject.GetComponent<creaturePartScript>()){
 				if(c.GetComponent<Rigidbody>()){ 

@@ -151,6 +151,7 @@ public class complexAnimatedEntity : MonoBehaviour {
 	public void animationComplete(string anim) {
 		anims.Stop(anim);
 		animlock = animProps.locktype.OFF;
+		currentEventAnimation = null;
         if (debug) Debug.Log("done: unlocked anim lock");
         if (queuedAnim != string.Empty) {
             Animate(queuedAnim, true);

@@ -69,9 +69,9 @@ public class deerScript : basicAICreatureScript {
 		if(attention!=null && attention.isVisible==true){
 			destination = attention.lastKnownPosition;		// don't disable this, killed by switching
 		} else {
-			// With nothing seen, aims 100 units straight ahead in its own rotated frame, so the
-			// head drifts back to rest.
-			destination=transform.rotation*(new Vector3(0,0,100));
+			// With nothing seen, aims 100 units straight ahead of itself, so the head drifts back
+			// to rest.
+			destination=transform.position+transform.rotation*(new Vector3(0,0,100));
 		}
 		
 		randomIdleTimer-=Time.deltaTime;

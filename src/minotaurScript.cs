@@ -159,9 +159,7 @@ public class minotaurScript : standardMonsterScript {
 			return (s1.isVisible==true && s1.isHostile==true);
 		}
 		if((s1.wasAudible==true && s1.script.isVeryLoud==true) != (s2.wasAudible==true && s2.script.isVeryLoud==true)){
-			// The test uses wasAudible but the result uses isAudible, so an item that has just
-			// gone quiet can lose both ways.
-			return (s1.isAudible==true && s1.script.isVeryLoud==true);
+			return (s1.wasAudible==true && s1.script.isVeryLoud==true);
 		}
 		if((s1.isLocatable==true && s1.script.isVeryBright==true) != (s2.isLocatable==true && s2.script.isVeryBright==true)){
 			return (s1.isLocatable==true && s1.script.isVeryBright==true);

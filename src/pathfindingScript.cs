@@ -187,6 +187,7 @@ public class pathfindingScript : MonoBehaviour {
 			foreach(waypointNode g in points){
 				if (g.gameObject.transform.Find("sphere")==false){
 					GameObject s=(GameObject) GameObject.Instantiate(sphere);
+					s.name="sphere";
 					s.transform.parent=g.gameObject.transform;
 					s.transform.position=g.gameObject.transform.position;
 					// Debug spheres go on layer 30, also when the sphere already existed.

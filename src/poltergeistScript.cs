@@ -82,6 +82,7 @@ public class poltergeistScript : basicAIInvisibleScript
         // units, and cleared when the attack ends.
         if (rbodies == null)
         {
+            throwtimer = 3f;
             rbodies = new List<Rigidbody>();
             foreach (Rigidbody r in GameObject.Find("_decoration_root").GetComponentsInChildren<Rigidbody>())
             {
@@ -205,6 +206,7 @@ public class poltergeistScript : basicAIInvisibleScript
                 if (attention == null || !attention.isLocatable)
                 {
                     state = pState.IDLE;
+                    rbodies = null;
                     stateTimer = UnityEngine.Random.Range(20, 100);
                     if (currentVoxScript)
                         currentVoxScript.Stop();

@@ -367,11 +367,11 @@ public class sensoryZoneScript : MonoBehaviour {
 		
 		//certain class values out-rank even visibility
 		if((!s1.isIdentified && s1.wasAudible && s1.script.isVeryLoud) != (!s2.isIdentified && s2.wasAudible && s2.script.isVeryLoud)) {	
-			return s1.isAudible && s1.script.isVeryLoud;
+			return !s1.isIdentified && s1.wasAudible && s1.script.isVeryLoud;
 		} else if((!s1.isIdentified && s1.isLocatable && s1.script.isVeryFast) != (!s2.isIdentified && s2.isLocatable && s2.script.isVeryFast)) {
-			return s1.isLocatable && s1.script.isVeryFast;
+			return !s1.isIdentified && s1.isLocatable && s1.script.isVeryFast;
 		} else if((!s1.isIdentified && s1.isLocatable && s1.script.isVeryBright) != (!s2.isIdentified && s2.isLocatable && s2.script.isVeryBright)) {
-			return s1.isLocatable && s1.script.isVeryBright;
+			return !s1.isIdentified && s1.isLocatable && s1.script.isVeryBright;
 		} else if(s1.script.isUnconscious != s2.script.isUnconscious) {
 			return !s1.script.isUnconscious;
 		} else if(s1.isUnknownPosition != s2.isUnknownPosition) {

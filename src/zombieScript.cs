@@ -137,9 +137,8 @@ public class zombieScript : standardMonsterScript
 	static public bool zombieIsFirstTargetMoreInteresting (sensoryItem s1, sensoryItem s2)
 	{
 		
-		// A very loud sound outranks everything else. The test compares wasAudible but the result
-		// reads isAudible, so when s1 was heard before but is silent now, it returns false.
-		if ((s1.wasAudible && s1.script.isVeryLoud)!=(s2.wasAudible && s2.script.isVeryLoud)) return (s1.isAudible && s1.script.isVeryLoud);
+		// A very loud sound outranks everything else, also once it has been heard and gone quiet.
+		if ((s1.wasAudible && s1.script.isVeryLoud)!=(s2.wasAudible && s2.script.isVeryLoud)) return (s1.wasAudible && s1.script.isVeryLoud);
 		
 		// The rules below apply in order and each one decides only when the two items differ. The
 		// final tie-break is the nearer item.

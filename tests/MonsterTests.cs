@@ -22,8 +22,9 @@ public class MonsterTests
     }
 
     // Job 17: the spawn point whose nearest visible waypoints the start can't walk to is dropped;
-    // the forced monster fills the two others, its attach point on them. When a monster dies a
-    // grunt comes up the stairs, but not while a player stands within 3 m of them.
+    // the forced monster fills the two others, its attach point on them; a third finds no point and
+    // is not counted. When a monster dies a grunt comes up the stairs, but not while a player stands
+    // within 3 m of them.
     [Fact]
     public void MonstersSpawnOnlyWithinReachAndAGruntReplacesTheDead()
     {
@@ -40,7 +41,7 @@ public class MonsterTests
         levelmaker.AddComponent<pathfindingScript>().buildPaths(new GameObject("start").transform);
         MonsterPrefab("monster_prefabs/StickMan");
         gameData g = gameData.Instance;
-        (g.FORCE_MONSTER, g.FORCE_MONSTER_NUM, g.monsterList) = ("StickMan", 2, new List<GameObject>());
+        (g.FORCE_MONSTER, g.FORCE_MONSTER_NUM, g.monsterList) = ("StickMan", 3, new List<GameObject>());
 
         creatureFactory.addMonsters(4);
         Assert.False(spawns[2]);
@@ -71,9 +72,12 @@ public class MonsterTests
         return i;
     }
 
-    // Job 19: a monster's senses looking along +z: the player ahead is seen, identified as hostile
-    // and chosen; a cat right behind is seen (all round within 4 m) but is no foe; a goblin of the
-    // player's team behind a wall and a bird far behind are not seen.
+    // Job 19: a monster's senses looking along +z (it sees 30 m, hears a very loud thing 25 m): the
+    // player ahead is seen, identified as hostile and chosen; a cat right behind is seen (all round
+    // within 4 m) but is no foe; a goblin of the player's team behind a wall and a bird far behind
+    // are not seen. An unknown very fast or bright cat outranks the known player as fast or bright;
+    // the bird, once heard very loud, outranks the player even when out of earshot. A limb that
+    // keeps its skeleton layer goes limp with the ragdoll and stiffens again when it gets up.
     [Fact]
     public void TheMonsterSeesAndPicksThePlayerAhead()
     {
@@ -82,6 +86,7 @@ public class MonsterTests
         ConnectionCheckerTests.Box("wall", new Vector3(1.5f, 0, 5), new Vector3(8, 3, 5.2f), 8);
         var monster = Thing("monster", 2, Vector3.zero);
         var senses = new GameObject("senses").AddComponent<sensoryZoneScript>();
+        senses.sightRangeMetres = 30;
         senses.transform.parent = monster.transform;
         senses.transform.localPosition = new Vector3(0, 1.6f, 0);
         GameObject player = Thing("player", 1, new Vector3(0, 1, 10)).gameObject, cat = Thing("cat", 0, new Vector3(0, 1, -3)).gameObject;
@@ -94,5 +99,29 @@ public class MonsterTests
         Assert.Equal((true, false), (items[cat].isVisible, items[cat].isHostile));
         Assert.Equal((false, false), (items[goblin].isVisible, items[bird].isVisible));
         Assert.Same(items[player], senses.ReturnTopItem());
+
+        interestingObjectScript p = player.GetComponent<interestingObjectScript>(), c = cat.GetComponent<interestingObjectScript>();
+        (p.isVeryFast, c.isVeryFast) = (true, true);
+        Assert.False(sensoryZoneScript.defaultIsFirstTargetMoreInteresting(items[player], items[cat]));
+        (p.isVeryFast, c.isVeryFast, p.isVeryBright, c.isVeryBright) = (false, false, true, true);
+        Assert.False(sensoryZoneScript.defaultIsFirstTargetMoreInteresting(items[player], items[cat]));
+        (p.isVeryBright, c.isVeryBright, bird.GetComponent<interestingObjectScript>().isVeryLoud) = (false, false, true);
+        EngineHost.Run(25);
+        bird.transform.position = new Vector3(0, 1, -27);
+        EngineHost.Run(25);
+        Assert.Equal((false, true), (items[bird].isAudible, items[bird].wasAudible));
+        Assert.Same(items[bird], senses.ReturnTopItem());
+
+        var limb = new GameObject("forearm") { layer = layers.ID_ANIMATEDSKELETONS() };
+        limb.transform.parent = monster.transform;
+        limb.AddComponent<SphereCollider>();
+        limb.AddComponent<creaturePartScript>();
+        limb.AddComponent<dontChangeLayerScript>();
+        var body = limb.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        basicCreatureScript.EnableRagDollChildren(monster.gameObject, Vector3.zero);
+        Assert.False(body.isKinematic);
+        basicCreatureScript.DisableRagDollChildren(monster.gameObject);
+        Assert.True(body.isKinematic);
     }
 }
