@@ -124,4 +124,42 @@ public class MonsterTests
         basicCreatureScript.DisableRagDollChildren(monster.gameObject);
         Assert.True(body.isKinematic);
     }
+
+    // Job 19, the poltergeist: it attacks the player it sees by throwing a loose thing near it; when
+    // the player goes out of its senses it idles, and its next attack elsewhere throws what lies
+    // near it there.
+    [Fact]
+    public void ThePoltergeistThrowsWhatLiesNearEachAttack()
+    {
+        Game.Fresh();
+        var ghost = Thing("poltergeist", 2, Vector3.zero).gameObject;
+        new GameObject("sensoryZone").AddComponent<sensoryZoneScript>().transform.parent = ghost.transform;
+        var prefab = new GameObject("sound");
+        prefab.AddComponent<AudioSource>();
+        foreach (string id in new[] { "IDLE1", "ANGRY1", "ANGRY2", "ANGRY3", "ANGRY4" })
+        {
+            var sound = new GameObject(id).AddComponent<SoundScript>();
+            (sound.id, sound.type, sound.soundPrefab, sound.clip) = (id, SoundScript.soundType.TRIGGERED, prefab, new AudioClip { name = id, length = 1 });
+            sound.transform.parent = ghost.transform;
+        }
+        var decoration = new GameObject("_decoration_root");
+        Rigidbody Crate(float x)
+        {
+            var g = new GameObject("crate") { layer = layers.ID_DYNAMICCOLLIDERS() };
+            (g.transform.parent, g.transform.position) = (decoration.transform, new Vector3(x, 0, 0));
+            return g.AddComponent<Rigidbody>();
+        }
+        Rigidbody first = Crate(2), second = Crate(40);
+        var player = Thing("player", 1, new Vector3(0, 0, 5)).transform;
+        ghost.AddComponent<poltergeistScript>();
+        EngineHost.Run(300);
+        Assert.True(first.velocity != Vector3.zero && second.velocity == Vector3.zero);
+
+        player.position = new Vector3(0, 0, 100);
+        EngineHost.Run(10);
+        first.velocity = Vector3.zero;
+        (ghost.transform.position, player.position) = (new Vector3(38, 0, 0), new Vector3(38, 0, 5));
+        EngineHost.Run(300);
+        Assert.True(first.velocity == Vector3.zero && second.velocity != Vector3.zero);
+    }
 }
