@@ -226,7 +226,7 @@ public class PathFinder {
 		if (end!=null) Debug.DrawLine(end.gameObject.transform.position,end.gameObject.transform.position+new Vector3(0,20,0),Color.green);
 						
 		//draw yellow open list
-		for (int i=0;i<open.Count;i++){
+		for (int i=0;i<open.Count-1;i++){
 			Debug.DrawLine(open[i].node.gameObject.transform.position,open[i].node.gameObject.transform.position+new Vector3(0,0.5f,0),Color.yellow);
 		}
 		for (int i=0;i<closed.Count;i++){
