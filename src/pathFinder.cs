@@ -229,7 +229,7 @@ public class PathFinder {
 		for (int i=0;i<open.Count-1;i++){
 			Debug.DrawLine(open[i].node.gameObject.transform.position,open[i].node.gameObject.transform.position+new Vector3(0,0.5f,0),Color.yellow);
 		}
-		for (int i=0;i<closed.Count-1;i++){
+		for (int i=0;i<closed.Count;i++){
 			Debug.DrawLine(closed[i].node.gameObject.transform.position,closed[i].node.gameObject.transform.position+new Vector3(0,1f,0),Color.white);
 		}
 		for (int i=0;i<path.Count-1;i++){
