@@ -11,8 +11,9 @@ public class randomMaterialScript : saveStateScript {
 	// Use this for initialization
 	void Start () { 
 		base.Start ();
-		// The upper bound is exclusive, so any slot can be picked; -1 keeps the original material.
-		int texnum = Random.Range(0,materialList.Length);
+		// The upper bound is exclusive, so any slot can be picked; includeOriginals also allows -1,
+		// which keeps the original material.
+		int texnum = Random.Range(includeOriginals ? -1 : 0,materialList.Length);
 		if (gameData.Instance.keepOriginalTextures)
 		{
 			texnum = -1;

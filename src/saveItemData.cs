@@ -62,9 +62,8 @@ public class saveItemData
         System.Text.UTF8Encoding encode = new System.Text.UTF8Encoding();
 
         arr.AddRange(System.BitConverter.GetBytes((int)mytype));
-        // The length written is in characters, not bytes, while setFromBytes reads it as a byte
-        // count. The two agree only for single-byte UTF-8 text.
-        arr.AddRange(System.BitConverter.GetBytes(resource.Length));
+        // The length written is the UTF-8 byte count, which setFromBytes reads back.
+        arr.AddRange(System.BitConverter.GetBytes(encode.GetByteCount(resource)));
         arr.AddRange(encode.GetBytes(resource));
         if(! transform)
         Debug.Log("resource: " +resource + " has no transform");
@@ -79,7 +78,7 @@ public class saveItemData
         arr.AddRange(System.BitConverter.GetBytes(itemdata.Count));
         foreach (string s in itemdata)
         {
-            arr.AddRange(System.BitConverter.GetBytes(s.Length));
+            arr.AddRange(System.BitConverter.GetBytes(encode.GetByteCount(s)));
             arr.AddRange(encode.GetBytes(s));
         }
         // The length prefix is added last so that it counts only the body. loadFrom reads it to

@@ -39,6 +39,7 @@ public class savePlayer
                     newItems.Add(s);
                 }
             }
+            f.Close();
         }
         return newItems;
     }
@@ -145,11 +146,10 @@ public class savePlayer
         {
             return;
         }
-        // Held items are destroyed as soon as a save file exists, even if the version check just
-        // after rejects it.
-        p.inventory.destroyHeldItems();
         int version = SaveLoad.readInt(f);
         if (version != gameData.VERSION) { f.Close(); return; }
+        // Held items are destroyed only once the save file's version is accepted.
+        p.inventory.destroyHeldItems();
 
         int count = SaveLoad.readInt(f);
 

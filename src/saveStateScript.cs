@@ -9,14 +9,15 @@ public class saveStateScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Finds the entry for this object tagged with prefix, matched by "prefix:objectname". It
-    /// returns null if no entry matches.
+    /// Finds the entry for this object tagged with prefix, matched by "prefix:objectname:", so
+    /// another object whose name starts with this one's is not taken. It returns null if no entry
+    /// matches.
     /// </summary>
     public string savestring(string prefix)
     {
         try
         {
-            return script.itemdata.Find(s => s.Contains(prefix + ":" + gameObject.name));
+            return script.itemdata.Find(s => s.Contains(prefix + ":" + gameObject.name + ":"));
         }
         catch
         {

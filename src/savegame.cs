@@ -72,33 +72,36 @@ public class SaveLoad{
 		if(f == null){
 			Debug.Log("file open load error");
 		}
-		// A version mismatch is only logged, so reading continues with the current layout
-		// regardless.
-		int version = readInt(f);
-    	if(version != gameData.VERSION){
-			Debug.Log("level data version mismatch");
-		}
-		gameData.Instance.currentFloorNum = readInt(f);
-		// Booleans are stored as 4-byte ints; any value other than 1 reads as false.
-		gameData.Instance.gateUnlocked = readInt(f) == 1 ? true : false;
-		gameData.Instance.floorIsGated = readInt(f) == 1 ? true : false;
-		// The grunt name is stored as a length prefix followed by that many ASCII bytes.
-		int gruntsize = readInt(f);
-		gameData.Instance.currentGrunt = System.Text.Encoding.ASCII.GetString(readBytes(f,gruntsize));
-		Debug.Log("loaded grunt is " + gameData.Instance.currentGrunt);
+		// A truncated or corrupt file throws while reading; the file is closed all the same.
+		try{
+			// A version mismatch is only logged, so reading continues with the current layout
+			// regardless.
+			int version = readInt(f);
+	    	if(version != gameData.VERSION){
+				Debug.Log("level data version mismatch");
+			}
+			gameData.Instance.currentFloorNum = readInt(f);
+			// Booleans are stored as 4-byte ints; any value other than 1 reads as false.
+			gameData.Instance.gateUnlocked = readInt(f) == 1 ? true : false;
+			gameData.Instance.floorIsGated = readInt(f) == 1 ? true : false;
+			// The grunt name is stored as a length prefix followed by that many ASCII bytes.
+			int gruntsize = readInt(f);
+			gameData.Instance.currentGrunt = System.Text.Encoding.ASCII.GetString(readBytes(f,gruntsize));
+			Debug.Log("loaded grunt is " + gameData.Instance.currentGrunt);
 
-		// The record count comes before the records, and each record reads its own bytes from the
-		// shared file position.
-		int size = readInt(f);
-		for(int i = 0;i < size;i++){
-			saveItemData n = new saveItemData();
-			n.loadFrom(f);
-			levelData.Add(n);
-			// Marks each record as coming from a file rather than from fresh generation.
-			n.dataSource = saveItemData.sourcetype.LOADED;
+			// The record count comes before the records, and each record reads its own bytes from the
+			// shared file position.
+			int size = readInt(f);
+			for(int i = 0;i < size;i++){
+				saveItemData n = new saveItemData();
+				n.loadFrom(f);
+				levelData.Add(n);
+				// Marks each record as coming from a file rather than from fresh generation.
+				n.dataSource = saveItemData.sourcetype.LOADED;
+			}
+		} finally {
+			f.Close();
 		}
-		
-		f.Close();
 		
         return levelData;
     }

@@ -62,5 +62,17 @@ public class PlayerMenuTests
         Assert.False(p.input.config.isDefault);
         menu.updateText();
         Assert.Contains("> menu: right ctrl", menu.text.text);
+
+        // The items saved for player 1 are read back by path, and the file is let go.
+        var axe = new GameObject("axe").AddComponent<saveItemScript>();
+        axe.initialize(saveItemScript.TYPE.ITEM, "items/axe");
+        string file = managedFileSystem.Instance.basepath + "/levels/player1";
+        var bytes = new System.Collections.Generic.List<byte>(System.BitConverter.GetBytes(gameData.VERSION));
+        bytes.AddRange(System.BitConverter.GetBytes(1));
+        bytes.AddRange(axe.data.bytes());
+        System.IO.File.WriteAllBytes(file, bytes.ToArray());
+        gameData.Instance.activePlayerIDs = new System.Collections.Generic.List<int> { 1 };
+        Assert.Equal("items/axe", Assert.Single(savePlayer.loadPlayerItems()).resource);
+        System.IO.File.Open(file, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None).Dispose();
     }
 }

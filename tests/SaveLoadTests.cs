@@ -22,7 +22,7 @@ public class SaveLoadTests
         var game = Game.Fresh();
         game.currentFloorNum = 3; game.gateUnlocked = true; game.floorIsGated = false; game.currentGrunt = "grunt_b";
         Saved(saveItemScript.TYPE.ROOM, "room_prefabs/hall", new Vector3(1, 2, 3), Quaternion.Euler(0, 90, 0), "77", "start");
-        Saved(saveItemScript.TYPE.ITEM, "items/axe", new Vector3(-4, 0, 5), Quaternion.Euler(30, 0, 0), "1toggle:axe");
+        Saved(saveItemScript.TYPE.ITEM, "items/axe", new Vector3(-4, 0, 5), Quaternion.Euler(30, 0, 0), "1toggle:axe", "rune:ᚠ é", "2");
         Saved(saveItemScript.TYPE.ITEM, "items/held", Vector3.zero, Quaternion.identity).GetComponent<saveItemScript>().saveMe = false;
         new GameObject("uninitialised").AddComponent<saveItemScript>();
         string file = gameData.saveDir + "3";
@@ -40,7 +40,7 @@ public class SaveLoadTests
         Assert.Equal("items/axe", axe.resource);
         Assert.Equal(new Vector3(-4, 0, 5), axe.position);
         Assert.True(Quaternion.Euler(30, 0, 0) == axe.rotation);
-        Assert.Equal("1toggle:axe", axe.getItem("toggle:axe"));
+        Assert.Equal(new[] { "1toggle:axe", "rune:ᚠ é", "2" }, axe.itemdata);
         Assert.Equal((3, true, false, "grunt_b"), (game.currentFloorNum, game.gateUnlocked, game.floorIsGated, game.currentGrunt));
     }
 
@@ -74,16 +74,28 @@ public class SaveLoadTests
         Assert.NotNull(GameObject.Find("scenery_root"));
     }
 
+    // A lamp with two shades, shade2 before shade, each picking red or blue at its start.
     static GameObject Lamp(GameObject fx)
     {
         var lamp = new GameObject("lamp");
         lamp.AddComponent<saveItemScript>().initialize(saveItemScript.TYPE.ITEM, "items/lamp");
         lamp.AddComponent<isFlammableScript>().burningFxPrefab = fx;
         lamp.AddComponent<interestingObjectScript>();
+        foreach (string name in new[] { "shade2", "shade" })
+        {
+            Material red = new Material((Shader)null) { name = "red" }, blue = new Material((Shader)null) { name = "blue" };
+            var shade = new GameObject(name);
+            shade.transform.parent = lamp.transform;
+            shade.AddComponent<MeshRenderer>().materials = new[] { red };
+            shade.AddComponent<randomMaterialScript>().materialList = new[] { red, blue };
+        }
         return lamp;
     }
 
-    // Item data: a lamp lit before the save comes back lit when the builder restores its record onto a new lamp.
+    static string Shade(GameObject lamp, string name) => lamp.transform.Find(name).GetComponent<Renderer>().sharedMaterial.name;
+
+    // Item data: a lamp lit before the save comes back lit, and each shade with its own material, when the builder
+    // restores its record onto a new lamp.
     [Fact]
     public void ALitLampComesBackLit()
     {
@@ -92,6 +104,8 @@ public class SaveLoadTests
         var lamp = Lamp(fx);
         EngineHost.Step();
         lamp.GetComponent<interestingObjectScript>().toggleItemOn();
+        lamp.GetComponent<saveItemScript>().data.setItem("ranmat:shade2:", "ranmat:shade2:1"); // shade2 blue, shade red
+        lamp.GetComponent<saveItemScript>().data.setItem("ranmat:shade:", "ranmat:shade:0");
         string file = gameData.saveDir + "5";
         SaveLoad.Save(file);
 
@@ -103,5 +117,6 @@ public class SaveLoadTests
         EngineHost.Run(10);
         Assert.True(lamp.GetComponent<isFlammableScript>().isLit);
         Assert.True(lamp.transform.Find("burnFx").gameObject.activeSelf);
+        Assert.Equal(("blue", "red"), (Shade(lamp, "shade2"), Shade(lamp, "shade")));
     }
 }
