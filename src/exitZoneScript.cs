@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Trigger zone that returns to the title scene when anything enters it.
+/// Trigger zone that returns to the title scene when a player enters it.
 /// </summary>
 public class exitZoneScript : MonoBehaviour
 {
@@ -30,11 +30,14 @@ public class exitZoneScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Any collider loads the title scene, not only players.
+    /// Only a player's collider loads the title scene.
     /// </summary>
     private void OnTriggerEnter(Collider c)
     {
-        SceneManager.LoadScene("_title_scene");
+        if (isValidObject(c))
+        {
+            SceneManager.LoadScene("_title_scene");
+        }
     }
 
     // Update is called once per frame

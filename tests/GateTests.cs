@@ -16,7 +16,7 @@ public class GateTests
     }
 
     // Job 22: the gate comes down; its trigger unlocks the floor and raises it; an ungated floor hides it;
-    // anything entering the exit zone loads the title.
+    // debris entering the exit zone does nothing; a player entering it loads the title.
     [Fact]
     public void TriggerUnlocksAndRaisesTheGateAndTheExitLeads()
     {
@@ -46,7 +46,11 @@ public class GateTests
         exit.transform.parent = room.transform;
         exit.AddComponent<exitZoneScript>();
         EngineHost.Step();
-        exit.SendMessage("OnTriggerEnter", new GameObject("someone").AddComponent<SphereCollider>());
+        exit.SendMessage("OnTriggerEnter", new GameObject("debris").AddComponent<SphereCollider>());
+        Assert.NotEqual("_title_scene", EngineHost.loadedScene);
+        var player = new GameObject("player");
+        player.AddComponent<playerScript>().enabled = false;
+        exit.SendMessage("OnTriggerEnter", player.AddComponent<SphereCollider>());
         Assert.Equal("_title_scene", EngineHost.loadedScene);
     }
 }
