@@ -6,6 +6,7 @@ public class triggeredSubtitleScript : MonoBehaviour {
     public GUIStyle textGUIStyle;
 
     private float timer = 0;
+    private int lastFrame = -1;
     
 	// Use this for initialization
 	void Start () {
@@ -15,9 +16,10 @@ public class triggeredSubtitleScript : MonoBehaviour {
     void OnGUI() 
     {
         //trigger if needs be
-        if ((trigger && timer <= 0f) || timer > 0)
+        if (((trigger && timer <= 0f) || timer > 0) && lastFrame != Time.frameCount)
         {
-            // Timer advances on every OnGUI call, and OnGUI can run more than once per frame.
+            // OnGUI can run more than once per frame, so the timer advances only on its first call.
+            lastFrame = Time.frameCount;
             timer += Time.deltaTime;
         }
 

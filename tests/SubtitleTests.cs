@@ -25,5 +25,11 @@ public class SubtitleTests
         player.transform.position = new Vector3(10, 0, 14.9f);
         EngineHost.Run(60);
         Assert.True(style.normal.textColor.a > 0);
+        for (int i = 0; i < 75; i++) // the engine calls OnGUI again for each frame's repaint
+        {
+            EngineHost.Step();
+            subs.SendMessage("OnGUI", null);
+        }
+        Assert.Equal(0.3f, style.normal.textColor.a); // shown in full from the first to the third second
     }
 }
