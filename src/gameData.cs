@@ -310,7 +310,7 @@ public class gameData
                 KIOSK_MODE = bool.Parse(f.InnerText);
 
             if (f.Name.CompareTo("screen_gamma") == 0)
-                SCREEN_GAMMA = float.Parse(f.InnerText);
+                SCREEN_GAMMA = float.Parse(f.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
             if (f.Name.CompareTo("starting_item") == 0)
                 STARTING_ITEM = f.InnerText;
@@ -335,12 +335,12 @@ public class gameData
                 SKIP_TITLE = bool.Parse(f.InnerText);
 
             if (f.Name.CompareTo("sound_volume") == 0)
-                SOUND_VOLUME = float.Parse(f.InnerText);
+                SOUND_VOLUME = float.Parse(f.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             if (f.Name.CompareTo("fast_splitscreen") == 0)
                 FAST_SPLITSCREEN = bool.Parse(f.InnerText);
 
             if (f.Name.CompareTo("gui_scaling") == 0)
-                GUI_SCALING = float.Parse(f.InnerText);
+                GUI_SCALING = float.Parse(f.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
             if (f.Name.CompareTo("oculus_mode") == 0)
                 OCULUS_MODE = bool.Parse(f.InnerText);

@@ -23,6 +23,11 @@ public class StartTests
         EngineHost.persistentDataPath = saves;
         Game.Forget(typeof(managedFileSystem));
         Game.Forget(typeof(gameData));
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ","; // a machine whose numbers read 1,5
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        System.Globalization.CultureInfo.CurrentCulture = comma;
         try
         {
             gameData g = gameData.Instance;
@@ -36,6 +41,7 @@ public class StartTests
         finally
         {
             EngineHost.dataPath = assets;
+            System.Globalization.CultureInfo.CurrentCulture = culture;
         }
     }
 
