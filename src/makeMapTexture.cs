@@ -63,7 +63,7 @@ public class makeMapTexture
                 } 
             }
         }
-        float padding = 10f; //pixels
+        float padding = 10f; //world units, scaled with the map
         float originalAspect =  (float)blankpage.width / (float)blankpage.height;
 
         // The shorter side is centred inside a square. For example, with a 2:1 page, bounds 100
@@ -80,11 +80,12 @@ public class makeMapTexture
 
         foreach (Rect r in boundsCollection)
         {
-            // pos_y and pos_w hold the width and height in pixels, not coordinates.
-            int pos_x = Mathf.FloorToInt(leftBorder + (r.x - outerBounds.x)/outerBounds.width*textureSize);
+            // The borders are in world units, so they are scaled with the room. pos_y and pos_w hold
+            // the width and height in pixels, not coordinates.
+            int pos_x = Mathf.FloorToInt((leftBorder + r.x - outerBounds.x)/outerBounds.width*textureSize);
             int pos_y = Mathf.FloorToInt(r.width/outerBounds.width*textureSize);
             
-            int pos_z = Mathf.FloorToInt(topBorder + (r.y - outerBounds.y)/outerBounds.height*textureSize);
+            int pos_z = Mathf.FloorToInt((topBorder + r.y - outerBounds.y)/outerBounds.height*textureSize);
             int pos_w = Mathf.FloorToInt(r.height/outerBounds.height*textureSize);
 
             for (int cc = pos_x; cc < pos_x+pos_y; cc++)

@@ -91,10 +91,11 @@ public class TextTests
 
         makeMapTexture.build(page);
         Texture2D map = generatedTextures.Instance.map;
-        // The room is 4 by 2 on a square of 22 m shown 100 px high, from 10 px in: x 10..27, y 10..18.
-        Assert.Equal(0.4f, map.GetPixel(10, 10).r, 4);
-        Assert.Equal(0.9f, map.GetPixel(15, 14).g, 4);
-        Assert.Equal(Color.white, map.GetPixel(28, 14));
-        Assert.Equal(Color.white, page.GetPixel(15, 14));
+        // The room is 4 by 2, 10 m in on a square of 22 m shown 100 px high: x 45..62, y 45..53.
+        Assert.Equal(0.4f, map.GetPixel(45, 45).r, 4);
+        Assert.Equal(0.9f, map.GetPixel(50, 49).g, 4);
+        Assert.Equal(Color.white, map.GetPixel(63, 49));
+        Assert.Equal(Color.white, map.GetPixel(20, 14));
+        Assert.Equal(Color.white, page.GetPixel(50, 49));
     }
 }
