@@ -74,6 +74,7 @@ public class corridorScript : MonoBehaviour {
 		UnityEngine.Object rzc_res = virtualResources.Instance.Load("room_prefabs/RoomZone_corridor");
 
 		originPoint = morigin.transform.position;
+		stairtype = 0;
 		List<Vector3> waypoints = new List<Vector3> ();
 		Transform t_origin = morigin.transform;
 		Transform t_dest = mdest.transform;
@@ -171,7 +172,7 @@ public class corridorScript : MonoBehaviour {
 			// A drop of more than 0.01 from the previous ring makes a step down; the riser top is
 			// kept at the previous height on this ring.
 			if ((i > 0) && (verts [i * vPerS + 0].y < verts [(i - 1) * vPerS + 0].y-0.01f)) {
-				if (stairtype == 2) {
+				if (stairtype == 2 || stairtype == 3) {
 					stairtype = 3; // double stairs // irreversible
 				} else {
 					stairtype = 1;
@@ -179,7 +180,7 @@ public class corridorScript : MonoBehaviour {
 				verts [i*vPerS+4] = new Vector3 (verts [i * vPerS + 0].x, verts [(i-1) * vPerS + 0].y, verts [i * vPerS + 0].z);
 				verts [i*vPerS+5] = new Vector3 (verts [i * vPerS + 1].x, verts [(i-1) * vPerS + 1].y, verts [i * vPerS + 1].z);
 			} else if ((i > 0) && (verts [i * vPerS + 0].y > verts [(i - 1) * vPerS + 0].y+0.01f)) {
-				if (stairtype == 1) {
+				if (stairtype == 1 || stairtype == 3) {
 					stairtype = 3; // double stairs // irreversible
 				} else {
 					stairtype = 2;
@@ -270,7 +271,7 @@ public class corridorScript : MonoBehaviour {
 					// create link
 					int c1 = i - 1;
 					Vector3 vm1 = (verts [c1 * 6] + verts [c1 * 6 + 1] + verts [c1 * 6 + 2] + verts [c1 * 6 + 3]) / 4f;
-					float ylen = verts[c1*6+0].y - verts[c1*6+2].y-0.1f;
+					float ylen = verts[c1*6+2].y - verts[c1*6+0].y-0.1f;
 					float xlen = (verts[c1*6+0] - verts[c1*6+1]).magnitude-0.1f;
 
 					GameObject wl = Instantiate(rzc_res, vm2, Quaternion.LookRotation(vm2-vm1)) as GameObject;
