@@ -64,6 +64,7 @@ public class occlusionZoneChildScript : MonoBehaviour
                         _zone.zoneChildren.Remove(this);
                         _zone = p.zoneConnectedTo(_zone);
                         _zone.zoneChildren.Add(this);
+                        break;
                     }
                 }
                 lastPosition = transform.position;

@@ -254,7 +254,7 @@ public class sceneryFactory {
         // Room zones sit on layer 31, apart from other colliders.
         child.gameObject.layer = 31;
         rb.useGravity = false;
-        mc.sharedMesh = child.gameObject.GetComponent<MeshFilter>().mesh;
+        mc.sharedMesh = child.gameObject.GetComponent<MeshFilter>().sharedMesh;
         mc.gameObject.SetActive(true);
       }
     }

@@ -146,6 +146,8 @@ public class titleScreenScript : MonoBehaviour {
 
     void startGame()
     {
+        // A second start, such as two inputs in one frame, would add the transition event again.
+        if (isTransitioning) { return; }
         introBook.GetComponent<Animation>().Play("book_close");
         // Lets physics move the book once it closes.
         introBook.GetComponent<Rigidbody>().isKinematic = false;
