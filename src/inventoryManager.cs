@@ -48,8 +48,8 @@ public class inventoryManager{
 	public static Vector3 SMALL_DROP_FORCE = Vector3.up*(Physics.sleepVelocity+0.05f);
 				
 	public void holdItem(GameObject t) {
-		if(t == null && t.GetComponent<itemScript>() == null && t.GetComponent<itemScript>().attached) { return; }
-		if(t == null && t.GetComponent<itemScript>() == null && t.GetComponent<itemScript>().cannotBePickedUp) { return; }
+		if(t == null || t.GetComponent<itemScript>() == null || t.GetComponent<itemScript>().attached) { return; }
+		if(t == null || t.GetComponent<itemScript>() == null || t.GetComponent<itemScript>().cannotBePickedUp) { return; }
 		foreach (interestingObjectScript obj in t.GetComponentsInChildren<interestingObjectScript>()) {
 			obj.toggleItemOn();
 		}
@@ -315,7 +315,7 @@ public class inventoryManager{
 		//ugly control code to find where selected thing is	
 		if (currentIndex >= swappableitems.Count) {
 			currentSlot = item_attachpts.FindIndex(item => item.attach == null);
-			if (currentSlot < 0) {
+			if (currentSlot < 0 && swappableitems.Count > 0) {
 				currentSlot = item_attachpts.FindIndex(item => item.attach == swappableitems[0]); 
 			//when there are only these two things.
 			}
@@ -324,11 +324,11 @@ public class inventoryManager{
 		}
 		int newSlot = currentSlot;
 		//if you're holding a small item, and swap to a big item, put it in a large pocket if possible.
-		if (heldItem && !item_attachpts[newSlot].big && heldItem.GetComponentInChildren<itemScript>().size == itemScript.SIZE.LARGE) {
+		if (heldItem && newSlot >= 0 && !item_attachpts[newSlot].big && heldItem.GetComponentInChildren<itemScript>().size == itemScript.SIZE.LARGE) {
 			//find large pocket.
 			newSlot = item_attachpts.FindIndex (item => item.big == true);
 			//if it is filled with something from that hand, swap.
-			if (item_attachpts[newSlot].attach && isRightHanded (item_attachpts[newSlot].attach) == nextR ) { currentSlot = newSlot; }
+			if (newSlot >= 0 && item_attachpts[newSlot].attach && isRightHanded (item_attachpts[newSlot].attach) == nextR ) { currentSlot = newSlot; }
 		}		
 		
 		//if swap returned an invalid slot, skip

@@ -133,7 +133,7 @@ public class playerInteractionScript : MonoBehaviour {
 	public void triggerAllNearby(){
 		foreach(GameObject g in sense.items.Keys){
 			sensoryItem s=sense.items[g];
-			if (s.isVisible && s.script!=null && s.isVisible==false){
+			if (s.isVisible && s.script!=null && s.script.isLookForMore==false){
 					triggerIfPlayerTriggeredObject(s.script.gameObject);
 			}
 		}

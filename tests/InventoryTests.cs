@@ -55,7 +55,8 @@ public class InventoryTests
         return creature;
     }
 
-    // Picks up an axe, pockets a knife (the right hand is full), swaps them, throws the knife, drops the axe.
+    // Picks up an axe, pockets a knife (the right hand is full), swaps them, throws the knife, drops the axe;
+    // no item, a spear lodged in a wall or a pocketed item is not held; a bell in reach is rung by triggering all nearby.
     [Fact]
     public void PickUpPocketSwapThrowAndDrop()
     {
@@ -65,6 +66,17 @@ public class InventoryTests
         var inv = creature.inventory;
         var hip = inv.item_attachpts[0];
         Assert.Equal(3, inv.item_attachpts.Count);
+        GameObject spear = Item("spear", true);
+        spear.GetComponent<itemScript>().cannotBePickedUp = true;
+        inv.holdItem(null);
+        inv.holdItem(spear);
+        Assert.Null(inv.heldItemRight);
+        var bell = new GameObject("bell");
+        bell.AddComponent<interestingObjectScript>();
+        var ring = bell.AddComponent<playerTriggeredScript>();
+        zone.items[bell] = new sensoryItem(bell) { isVisible = true };
+        touch.triggerAllNearby();
+        Assert.True(ring.hasTriggered);
 
         GameObject axe = Item("axe", true), knife = Item("knife", true);
         Sees(zone, axe);
@@ -87,6 +99,8 @@ public class InventoryTests
         Assert.False(knife.GetComponent<itemScript>().attached);
         Assert.True((knife.GetComponent<Rigidbody>().velocity - new Vector3(10, 0, 0)).magnitude < 1e-4f);
         Assert.Equal(1f, inv.pickupTimer);
+        inv.holdItem(axe); // still in its pocket
+        Assert.Null(inv.heldItemRight);
 
         inv.nextItem(true);
         Assert.Same(axe, inv.heldItemRight);
@@ -122,5 +136,36 @@ public class InventoryTests
         Assert.Same(axe, inv.heldItemRight);
         Assert.Same(lantern, inv.heldItemLeft);
         Assert.Same(rifle, back.attach);
+    }
+
+    // With every pocket full, an empty left hand stays empty and a lantern, its only item, stays in it; on a
+    // creature with no big pocket a rifle stays in hand. The lantern, set lit, is off after its Start, and
+    // off again once stowed for the rifle.
+    [Fact]
+    public void CyclingWithNowhereToStowKeepsTheHands()
+    {
+        var inv = Creature().inventory;
+        GameObject lantern = Item("lantern", false), rifle = Item("rifle", true, true);
+        var light = lantern.GetComponentInChildren<interestingObjectScript>();
+        (light.isAToggleableItem, light.isLit) = (true, true);
+        EngineHost.Step();
+        Assert.False(light.isLit);
+        inv.item_attachpts[2].big = false;
+        inv.item_attachpts[0].attachObj(Item("knife", true));
+        inv.item_attachpts[1].attachObj(Item("knife", true));
+        inv.item_attachpts[2].attachObj(rifle);
+        inv.nextItem(false);
+        Assert.Null(inv.heldItemLeft);
+        inv.holdItem(lantern);
+        inv.nextItem(false);
+        Assert.Same(lantern, inv.heldItemLeft);
+        Assert.True(light.isLit);
+
+        inv.nextItem(true);
+        Assert.Same(rifle, inv.heldItemRight);
+        Assert.Same(lantern, inv.item_attachpts[2].attach);
+        Assert.False(light.isLit);
+        inv.nextItem(true);
+        Assert.Same(rifle, inv.heldItemRight);
     }
 }
