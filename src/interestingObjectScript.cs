@@ -63,9 +63,11 @@ public class interestingObjectScript : ExpandedMonoBehaviour {
 		initLinks();
 
 		// Start switches flammable and toggleable objects off unless a toggle already ran, then
-		// restoreSaved may turn them back on.
+		// restoreSaved may turn them back on. toggleState starts off, so it is set on first; an
+		// object saved lit is left to restoreSaved, so that the off toggle keeps its saved state.
 		if (flammable || isAToggleableItem) {
 			if (!isSetToggles) {
+				toggleState = !getSavedToggleState();
 				toggleItemOff();
 			}
 		} 
@@ -208,6 +210,7 @@ public class interestingObjectScript : ExpandedMonoBehaviour {
 
                 //turn off things like particles
                 
+                isLit = false;
                 foreach (toggleableItemPart part in toggleableparts)
                 {
                     part.off();

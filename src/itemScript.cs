@@ -47,8 +47,8 @@ public class itemScript : MonoBehaviour
         if (interestingObj)
         {
             interestingObj.isAnItem = true;
+            gameObject.GetComponent<whenStruckScript>().triggerSoundOnImpact = interestingObj.GetComponent<interestingObjectAutomationScript>();
         }
-        gameObject.GetComponent<whenStruckScript>().triggerSoundOnImpact = interestingObj.GetComponent<interestingObjectAutomationScript>();
     }
 
     void FixedUpdate()
