@@ -27,13 +27,12 @@ public class playerFactory {
 			int MAXITER = 0;
 			
 			// When joining an existing player, walks random links until a node has no obstruction
-			// under it by ray or sphere cast. Count-1 as the exclusive bound never picks the last
-			// link, and one link throws.
+			// under it by ray or sphere cast. Count is the exclusive bound, so any link may be picked.
 			bool nohit  = UnityEngine.Physics.Raycast(node.transform.position + UnityEngine.Vector3.up*2, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
 			bool nospherehit  = UnityEngine.Physics.SphereCast(node.transform.position + UnityEngine.Vector3.up*2,0.5f, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
 			
 			while ((++MAXITER < 1000) && (nohit || nospherehit)) {
-				node = node.links[UnityEngine.Random.Range(0,node.links.Count-1)].linkednode;
+				node = node.links[UnityEngine.Random.Range(0,node.links.Count)].linkednode;
 			
 				nohit  = UnityEngine.Physics.Raycast(node.transform.position + UnityEngine.Vector3.up*2, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
 			       nospherehit  = UnityEngine.Physics.SphereCast(node.transform.position + UnityEngine.Vector3.up*2,0.5f, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
@@ -61,9 +60,9 @@ public class playerFactory {
 		//determine camera id
 		UnityEngine.Debug.Log("setting cam ids");
 		foreach (UnityEngine.GameObject ply in gameData.Instance.playerList) {
-			// Every pass writes to the new player, so it ends with the cameraID of the last list
-			// entry.
-			newplayer.GetComponent<playerScript>().GetComponent<playerCameraScript>().cameraID 
+			// Every player gets its place in the sorted list, so a player added before others moves
+			// them on by one.
+			ply.GetComponent<playerScript>().GetComponent<playerCameraScript>().cameraID 
 				= 1+gameData.Instance.playerList.FindIndex(val => val == ply);
 				UnityEngine.Debug.Log("setting camera id to "+(1+gameData.Instance.playerList.FindIndex(val => val == ply)));
 		}

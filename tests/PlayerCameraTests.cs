@@ -28,6 +28,7 @@ public class PlayerCameraTests
 
     // Job 9: the factory splits the screen by list order (not by player number) and moves both
     // players' mounts back before the players' Start has set the mounts up; the intro mount is made.
+    // Players spawned from these as prefabs take camera ids by list order, also when the keyboard player joins last.
     [Fact]
     public void TwoPlayersSplitTheScreenAndMoveTheirMountsBack()
     {
@@ -45,6 +46,14 @@ public class PlayerCameraTests
             Assert.Equal(new[] { "closeMount", "introMount" }, p.transform.Find("lookAxis").Cast<Transform>().Select(t => t.name));
             Assert.True(p.camScript.closeMount.transform.localPosition == new Vector3(0.3f, 0.2f, -1.3f));
         }
+
+        Game.Prefab("player_prefabs/girl", key.gameObject);
+        Game.Prefab("player_prefabs/boy", pad.gameObject);
+        gameData.Instance.entryPoint = new GameObject("entry").transform;
+        gameData.Instance.playerList = new List<GameObject>();
+        var second = playerFactory.addXboxPlayer(characterInput.ID_RANGE_XBOX[0], 0).GetComponent<playerCameraScript>();
+        var first = playerFactory.addKeyPlayer(characterInput.ID_RANGE_KEYBOARD).GetComponent<playerCameraScript>();
+        Assert.Equal((1, 2), (first.cameraID, second.cameraID));
     }
 
     // Job 10: aiming puts the camera at the aim mount, hiding the body from it when that is close
