@@ -54,13 +54,14 @@ public class gramophoneScript : MonoBehaviour
         {
             if (current == "off")
             {
-                current = "start";
+                // With no Animation no event ends "start", so the record goes straight to its loop.
+                current = gameObject.GetComponent<Animation>() ? "start" : "loop";
                 if(gameObject.GetComponent<Animation>())
                 {
                     gameObject.GetComponent<Animation>().CrossFade(current, 0.0f);
                 }
                 // Marks the object noisy while the sound plays, and clears it once the stop
-                // animation begins.
+                // animation begins (with no Animation, once the sound stops).
                 script.isNoisy = true;
             }
         }
@@ -68,7 +69,7 @@ public class gramophoneScript : MonoBehaviour
         {
             if (current == "loop")
             {
-                current = "stop";
+                current = gameObject.GetComponent<Animation>() ? "stop" : "off";
                 if(gameObject.GetComponent<Animation>())
                 {
                     gameObject.GetComponent<Animation>().CrossFade(current, 0.0f);

@@ -79,4 +79,32 @@ public class SoundTests
         EngineHost.Run(50);
         Assert.Equal((0f, 0f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.Two));
     }
+
+    // A gramophone with no animation: noisy to the monsters while its record plays, quiet once it has run out, and
+    // noisy again when it plays again.
+    [Fact]
+    public void GramophoneWithoutAnimationFallsQuietWhenItsRecordEnds()
+    {
+        Game.Fresh();
+        Game.Forget(typeof(multiSoundManager));
+        new GameObject("player1").AddComponent<multiListenerScript>();
+        var prefab = new GameObject("sound");
+        prefab.AddComponent<AudioSource>();
+        var gramophone = new GameObject("gramophone");
+        var record = gramophone.AddComponent<SoundScript>();
+        (record.type, record.soundPrefab, record.clip) = (SoundScript.soundType.TRIGGERED, prefab, new AudioClip { name = "record", length = 1 });
+        var noise = gramophone.AddComponent<interestingObjectScript>();
+        gramophone.AddComponent<RandomlyTriggeredSoundInstanceScript>().sound = new GameObject[0];
+        gramophone.AddComponent<gramophoneScript>();
+        EngineHost.Run(2);
+        gramophone.GetComponent<RandomlyTriggeredSoundInstanceScript>().currentlyPlaying = record;
+        record.Play();
+        EngineHost.Run(2);
+        Assert.True(noise.isNoisy);
+        EngineHost.Run(60);
+        Assert.False(noise.isNoisy);
+        record.Play();
+        EngineHost.Run(2);
+        Assert.True(noise.isNoisy);
+    }
 }
