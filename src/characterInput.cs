@@ -121,6 +121,8 @@ public class characterInput {
         fire = false;
         nextItem = false;
         nextItemPress = false;
+        nextLight = false;
+        nextLightPress = false;
         throwItem = false;
         throwItemPress = false;
         pickup = false;

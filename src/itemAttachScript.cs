@@ -31,6 +31,7 @@ public class itemAttachScript : ExpandedMonoBehaviour {
 	
 	public void extinguishAttach() {
 		bool foundToggleable = false;
+		togglepart = null;
 		foreach( interestingObjectScript script in attach.GetComponentsInChildren<interestingObjectScript>()) {
 			if (script.isAToggleableItem) {
 				script.toggleItemOff();
@@ -52,11 +53,15 @@ public class itemAttachScript : ExpandedMonoBehaviour {
 	}
 	
 	public void igniteAttach() {
-		interestingObjectScript script = attach.GetComponentInChildren<interestingObjectScript>();
-		if (script && script.isAToggleableItem) {
-			script.toggleItemOn();
-			if (script.flammable) { script.flammable.isCurrentlyEnabled=true; }
-		} else if (togglepart) {
+		bool foundToggleable = false;
+		foreach( interestingObjectScript script in attach.GetComponentsInChildren<interestingObjectScript>()) {
+			if (script.isAToggleableItem) {
+				script.toggleItemOn();
+				if (script.flammable) { script.flammable.isCurrentlyEnabled=true; }
+				foundToggleable = true;
+			}
+		}
+		if (!foundToggleable && togglepart) {
 			togglepart.on();
 		}
 		
