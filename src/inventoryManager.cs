@@ -292,7 +292,8 @@ public class inventoryManager{
 	/// <summary>
 	/// Cycles one hand to the next item in findSwappables order, pocketing the current one. Passing
 	/// the end of the list selects an empty hand by picking a free slot. If every slot is full it
-	/// wraps to the first swappable item.
+	/// wraps to the first swappable item; with no pocketed item to wrap to, or no pocket to stow
+	/// the held item in, the hands and pockets stay as they are.
 	/// </summary>
 	public void nextItem (bool nextR = true) {
 		GameObject heldItem = heldItemLeft;
