@@ -36,9 +36,8 @@ public class billboardScript : MonoBehaviour {
 		verts[3] = new Vector3(scale/2, scale/2, 0);
 
 		for (int i = 0 ; i < 4 ; i ++) {
-			// Normals point along +Y although the quad lies in XY, so lighting does not match the
-			// face.
-			normals[i] = Vector3.up ;
+			// Normals point along -Z, the way the quad's winding faces.
+			normals[i] = Vector3.back ;
 		}
 		
 		// bottom left

@@ -8,7 +8,7 @@ public class decalSurfaceScript : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-	
+		initialize ();
 	}
 	
 	// Update is called once per frame
@@ -22,7 +22,7 @@ public class decalSurfaceScript : MonoBehaviour {
 			
 			// Maps the point to 0..1 inside the mesh bounds; a flat axis of size zero divides by
 			// zero.
-			Vector3 v = r.gameObject.transform.worldToLocalMatrix * pos;
+			Vector3 v = r.gameObject.transform.worldToLocalMatrix * new Vector4 (pos.x, pos.y, pos.z, 1);
 			v -= m.bounds.min;
 			Vector3 size = m.bounds.max - m.bounds.min;
 			v.x /= size.x;

@@ -38,6 +38,9 @@ float CurveFunc (float value) {
 
 void GenerateCurve () {
 	_lastGamma = gamma;
+	// The ramp made by the last change goes first; a ramp set in the inspector is kept.
+	if (textureRamp && textureRamp.hideFlags == HideFlags.DontSave)
+		DestroyImmediate (textureRamp);
 
 	// A 256-wide linear ramp, clamped so the shader lookup never wraps around at the ends.
 	textureRamp = new Texture2D (256, 4, TextureFormat.ARGB32, false, true);

@@ -58,8 +58,8 @@ public class magicDrawScript : MonoBehaviour {
 				}
 				
 				// Adds a point only when the aim has moved far enough to matter but not so far as
-				// to break the line.
-				if(curDist > segmentLength && curDist < 0.3f)
+				// to break the line; a fresh line already holds this point.
+				else if(curDist > segmentLength && curDist < 0.3f)
 				{
 					currentlineNum++;
 					currentLine.add(hit.point, hit.normal);

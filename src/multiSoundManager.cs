@@ -35,8 +35,15 @@ public class multiSoundManager {
 		}
 	}
 	public void removeListener(multiListenerScript s) {
-		// Removing a listener leaves its layer and primary in place.
-		listener.Remove(s);
+		// A removed primary hands over to the next listener, whose new layers join the playing
+		// copies; then the removed listener's layer goes with its copies (all layers, for the primary).
+		if (!listener.Remove(s))
+			return;
+		if (s == primary && listener.Count > 0)
+			setupPrimary(listener[0]);
+		foreach (multiSoundScript mss in sound)
+			mss.destroyPrefabsIn(s.isPrimary ? s.gameObject : s.outerContainer);
+		Object.Destroy(s.outerContainer);
 	}
 	public int numListeners() {
 		return listener.Count;

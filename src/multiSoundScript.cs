@@ -111,7 +111,7 @@ public class multiSoundScript : MonoBehaviour {
 	}
 	private void updatePitch(float value) {
 		// If not, the actual set volume should update:
-		if (sources != null && sources.Count > 0 && value*Time.timeScale != _pitch) {
+		if (sources != null && sources.Count > 0 && value*Time.timeScale != sources[0].pitch) {
 			foreach (AudioSource s in sources) {
 				if (s != null) {
 					s.pitch = value*Time.timeScale;
@@ -175,7 +175,7 @@ public class multiSoundScript : MonoBehaviour {
 		g.AddComponent<soundClipData>();
 		AudioSource s = g.GetComponent<AudioSource>();
 		s.clip = _clip;
-		s.pitch = _pitch;
+		s.pitch = _pitch*Time.timeScale;
 		s.loop = _loop;
 		s.volume = 0;
 		// All that was taken care of here; right now velocity is not modeled.
@@ -196,8 +196,18 @@ public class multiSoundScript : MonoBehaviour {
 	}
 	public void destroyPrefabs() {
 		while (sources != null && sources.Count > 0) {
-			Destroy(sources[0]);
+			Destroy(sources[0].gameObject);
 			sources.RemoveAt(0);
+		}
+	}
+	/// <summary>
+	/// Drops and destroys this sound's copies under the given object, such as a leaving listener's layer.
+	/// </summary>
+	public void destroyPrefabsIn(GameObject layer) {
+		foreach (AudioSource s in layer.GetComponentsInChildren<AudioSource>()) {
+			if (sources != null && sources.Remove(s)) {
+				Destroy(s.gameObject);
+			}
 		}
 	}
 	public void positionPrefabs() {
@@ -229,7 +239,7 @@ public class multiSoundScript : MonoBehaviour {
 		}
 	}
 	void Update() {
-		if (sources != null) {
+		if (sources != null && sources.Count > 0) {
 			positionPrefabs();
 			// The loudest copy is the timing reference.
 			AudioSource a = sources[0];

@@ -183,6 +183,7 @@ public class particlePlane {
 		// find the min and max limits of the plane
 		calc_minmax(g);
 		
+		this.tint = tint;
 		MakeGameObj(g.transform.position, Vector2.one);
 		// add a material and mesh renderer
 		MeshRenderer mr = gameObj.AddComponent<MeshRenderer>();
@@ -338,15 +339,17 @@ public class particlePlane {
 	public bool Optimize(allPlanes all, bool render, Material planemat) {
 		bool ret = false;
 		int[] gs = all.Groups();
+		// A merge removes planes from all.all, so the groups are read from a copy in Groups' order.
+		List<particlePlane> planes = new List<particlePlane>(all.all);
 		int mergecount = 0;
 		for (int i = 1; i < all.freeid; i++)
 		{
 			List<particlePlane> mergethese = new List<particlePlane>();
-			for (int j = 0; j < all.all.Count; j++)
+			for (int j = 0; j < planes.Count; j++)
 			{
 				if (gs[j] > 0 && gs[j] == i)
-					mergethese.Add(all.all[j]);
-				if (all.all[j] == this && gs[j] > 0)
+					mergethese.Add(planes[j]);
+				if (planes[j] == this && gs[j] > 0)
 					ret = true;
 			}
 			if (mergethese.Count > 1)
@@ -485,7 +488,7 @@ public class particlePlane {
 						alpha = Mathf.Max(c.a, alpha);
 					}
 				}
-				merged.SetPixel(i,j,new Color(0x83 / 255.0f, 0.0f, 0.0f, alpha));
+				merged.SetPixel(i,j,new Color(planes[0].tint.r, planes[0].tint.g, planes[0].tint.b, alpha));
 
 			}
 
@@ -496,6 +499,6 @@ public class particlePlane {
 	
 		merged.Apply();
 		planes[0].limit = mergemm;
-		renderer.materials[0].mainTexture = merged;
+		renderer.materials[0].mainTexture = planes[0].texture = merged;
 	}
 }

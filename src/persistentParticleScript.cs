@@ -30,9 +30,9 @@ public class persistentParticleScript : MonoBehaviour {
 		timer = 0.0f;
 	}
 	
-	void Destroy ()
+	void OnDestroy ()
 	{
-		if (allPlanes != null)
+		if (allPlanes != null && myPlanes != null)
 			foreach (particlePlane p in myPlanes)
 				allPlanes.Remove(p);
 		myPlanes = null;
@@ -48,7 +48,7 @@ public class persistentParticleScript : MonoBehaviour {
 		for (int i = 0; i < parts.Length; i++)
 		{
 			Vector3 vel =  parts[i].velocity;
-			if (vel.magnitude <= 0.01f)
+			if (vel.sqrMagnitude <= 0.01f)
 			{
 				// Size is scaled before the copy into the plane, and the scaled sizes are written
 				// back below.

@@ -48,12 +48,22 @@ public class stickyParticleSprayScript : MonoBehaviour {
 		particle.transform.parent = transform;
 		particlebehaviour.off = false;
 		particlebehaviour.stuck = false;
+		particlebehaviour.stuckTimer = 0.0f;
 		// Scatter is a random offset of up to plus or minus each axis, rotated with the emitter.
 		particlebehaviour.velocity = transform.rotation * (velocity + new Vector3(Random.Range(-1.0f,1.0f) * scatter.x, Random.Range(-1.0f,1.0f) * scatter.y, Random.Range(-1.0f,1.0f) * scatter.z));
 	}
 
 	// Update is called once per frame
 	void Update () {
+
+		// A particle destroyed with what it stuck to is replaced, so the pool holds no dead entry.
+		for (int i = 0; i < particles.Length; i++)
+			if (!particles[i])
+			{
+				particles[i] = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
+				particles[i].transform.parent = transform;
+				Reset(particles[i]);
+			}
 
 		if (killIfAirborneAfter > 0.0f)
 			foreach(GameObject particle in particles)
