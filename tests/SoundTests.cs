@@ -41,6 +41,30 @@ public class SoundTests
         SoundScript.soundVol("hum", 0, door);
         EngineHost.Step();
         Assert.Equal(new[] { 0f, 0f }, Copies("hum"));
+
+        // A pause (time scale 0) and its end give the copies their pitch back.
+        Time.timeScale = 0;
+        EngineHost.Step();
+        Time.timeScale = 1;
+        EngineHost.Step();
+        Assert.All(near.GetComponentsInChildren<AudioSource>(), a => Assert.Equal(1f, a.pitch));
+
+        // A third player joins; a leaving player takes its layer's copies along; when the primary leaves,
+        // the next player takes over with a layer of its own; a destroyed sound takes its copies' objects.
+        string[] Layers(GameObject l) => l.GetComponentsInChildren<Transform>().Where(t => t.name.StartsWith("sound_"))
+            .Select(t => t.name.Split('_')[1]).OrderBy(n => n).ToArray();
+        var third = new GameObject("player3");
+        third.AddComponent<multiListenerScript>();
+        EngineHost.Step();
+        Object.Destroy(far);
+        EngineHost.Step();
+        Assert.Equal(new[] { "creak", "creak", "hum", "hum" }, Layers(near));
+        Object.Destroy(near);
+        EngineHost.Step();
+        Assert.Equal(new[] { "creak", "hum" }, Layers(third));
+        Object.Destroy(door.transform.Find("hum").gameObject);
+        EngineHost.Step();
+        Assert.Equal(new[] { "creak" }, Layers(third));
     }
 
     // A buzzing torch 2 m from a player on pad 2: its flat patterns, times the falloff at 2 m (0.5), reach
