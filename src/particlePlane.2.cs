@@ -315,8 +315,9 @@ public class particlePlane {
 		// component calls below still reach live objects.
 		if (!planeHasBeenMerged)
 		{
-			// release existing render texture in global system
-			renderTextureStamperScript.Instance.Release(texture as RenderTexture);
+			// release existing render texture in global system (the CPU path's texture is none)
+			if (texture is RenderTexture)
+				renderTextureStamperScript.Instance.Release(texture as RenderTexture);
 			
 			// delete game object
 			GameObject.Destroy(gameObj);
