@@ -57,4 +57,52 @@ public class EffectsTests
         EngineHost.Step();
         Assert.DoesNotContain(aPlane, planes);
     }
+
+    // A decal surface 10 m from the origin turns its bumped specular material to the decal shader at start, and a
+    // point drawn at a world position marks the pixel under it (x and z of the box, 256 pixels across).
+    [Fact]
+    public void ADecalMarksThePixelUnderItsWorldPoint()
+    {
+        EngineHost.Reset();
+        var floor = new GameObject("floor");
+        floor.transform.position = new Vector3(10, 0, 0);
+        var box = new Mesh { vertices = new[] { new Vector3(-1, -0.1f, -1), new Vector3(1, 0.1f, 1) }, uv = new Vector2[2] };
+        box.RecalculateBounds();
+        floor.AddComponent<MeshFilter>().mesh = box;
+        floor.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Bumped Specular"));
+        var decal = floor.AddComponent<decalSurfaceScript>();
+        EngineHost.Step();
+        Assert.Equal("Quarora/Bumped Specular Decal", floor.GetComponent<MeshRenderer>().material.shader.name);
+        decal.draw(new Vector3(10.5f, 0, 0));
+        var tex = (Texture2D)typeof(decalSurfaceScript).GetField("tex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(decal);
+        Assert.Equal(Color.red, tex.GetPixel(192, 128));
+    }
+
+    // A spray of one sticky ember at a creature: it sticks, is killed 0.2 s later, and flies again when re-emitted
+    // on a frame without a fixed step; when the creature (with the ember stuck to it) is destroyed, the spray
+    // makes a new ember.
+    [Fact]
+    public void AStickySprayReemitsKilledAndLostEmbers()
+    {
+        Game.Fresh();
+        EngineHost.frameTime = 0.001f;
+        var creature = new GameObject("creature") { layer = layers.ID_DYNAMICCOLLIDERS() };
+        creature.AddComponent<SphereCollider>().transform.position = new Vector3(0, 0, 1);
+        var ember = new GameObject("ember");
+        ember.AddComponent<isFlammableScript>().enabled = false;
+        ember.AddComponent<stickyParticleScript>().off = true;
+        var spray = new GameObject("spray").AddComponent<stickyParticleSprayScript>();
+        (spray.prefab, spray.maxParticles, spray.velocity, spray.killIfStuckAfter) = (ember, 1, new Vector3(0, 0, 10), 0.2f);
+        stickyParticleScript Emit() { spray.emit = true; EngineHost.Step(); spray.emit = false; EngineHost.Step(); return spray.GetComponentInChildren<stickyParticleScript>(); }
+        var flying = Emit();
+        EngineHost.Run(400);
+        Assert.Equal((true, true, creature.transform), (flying.stuck, flying.off, flying.transform.parent));
+        Assert.False(Emit().off);
+        EngineHost.Run(100);
+        Assert.True(flying.stuck);
+        Object.Destroy(creature);
+        EngineHost.Step();
+        var fresh = Emit();
+        Assert.True(fresh && !fresh.off);
+    }
 }
