@@ -77,9 +77,8 @@ public class magicLineScript : MonoBehaviour {
 		type = shapeRecognition.match(segments);
 		if (type	!= runes.TYPE.NONE) {
 			// Drawing counts as finished once the last straight run is longer than half the ray
-			// mesh's bounds diagonal, as measured by the previous makeRayMesh call (none before the
-			// first).
-			if (meshsize > 0 && shapeRecognition.lengthOfLastLine(segments) > meshsize/2) {
+			// mesh's bounds diagonal, as measured by the previous makeRayMesh call.
+			if (shapeRecognition.lengthOfLastLine(segments) > meshsize/2) {
 				isFinished = true;
 			}
 			

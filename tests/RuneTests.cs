@@ -60,4 +60,40 @@ public class RuneTests
         Assert.Equal((10, 24, false), (ribbon.vertices.Length, ribbon.triangles.Length, draw.isFinished));
         Assert.True(ribbon.vertices[8] == new Vector3(0.35f, 0.02f, -0.001f) && ribbon.vertices[9] == new Vector3(0.35f, -0.02f, -0.001f));
     }
+
+    // Job 15, the pen: magicDrawScript aims at a wall 1.5 m ahead, draws a stroke of two points and lets go; a
+    // stroke started 0.2 m from where that one ended begins a fresh line holding its first point once.
+    [Fact]
+    public void ANewStrokeNearTheLastEndStartsWithOnePoint()
+    {
+        Game.Fresh();
+        var wall = new GameObject("wall") { layer = layers.ID_STATICCOLLIDERS() }.AddComponent<SphereCollider>();
+        wall.transform.position = new Vector3(0, 0, 2.5f);
+        var line = new GameObject("drawline");
+        line.AddComponent<MeshFilter>().mesh = new Mesh();
+        line.AddComponent<magicLineScript>();
+        var seg = new GameObject("currentseg");
+        seg.transform.parent = line.transform;
+        seg.AddComponent<MeshFilter>();
+        seg.AddComponent<MeshRenderer>();
+        Game.Prefab("effect_prefabs/drawline", line);
+        var player = new GameObject("player").AddComponent<playerScript>();
+        player.enabled = false;
+        player.camScript = player.gameObject.AddComponent<playerCameraScript>();
+        player.camScript.enabled = false;
+        var pen = new GameObject("pen").AddComponent<magicDrawScript>();
+        pen.transform.parent = player.transform;
+        new GameObject("aimguide").AddComponent<MeshRenderer>().transform.parent = pen.transform;
+        pen.drawing = true;
+        EngineHost.Step();
+        pen.transform.position = new Vector3(0.2f, 0, 0);
+        EngineHost.Step();
+        pen.drawing = false;
+        EngineHost.Step();
+        GameObject.Find("drawline(Clone)").name = "first stroke";
+        pen.transform.position = new Vector3(0.4f, 0, 0);
+        pen.drawing = true;
+        EngineHost.Step();
+        Assert.Empty(GameObject.Find("drawline(Clone)").GetComponent<MeshFilter>().mesh.vertices);
+    }
 }
