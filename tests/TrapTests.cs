@@ -12,6 +12,16 @@ public class TrapTests
         return g;
     }
 
+    // A floor a metre past the walls, and four walls 0.2 thick and 3 high whose inner faces stand at x = ±x and z = ±z.
+    static void WalledRoom(float x, float z)
+    {
+        Box("floor", new Vector3(-x - 1, -0.5f, -z - 1), new Vector3(x + 1, 0, z + 1), 8);
+        Box("west", new Vector3(-x - 0.2f, 0, -z - 0.2f), new Vector3(-x, 3, z + 0.2f), 8);
+        Box("east", new Vector3(x, 0, -z - 0.2f), new Vector3(x + 0.2f, 3, z + 0.2f), 8);
+        Box("south", new Vector3(-x - 0.2f, 0, -z - 0.2f), new Vector3(x + 0.2f, 3, -z), 8);
+        Box("north", new Vector3(-x - 0.2f, 0, z), new Vector3(x + 0.2f, 3, z + 0.2f), 8);
+    }
+
     // The bomb wire finds the room's walls, whichever way it turns, and sets its pot on the floor under it; once
     // it is armed, a crate pushed through the wire lights the fuse, and two seconds later the pot blows up.
     [Fact]
@@ -19,11 +29,7 @@ public class TrapTests
     {
         EngineHost.Reset();
         Game.Forget(typeof(virtualResources));
-        Box("floor", new Vector3(-3, -0.5f, -3), new Vector3(3, 0, 3), 8);
-        Box("west", new Vector3(-2.2f, 0, -2.2f), new Vector3(-2, 3, 2.2f), 8);
-        Box("east", new Vector3(2, 0, -2.2f), new Vector3(2.2f, 3, 2.2f), 8);
-        Box("south", new Vector3(-2.2f, 0, -2.2f), new Vector3(2.2f, 3, -2), 8);
-        Box("north", new Vector3(-2.2f, 0, 2), new Vector3(2.2f, 3, 2.2f), 8);
+        WalledRoom(2, 2);
         var node = new GameObject("waypoint").AddComponent<waypointNode>();
         node.transform.position = new Vector3(0, 1, 0);
         node.init();
@@ -74,11 +80,7 @@ public class TrapTests
     {
         EngineHost.Reset();
         Game.Forget(typeof(virtualResources));
-        Box("floor", new Vector3(-7, -0.5f, -4), new Vector3(7, 0, 4), 8);
-        Box("west", new Vector3(-6.2f, 0, -2.7f), new Vector3(-6, 3, 2.7f), 8);
-        Box("east", new Vector3(6, 0, -2.7f), new Vector3(6.2f, 3, 2.7f), 8);
-        Box("south", new Vector3(-6.2f, 0, -2.7f), new Vector3(6.2f, 3, -2.5f), 8);
-        Box("north", new Vector3(-6.2f, 0, 2.5f), new Vector3(6.2f, 3, 2.7f), 8);
+        WalledRoom(6, 2.5f);
         var point = new GameObject("waypoint");
         point.transform.position = new Vector3(0, 1, 0);
 
