@@ -4,7 +4,7 @@ using Xunit;
 
 public class CombatAndFireTests
 {
-    // Job 20: a strip of two quads skinned to a root and a hand (under the forearm); chopping the forearm
+    // A strip of two quads skinned to a root and a hand (under the forearm); chopping the forearm
     // gives the hand's triangles to the severed mesh and the rest to the kept one, with the cut edge marked.
     [Fact]
     public void ChopSplitsASkinnedMeshByBoneWeights()
@@ -37,7 +37,7 @@ public class CombatAndFireTests
         Assert.Equal(new[] { 0, 2, 1, 1, 2, 3, 2, 4, 3, 3, 4, 5 }, mesh.triangles);
     }
 
-    // Job 20: a strike wakes a ragdoll's limb (no holding period set) and pushes it, and pushes a crate whose
+    // A strike wakes a ragdoll's limb (no holding period set) and pushes it, and pushes a crate whose
     // strike handler has not yet had its first frame.
     [Fact]
     public void AStrikeWakesARagdollAndPushesWhatItHits()
@@ -72,7 +72,7 @@ public class CombatAndFireTests
         return f;
     }
 
-    // Job 21: a lit torch swept through a log heats it; the log catches only once its ignition delay is spent.
+    // A lit torch swept through a log heats it; the log catches only once its ignition delay is spent.
     [Fact]
     public void ALitObjectMovedThroughAnotherSetsItAlight()
     {

@@ -11,7 +11,7 @@ public class ComponentsTests
         return g;
     }
 
-    // Job 28: the room's camera mounts, nested or not, are collected; the near one behind the player
+    // The room's camera mounts, nested or not, are collected; the near one behind the player
     // beats the first one found far ahead.
     [Fact]
     public void RoomCameraMountsCollectedAndClosestChosen()
@@ -30,7 +30,7 @@ public class ComponentsTests
         Assert.Same(near, roomCamMountManager.Instance.getClosest(player.transform));
     }
 
-    // Job 21: an item's toggleable part, off after its Start, is switched on, off and on again by the
+    // An item's toggleable part, off after its Start, is switched on, off and on again by the
     // item's interestingObjectScript; its light and the renderer below it follow, and it stays active.
     [Fact]
     public void ToggleablePartSwitchedByItsItem()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 16, 17 and 19: walk and sight tests over in-memory floors and walls, and the waypoint graph built with them.
+// Walk and sight tests over in-memory floors and walls, and the waypoint graph built with them.
 public class ConnectionCheckerTests
 {
     internal static GameObject Box(string name, Vector3 min, Vector3 max, int layer)

@@ -15,7 +15,7 @@ public class GateTests
         return gate;
     }
 
-    // Job 22: the gate comes down; its trigger unlocks the floor and raises it; an ungated floor hides it;
+    // The gate comes down; its trigger unlocks the floor and raises it; an ungated floor hides it;
     // debris entering the exit zone does nothing; a player entering it loads the title.
     [Fact]
     public void TriggerUnlocksAndRaisesTheGateAndTheExitLeads()

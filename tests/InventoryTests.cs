@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 11: an in-memory creature with pockets on its torso; what its touch zone would sense is set by the test.
+// An in-memory creature with pockets on its torso; what its touch zone would sense is set by the test.
 public class InventoryTests
 {
     static GameObject Child(string name, GameObject parent)

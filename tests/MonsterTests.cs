@@ -21,7 +21,7 @@ public class MonsterTests
         Game.Prefab(path, prefab);
     }
 
-    // Job 17: the spawn point whose nearest visible waypoints the start can't walk to is dropped;
+    // The spawn point whose nearest visible waypoints the start can't walk to is dropped;
     // the forced monster fills the two others, its attach point on them; a third finds no point and
     // is not counted. When a monster dies a grunt comes up the stairs, but not while a player stands
     // within 3 m of them.
@@ -72,7 +72,7 @@ public class MonsterTests
         return i;
     }
 
-    // Job 19: a monster's senses looking along +z (it sees 30 m, hears a very loud thing 25 m): the
+    // A monster's senses looking along +z (it sees 30 m, hears a very loud thing 25 m): the
     // player ahead is seen, identified as hostile and chosen; a cat right behind is seen (all round
     // within 4 m) but is no foe; a goblin of the player's team behind a wall and a bird far behind
     // are not seen. An unknown very fast or bright cat outranks the known player as fast or bright;
@@ -125,7 +125,7 @@ public class MonsterTests
         Assert.True(body.isKinematic);
     }
 
-    // Job 19, the poltergeist: it attacks the player it sees by throwing a loose thing near it; when
+    // The poltergeist: it attacks the player it sees by throwing a loose thing near it; when
     // the player goes out of its senses it idles, and its next attack elsewhere throws what lies
     // near it there.
     [Fact]

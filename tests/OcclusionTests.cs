@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 27: occlusion between rooms.
+// Occlusion between rooms.
 public class OcclusionTests
 {
     [Fact]

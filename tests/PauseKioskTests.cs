@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 25: pausing and the kiosk's quit word.
+// Pausing and the kiosk's quit word.
 public class PauseKioskTests
 {
     // The game scene as the player builds it: a held axis toggles the pause once, and a typed "p" toggles it back.

@@ -26,7 +26,7 @@ public class PlayerCameraTests
         return player;
     }
 
-    // Job 9: the factory splits the screen by list order (not by player number) and moves both
+    // The factory splits the screen by list order (not by player number) and moves both
     // players' mounts back before the players' Start has set the mounts up; the intro mount is made.
     // Players spawned from these as prefabs take camera ids by list order, also when the keyboard player joins last.
     [Fact]
@@ -56,7 +56,7 @@ public class PlayerCameraTests
         Assert.Equal((1, 2), (first.cameraID, second.cameraID));
     }
 
-    // Job 10: aiming puts the camera at the aim mount, hiding the body from it when that is close
+    // Aiming puts the camera at the aim mount, hiding the body from it when that is close
     // to the head; clearing aim brings it back to the close mount and shows the body.
     [Fact]
     public void AimingMovesTheCameraToTheAimMountAndBack()

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The player options menu (job 30) and the options it saves (job 7), on an in-memory player that
+// The player options menu and the options it saves, on an in-memory player that
 // stands where the player prefab's would.
 public class PlayerMenuTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 4: room snapping while a floor is built.
+// Room snapping while a floor is built.
 public class RoomTests
 {
     // An in-memory room prefab: only what sceneryFactory looks up in it, doorways with a doorway mesh,

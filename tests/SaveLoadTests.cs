@@ -15,7 +15,7 @@ public class SaveLoadTests
         return g;
     }
 
-    // Job 6: the floor's objects, with the floor number, gate and grunt, written and read back.
+    // The floor's objects, with the floor number, gate and grunt, written and read back.
     [Fact]
     public void FloorObjectsSavedAndReadBack()
     {
@@ -44,7 +44,7 @@ public class SaveLoadTests
         Assert.Equal((3, true, false, "grunt_b"), (game.currentFloorNum, game.gateUnlocked, game.floorIsGated, game.currentGrunt));
     }
 
-    // Job 5: the level builder restores a floor from its file; a file of another version is erased and the floor built anew.
+    // The level builder restores a floor from its file; a file of another version is erased and the floor built anew.
     [Fact]
     public void BuilderLoadsTheSavedFloorAndRefusesAnotherVersion()
     {

@@ -2,7 +2,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Job 13: the fail and loading screens.
+// The fail and loading screens.
 public class ScreensTests
 {
     [Fact]

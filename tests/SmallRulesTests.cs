@@ -4,7 +4,7 @@ using Xunit;
 
 public class SmallRulesTests
 {
-    // Job 25: the floor label.
+    // The floor label.
     [Fact]
     public void OrdinalsReadAsWords()
     {
@@ -15,7 +15,7 @@ public class SmallRulesTests
         Assert.Equal("zeroth", ordinalNumberGenerator.fromInt(0));
     }
 
-    // Job 14: statistics and their lines.
+    // Statistics and their lines.
     [Fact]
     public void StatisticsCountPrintAndReset()
     {
@@ -33,7 +33,7 @@ public class SmallRulesTests
         Assert.Equal("after ", time.outputString());
     }
 
-    // Job 20: the launch solution reaches its target.
+    // The launch solution reaches its target.
     [Fact]
     public void TrajectoryLandsOnTheTarget()
     {
@@ -48,7 +48,7 @@ public class SmallRulesTests
         Assert.Equal(Vector3.zero, v);
     }
 
-    // Job 27: crossing a portal.
+    // Crossing a portal.
     [Fact]
     public void PortalCrossingOnlyInsideTheRectangle()
     {
@@ -62,7 +62,7 @@ public class SmallRulesTests
         Assert.True(turned.hasCrossed(q * new Vector3(0.5f, 1, -1), q * new Vector3(0.5f, 1, 1)));
     }
 
-    // Job 24: the decoration catalogue is read from assetlist.xml and written back; the shipped one, empty, stays as it is.
+    // The decoration catalogue is read from assetlist.xml and written back; the shipped one, empty, stays as it is.
     [Fact]
     public void DecorationCatalogueReadAndRewritten()
     {

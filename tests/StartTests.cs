@@ -5,7 +5,7 @@ using Xunit;
 
 public class StartTests
 {
-    // Job 1: the first gameData, over the data and save folders the engine gives, makes levels/ and
+    // The first gameData, over the data and save folders the engine gives, makes levels/ and
     // config/, erases old saves and reads settings.xml.
     [Fact]
     public void StartUpReadsTheSettings()
@@ -45,7 +45,7 @@ public class StartTests
         }
     }
 
-    // Jobs 2 and 3: the player's title scene fades in, takes space only after two seconds, then
+    // The player's title scene fades in, takes space only after two seconds, then
     // starts player 1 on level one: old saves erased, _game_scene loaded with level one's file.
     [Fact]
     public void SpaceOnTheTitleStartsLevelOne()
@@ -70,7 +70,7 @@ public class StartTests
         Assert.False(File.Exists(gameData.saveDir + "4"));
     }
 
-    // Job 8: the keyboard player's bindings: w walks forward, left shift runs, left ctrl creeps,
+    // The keyboard player's bindings: w walks forward, left shift runs, left ctrl creeps,
     // escape opens the menu where w gives one "up" command; the pad's trigger is read as an axis.
     [Fact]
     public void KeyboardBindingsMoveThePlayer()

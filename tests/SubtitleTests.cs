@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 29: a subtitle shown when a player comes near.
+// A subtitle shown when a player comes near.
 public class SubtitleTests
 {
     [Fact]

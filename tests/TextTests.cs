@@ -16,7 +16,7 @@ public class TextTests
         return (first, last);
     }
 
-    // Job 12: a key cap is the blank with the label drawn on a copy; the cached blank stays blank.
+    // A key cap is the blank with the label drawn on a copy; the cached blank stays blank.
     [Fact]
     public void KeyCapIsDrawnOnACopyOfTheBlank()
     {
@@ -35,7 +35,7 @@ public class TextTests
         Assert.True(drawn > 100, drawn + " pixels drawn");
     }
 
-    // Job 12: the control guide's texts and pad buttons are generated once into their tables.
+    // The control guide's texts and pad buttons are generated once into their tables.
     [Fact]
     public void PreGenerateFillsTheTables()
     {
@@ -72,7 +72,7 @@ public class TextTests
         Assert.Equal((-1, -1), Drawn(page, 0, 100));
     }
 
-    // Job 23: the floor map darkens each shown room zone on a copy of the page.
+    // The floor map darkens each shown room zone on a copy of the page.
     [Fact]
     public void MapDarkensTheRoomZones()
     {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static ConnectionCheckerTests;
 
-// Job 18: a wire trap placed by the trap setter in an in-memory room.
+// A wire trap placed by the trap setter in an in-memory room.
 public class TrapTests
 {
     static GameObject Child(string name, GameObject parent)
