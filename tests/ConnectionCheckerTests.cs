@@ -14,14 +14,14 @@ public class ConnectionCheckerTests
         return g;
     }
 
-    internal static GameObject Floor(float fromX, float toX) => Box("floor", new Vector3(fromX, -0.5f, -7), new Vector3(toX, 0, 4), 8);
+    internal static GameObject Floor(float fromX, float toX) => Box("floor", new Vector3(fromX, -0.5f, -7), new Vector3(toX, 0, 4), layers.ID_STATICCOLLIDERS());
 
     [Fact]
     public void WalkIsClearOverFloorBlockedByTheMaskButNotByTheIgnored()
     {
         EngineHost.Reset();
         Floor(-1, 6);
-        Box("step", new Vector3(3, 0, -2), new Vector3(4, 0.2f, 2), 8);
+        Box("step", new Vector3(3, 0, -2), new Vector3(4, 0.2f, 2), layers.ID_STATICCOLLIDERS());
         var cc = new connectionChecker(0.6f, 1.4f);
         Vector3 from = new Vector3(0, 1, 0), to = new Vector3(5, 1, 0);
         Assert.True(cc.canWalkToThrough(from, to, layers.ALLSCENERYOBSTRUCTIONS()));
@@ -55,12 +55,12 @@ public class ConnectionCheckerTests
 
         new GameObject("player") { layer = 24 }.AddComponent<SphereCollider>().transform.position = new Vector3(5, 1, 0);
         Assert.True(cc.canSeeAllOf(from, to));
-        Box("low wall", new Vector3(5, 0, -2), new Vector3(5.2f, 0.8f, 2), 8);
+        Box("low wall", new Vector3(5, 0, -2), new Vector3(5.2f, 0.8f, 2), layers.ID_STATICCOLLIDERS());
         Assert.False(cc.canSeeAllOf(from, to));
         Assert.True(cc.canSeeAnyOf(from, to));
         Assert.False(cc.canWalkTo(from, to)); // beyond the first few points, the wall still blocks the body
         Assert.Equal("low wall", cc.collider.gameObject.name);
-        Box("wall", new Vector3(6, 0, -2), new Vector3(6.2f, 3, 2), 8);
+        Box("wall", new Vector3(6, 0, -2), new Vector3(6.2f, 3, 2), layers.ID_STATICCOLLIDERS());
         Assert.False(cc.canSeeAnyOf(from, to));
     }
 
@@ -69,7 +69,7 @@ public class ConnectionCheckerTests
     {
         EngineHost.Reset();
         Floor(-1, 9);
-        Box("wall", new Vector3(3.5f, 0, -2), new Vector3(4.5f, 3, 1.5f), 8);
+        Box("wall", new Vector3(3.5f, 0, -2), new Vector3(4.5f, 3, 1.5f), layers.ID_STATICCOLLIDERS());
         var nodes = new[] { new Vector3(0, 0.2f, 0), new Vector3(4, 0.2f, 3), new Vector3(4, 0.2f, -6), new Vector3(8, 0.2f, 0) }
             .Select(p => { var g = new GameObject("waypoint") { tag = "waypoint" }; g.transform.position = p; return g; }).ToArray();
         var paths = new GameObject("levelmaker").AddComponent<pathfindingScript>();

@@ -83,7 +83,7 @@ public class MonsterTests
     {
         Game.Fresh();
         ConnectionCheckerTests.Floor(-10, 10);
-        ConnectionCheckerTests.Box("wall", new Vector3(1.5f, 0, 5), new Vector3(8, 3, 5.2f), 8);
+        ConnectionCheckerTests.Box("wall", new Vector3(1.5f, 0, 5), new Vector3(8, 3, 5.2f), layers.ID_STATICCOLLIDERS());
         var monster = Thing("monster", 2, Vector3.zero);
         var senses = new GameObject("senses").AddComponent<sensoryZoneScript>();
         senses.sightRangeMetres = 30;

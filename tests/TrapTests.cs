@@ -15,11 +15,11 @@ public class TrapTests
     // A floor a metre past the walls, and four walls 0.2 thick and 3 high whose inner faces stand at x = ±x and z = ±z.
     static void WalledRoom(float x, float z)
     {
-        Box("floor", new Vector3(-x - 1, -0.5f, -z - 1), new Vector3(x + 1, 0, z + 1), 8);
-        Box("west", new Vector3(-x - 0.2f, 0, -z - 0.2f), new Vector3(-x, 3, z + 0.2f), 8);
-        Box("east", new Vector3(x, 0, -z - 0.2f), new Vector3(x + 0.2f, 3, z + 0.2f), 8);
-        Box("south", new Vector3(-x - 0.2f, 0, -z - 0.2f), new Vector3(x + 0.2f, 3, -z), 8);
-        Box("north", new Vector3(-x - 0.2f, 0, z), new Vector3(x + 0.2f, 3, z + 0.2f), 8);
+        Box("floor", new Vector3(-x - 1, -0.5f, -z - 1), new Vector3(x + 1, 0, z + 1), layers.ID_STATICCOLLIDERS());
+        Box("west", new Vector3(-x - 0.2f, 0, -z - 0.2f), new Vector3(-x, 3, z + 0.2f), layers.ID_STATICCOLLIDERS());
+        Box("east", new Vector3(x, 0, -z - 0.2f), new Vector3(x + 0.2f, 3, z + 0.2f), layers.ID_STATICCOLLIDERS());
+        Box("south", new Vector3(-x - 0.2f, 0, -z - 0.2f), new Vector3(x + 0.2f, 3, -z), layers.ID_STATICCOLLIDERS());
+        Box("north", new Vector3(-x - 0.2f, 0, z), new Vector3(x + 0.2f, 3, z + 0.2f), layers.ID_STATICCOLLIDERS());
     }
 
     // The bomb wire finds the room's walls, whichever way it turns, and sets its pot on the floor under it; once
@@ -63,7 +63,7 @@ public class TrapTests
         Assert.Equal(0, pot.position.y);
         Assert.Null(pot.Find("fuse(Clone)"));
 
-        Box("crate", new Vector3(-0.3f, 0, -0.3f), new Vector3(0.3f, 1, 0.3f), 9);
+        Box("crate", new Vector3(-0.3f, 0, -0.3f), new Vector3(0.3f, 1, 0.3f), layers.ID_DYNAMICCOLLIDERS());
         EngineHost.Step();
         Assert.Equal(0, Vector3.Distance(pot.Find("fusepoint").position, pot.Find("fuse(Clone)").position), 4);
         Assert.False(trap.transform.Find("trapzone").GetComponent<Collider>().enabled);
@@ -111,7 +111,7 @@ public class TrapTests
         Assert.Equal(4, spears.Length);
         Assert.All(spears, s => Assert.True(s.isFullyRetracted));
 
-        Box("crate", new Vector3(-0.3f, 0, -0.3f), new Vector3(0.3f, 1, 0.3f), 9);
+        Box("crate", new Vector3(-0.3f, 0, -0.3f), new Vector3(0.3f, 1, 0.3f), layers.ID_DYNAMICCOLLIDERS());
         EngineHost.Run(2);
         Assert.All(spears, s => Assert.False(s.isFullyRetracted));
     }
