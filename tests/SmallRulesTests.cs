@@ -39,7 +39,6 @@ public class SmallRulesTests
     {
         Vector3 start = new Vector3(1, 2, 3), end = new Vector3(11, 0, -7);
         Assert.True(ballistics.CalculateTrajectory(start, end, 15, true, out Vector3 v));
-        Vector3 p = start;
         float best = float.MaxValue;
         for (float t = 0; t < 5; t += 0.001f)
             best = Mathf.Min(best, (start + v * t + 0.5f * Physics.gravity * t * t - end).magnitude);
