@@ -336,7 +336,7 @@ public class inventoryManager{
 		if (newSlot < 0) { return; }
 		
 		//if you're being shown a large item, and your hand is empty, put it.
-		if (item_attachpts[newSlot].big && heldItem && (int)heldItem.GetComponentInChildren<itemScript>().size==0) { //SIZE 0 is SMALL
+		if (item_attachpts[newSlot].big && heldItem && heldItem.GetComponentInChildren<itemScript>().size==itemScript.SIZE.SMALL) {
 			//put it in a free small pocket.
 			newSlot = item_attachpts.FindIndex(item => !item.big && item.attach == null);
 		}
