@@ -417,8 +417,7 @@ public class inventoryManager{
 	}
 	
 	protected itemAttachScript freeAttachPoint(bool big) {
-		itemAttachScript point = item_attachpts.Find(scr=>scr.big==big && scr.attach==null);
-		return point;
+		return item_attachpts.Find(scr=>scr.big==big && scr.attach==null);
 	}
 	
 	/// <summary>
@@ -441,7 +440,6 @@ public class inventoryManager{
 	}
 	
 	protected int countFreeInventorySlots() {
-		List<itemAttachScript> limitedAttachList = item_attachpts.FindAll(item=>item.attach==null);
-		return limitedAttachList.Count;
+		return item_attachpts.FindAll(item=>item.attach==null).Count;
 	}
 }
