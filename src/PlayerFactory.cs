@@ -24,23 +24,23 @@ public class playerFactory {
 			
 			UnityEngine.RaycastHit hitStand;
 			
-			int MAXITER = 0;
+			int iterations = 0;
 			
 			// When joining an existing player, walks random links until a node has no obstruction
 			// under it by ray or sphere cast. Count is the exclusive bound, so any link may be picked.
-			bool nohit  = UnityEngine.Physics.Raycast(node.transform.position + UnityEngine.Vector3.up*2, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
-			bool nospherehit  = UnityEngine.Physics.SphereCast(node.transform.position + UnityEngine.Vector3.up*2,0.5f, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
+			bool rayhit  = UnityEngine.Physics.Raycast(node.transform.position + UnityEngine.Vector3.up*2, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
+			bool spherehit  = UnityEngine.Physics.SphereCast(node.transform.position + UnityEngine.Vector3.up*2,0.5f, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
 			
-			while ((++MAXITER < 1000) && (nohit || nospherehit)) {
+			while ((++iterations < 1000) && (rayhit || spherehit)) {
 				node = node.links[UnityEngine.Random.Range(0,node.links.Count)].linkednode;
 			
-				nohit  = UnityEngine.Physics.Raycast(node.transform.position + UnityEngine.Vector3.up*2, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
-			       nospherehit  = UnityEngine.Physics.SphereCast(node.transform.position + UnityEngine.Vector3.up*2,0.5f, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
+				rayhit  = UnityEngine.Physics.Raycast(node.transform.position + UnityEngine.Vector3.up*2, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
+			       spherehit  = UnityEngine.Physics.SphereCast(node.transform.position + UnityEngine.Vector3.up*2,0.5f, UnityEngine.Vector3.down, out hitStand, 1.4f, layers.ALLOBSTRUCTIONS( ));
 
 			}
 		
 			// After 1000 tries the player stays at the entry point.
-			if (MAXITER < 1000) {
+			if (iterations < 1000) {
 					posit = node.transform.position;
 					rot = toPlayer.transform.rotation;
 			}
