@@ -50,9 +50,9 @@ public class roomCamMountManager
 
 		//we store the closest base on score (both vis and dist) so we have to keep track of distance too
 		cameraMountScript closest = null;
-		float closestDistanceToRoomCenter = 0;
+		float closestDistance = 0;
 
-		float closestDot = 0;
+		float closestAngle = 0;
 		
 		foreach (cameraMountScript mount in cams)
 		{
@@ -67,11 +67,11 @@ public class roomCamMountManager
 			// The first mount is always taken. A later one wins only if its angle from the forward
 			// vector is larger and its squared distance plus 25 is still smaller than the current
 			// pick's.
-			if (closest == null || (angle > closestDot && (d + addedDist)< closestDistanceToRoomCenter))
+			if (closest == null || (angle > closestAngle && (d + addedDist)< closestDistance))
 			{
 				closest = mount;
-				closestDistanceToRoomCenter = d;
-				closestDot = angle;
+				closestDistance = d;
+				closestAngle = angle;
 			}
 		}
 
