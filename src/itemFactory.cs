@@ -75,17 +75,17 @@ public class itemFactory {
 		if (myCategory.name.Contains("surface"))
 			pos = itemFactory.findSurface(pos);
 		
-		UnityEngine.GameObject gasp = itemFactory.createItem(actualItemPath,pos, obj.transform.rotation, scenery_root);
+		UnityEngine.GameObject createdItem = itemFactory.createItem(actualItemPath,pos, obj.transform.rotation, scenery_root);
 		
-		if (gasp != null && gasp.GetComponent<rareObjectScript>() && gameData.Instance.rareObjectTracking != null)
+		if (createdItem != null && createdItem.GetComponent<rareObjectScript>() && gameData.Instance.rareObjectTracking != null)
 		{
 			if (!gameData.Instance.rareObjectTracking.ContainsKey(actualItemPath))
 				gameData.Instance.rareObjectTracking.Add(actualItemPath, 0);
 			// Rare objects are limited per path across the run; one past the limit is destroyed at
 			// once and counts nothing.
 			if (gameData.Instance.rareObjectTracking[actualItemPath] >=
-					 gasp.GetComponent<rareObjectScript>().max_objects) {
-				UnityEngine.Object.DestroyImmediate(gasp);
+					 createdItem.GetComponent<rareObjectScript>().max_objects) {
+				UnityEngine.Object.DestroyImmediate(createdItem);
 				return null;	
 			}
 			
@@ -93,14 +93,14 @@ public class itemFactory {
 		}
 		
 		
-		if (gasp != null)
-		foreach(deleteAllButOneChildScript r in gasp.GetComponentsInChildren<deleteAllButOneChildScript>()) 
+		if (createdItem != null)
+		foreach(deleteAllButOneChildScript r in createdItem.GetComponentsInChildren<deleteAllButOneChildScript>()) 
 		{
 			r.run();
 		
 		}
 		
-		if (gasp != null) return gasp;
+		if (createdItem != null) return createdItem;
 		
 
 		return null;
