@@ -76,13 +76,13 @@ public class addMorePlayersScript : MonoBehaviour {
 	private float movFTo(float f, float dest){
 		// Each rect edge moves at most a third of a screen unit per second, so a full-width change
 		// takes about 3 seconds.
-		float recthue = Time.deltaTime / 3.000f;
+		float rectStep = Time.deltaTime / 3.000f;
 		if(gameData.Instance.FAST_SPLITSCREEN){
 			return dest;
-		}else if(f < dest - recthue){ // move towards a closer rectangle (in the way larger directions move first)
-		    return f + recthue;
-		}else if(f > dest + recthue){
-		    return f - recthue;
+		}else if(f < dest - rectStep){ // move towards a closer rectangle (in the way larger directions move first)
+		    return f + rectStep;
+		}else if(f > dest + rectStep){
+		    return f - rectStep;
 		}
 		// Within one step of the target, snaps to it so the value cannot overshoot and oscillate.
 		return dest;
