@@ -401,9 +401,9 @@ public class inventoryManager{
 				dropLeftItem(SMALL_DROP_FORCE);
 			}
 			//attach held items
-			int newht = findInventorySlotFor(stationaryItem);
-			if (newht>=0) { 
-				item_attachpts[newht].attachObj(stationaryItem); 
+			int stationarySlot = findInventorySlotFor(stationaryItem);
+			if (stationarySlot>=0) { 
+				item_attachpts[stationarySlot].attachObj(stationaryItem); 
 				stationaryItem=null;
 			}
 		}
