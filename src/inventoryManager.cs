@@ -336,7 +336,7 @@ public class inventoryManager{
 		if (newSlot < 0) { return; }
 		
 		//if you're being shown a large item, and your hand is empty, put it.
-		if (item_attachpts[newSlot].big && heldItem && (int)heldItem.GetComponentInChildren<itemScript>().size==0) { //SIZE 0 is SMALL
+		if (item_attachpts[newSlot].big && heldItem && heldItem.GetComponentInChildren<itemScript>().size==itemScript.SIZE.SMALL) {
 			//put it in a free small pocket.
 			newSlot = item_attachpts.FindIndex(item => !item.big && item.attach == null);
 		}
@@ -401,9 +401,9 @@ public class inventoryManager{
 				dropLeftItem(SMALL_DROP_FORCE);
 			}
 			//attach held items
-			int newht = findInventorySlotFor(stationaryItem);
-			if (newht>=0) { 
-				item_attachpts[newht].attachObj(stationaryItem); 
+			int stationarySlot = findInventorySlotFor(stationaryItem);
+			if (stationarySlot>=0) { 
+				item_attachpts[stationarySlot].attachObj(stationaryItem); 
 				stationaryItem=null;
 			}
 		}
@@ -417,8 +417,7 @@ public class inventoryManager{
 	}
 	
 	protected itemAttachScript freeAttachPoint(bool big) {
-		itemAttachScript point = item_attachpts.Find(scr=>scr.big==big && scr.attach==null);
-		return point;
+		return item_attachpts.Find(scr=>scr.big==big && scr.attach==null);
 	}
 	
 	/// <summary>
@@ -441,7 +440,6 @@ public class inventoryManager{
 	}
 	
 	protected int countFreeInventorySlots() {
-		List<itemAttachScript> limitedAttachList = item_attachpts.FindAll(item=>item.attach==null);
-		return limitedAttachList.Count;
+		return item_attachpts.FindAll(item=>item.attach==null).Count;
 	}
 }
