@@ -217,18 +217,18 @@ public class attackZoneScript : MonoBehaviour
 			if ((part != null)
 			    && (part.creature.gameObject != creatureScript.gameObject))
 			{
-				bool destroya = true;
+				bool hitsPart = true;
 				
 				if ((doesNotHitRagdolls)&&(part.creature.isRagDolling))
 				{
-					destroya=false;
+					hitsPart=false;
 				}
 				
 				
 				
 				bool cutOff = false;
 				
-				if (destroya)
+				if (hitsPart)
 				{
 
 					cutOff = part.creature.impact (c, creatureScript.gameObject.transform.rotation*Vector3.forward*10.0f,chopWidth,

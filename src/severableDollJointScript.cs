@@ -84,13 +84,13 @@ public class severableDollJointScript : MonoBehaviour {
 			GameObject bone = boneToSplit;
 			if (bone == null)
 				bone = gameObject;
-			GameObject frog = SeverRagDoll.Chop (target, bone, threshold, fillMaterial, particleEffect);
+			GameObject severed = SeverRagDoll.Chop (target, bone, threshold, fillMaterial, particleEffect);
 			// Only a successful chop ends the process, so each joint cuts at most once.
-			if (frog) {
+			if (severed) {
 				chop = false;
 				hasChopped = true;
 			}
-			return frog;
+			return severed;
 		}
 		return null;
 	}

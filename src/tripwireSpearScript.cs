@@ -86,16 +86,16 @@ public class tripwireSpearScript : tripwireScript {
 		
 		startpoint = Vector3.zero;
 		endpoint = Vector3.zero;
-		RaycastHit shit;
-		bool gaaaah = Physics.Raycast (transform.position, transform.rotation*Vector3.left*100, out shit, 100, layers.STATICCOLLIDERS());
-		if(gaaaah){
-			startpoint = shit.point;
+		RaycastHit wallHit;
+		bool foundWall = Physics.Raycast (transform.position, transform.rotation*Vector3.left*100, out wallHit, 100, layers.STATICCOLLIDERS());
+		if(foundWall){
+			startpoint = wallHit.point;
 		}
 		
-		gaaaah = Physics.Raycast (transform.position, transform.rotation*Vector3.right*100, out shit, 100, layers.STATICCOLLIDERS());
+		foundWall = Physics.Raycast (transform.position, transform.rotation*Vector3.right*100, out wallHit, 100, layers.STATICCOLLIDERS());
 		
-		if(gaaaah){
-			endpoint = shit.point;
+		if(foundWall){
+			endpoint = wallHit.point;
 		}
 		
 		length = (startpoint - endpoint).magnitude - 0.2f;
