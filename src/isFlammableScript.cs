@@ -412,7 +412,7 @@ public class isFlammableScript : MonoBehaviour
                 for (float v = 0; v < 1.0f; v += checkRange)
                 {
 
-                    if (checkAllObjectsOcclusion(Vector3.Lerp(lastCheckPosition, transform.position, v) - transform.position, other))
+                    if (checkAllObjectsInRange(Vector3.Lerp(lastCheckPosition, transform.position, v) - transform.position, other))
                     {
                         return true;
                     }
@@ -420,7 +420,7 @@ public class isFlammableScript : MonoBehaviour
                 }
             }
         }
-        if (checkAllObjectsOcclusion(Vector3.zero, other))
+        if (checkAllObjectsInRange(Vector3.zero, other))
         {
             return true;
         }
@@ -429,7 +429,7 @@ public class isFlammableScript : MonoBehaviour
 
     }
 
-    bool checkAllObjectsOcclusion(Vector3 thisoffset, isFlammableScript other)
+    bool checkAllObjectsInRange(Vector3 thisoffset, isFlammableScript other)
     {
         if (includeSelf)
         {

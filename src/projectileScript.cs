@@ -20,12 +20,12 @@ public class projectileScript : MonoBehaviour
 		{
 			// Casts along this frame's step. On a hit, impact runs and the position is not
 			// advanced.
-			Vector3 behaviour = velocity * Time.deltaTime;
+			Vector3 step = velocity * Time.deltaTime;
 			RaycastHit hit;
-			if (Physics.Raycast(transform.position, behaviour, out hit, behaviour.magnitude, layers.COLLIDERS()))
+			if (Physics.Raycast(transform.position, step, out hit, step.magnitude, layers.COLLIDERS()))
 				impact(hit.collider);
 			else
-				transform.position += behaviour;
+				transform.position += step;
 			// Gravity is applied after the move, so it affects the next frame's step.
 			velocity += Physics.gravity * Time.deltaTime;
 		}

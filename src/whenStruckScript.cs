@@ -164,8 +164,8 @@ public class whenStruckScript : MonoBehaviour {
 
 		List<RaycastHit> enemies=new List<RaycastHit>();
 		Vector3 to = from+direction*new Vector3(0,0,range);
-		Vector3 force=to-from;
-		RaycastHit[] hits = Physics.RaycastAll(from,force,force.magnitude,layers.COLLIDERS()); 
+		Vector3 ray=to-from;
+		RaycastHit[] hits = Physics.RaycastAll(from,ray,ray.magnitude,layers.COLLIDERS()); 
 		if (hits.Length>0) {
 			List<RaycastHit> sortedHits=new List<RaycastHit>();
 			sortedHits.AddRange (hits);
@@ -189,7 +189,7 @@ public class whenStruckScript : MonoBehaviour {
 								// The effect is parented to the struck part so it follows it.
 								effect.transform.parent=hit_object.transform;
 							}
-							whenStruck.creature.impact(hit.collider,force.normalized*creatureforce, chop_width, hit.point, damageSource);
+							whenStruck.creature.impact(hit.collider,ray.normalized*creatureforce, chop_width, hit.point, damageSource);
 						}
 						else {
 							whenStruck.genericStrike(hit.point,direction,objectforce);
