@@ -33,7 +33,7 @@ public class SeverRagDoll {
 		}
 		if (boneObject != null && target != null && target.transform != null ) {
 			// create duplicate
-			GameObject clone = Object.Instantiate(target,target.transform.position, target.transform.rotation) as GameObject ;
+			GameObject clone = Object.Instantiate(target,target.transform.position, target.transform.rotation) ;
 			// find all renderers in target
 			SkinnedMeshRenderer[] renderers = findAllRenderers(target) ;
 			SkinnedMeshRenderer[] cloneRenderers = findAllRenderers(clone) ;
@@ -57,7 +57,7 @@ public class SeverRagDoll {
 				if (answer.outerCap != null) {
 					// Caps live on a copy of the renderer, parented beside it, with a single fill
 					// material and the same bones so they skin identically.
-					GameObject fillOuter = Object.Instantiate(renderer.gameObject) as GameObject ;
+					GameObject fillOuter = Object.Instantiate(renderer.gameObject) ;
 					fillOuter.name = renderer.gameObject.name + "_cap" ;
 					fillOuter.GetComponent<SkinnedMeshRenderer>().sharedMesh = answer.outerCap ;
 					fillOuter.GetComponent<SkinnedMeshRenderer>().materials = new Material[1] ;
@@ -69,7 +69,7 @@ public class SeverRagDoll {
 				renderer.sharedMesh = answer.outer ;
 				
 				if (answer.innerCap != null) {
-					GameObject fillInner = Object.Instantiate(cloneRenderer.gameObject) as GameObject ;
+					GameObject fillInner = Object.Instantiate(cloneRenderer.gameObject) ;
 					fillInner.name = cloneRenderer.gameObject.name + "_cap" ;
 					fillInner.GetComponent<SkinnedMeshRenderer>().sharedMesh = answer.innerCap ;
 					fillInner.GetComponent<SkinnedMeshRenderer>().materials = new Material[1] ;
@@ -110,9 +110,9 @@ public class SeverRagDoll {
 			if (particleEffect != null) {
 				// Effect on the severed side is flipped 180 degrees to face the opposite way from
 				// the one on the body.
-				GameObject nclone = Object.Instantiate(particleEffect,fromClone.transform.TransformPoint(pointOfChop), Quaternion.Euler(180,0,0) * planeOfChop * fromClone.transform.rotation) as GameObject ;
+				GameObject nclone = Object.Instantiate(particleEffect,fromClone.transform.TransformPoint(pointOfChop), Quaternion.Euler(180,0,0) * planeOfChop * fromClone.transform.rotation) ;
 				nclone.transform.parent = fromClone.transform ;
-				GameObject nclone2 = Object.Instantiate(particleEffect,boneObject.transform.TransformPoint(pointOfChop), planeOfChop * boneObject.transform.rotation) as GameObject ;
+				GameObject nclone2 = Object.Instantiate(particleEffect,boneObject.transform.TransformPoint(pointOfChop), planeOfChop * boneObject.transform.rotation) ;
 				nclone2.transform.parent = boneObject.transform ;
 			}
 			

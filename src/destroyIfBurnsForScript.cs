@@ -17,7 +17,7 @@ public class destroyIfBurnsForScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (f!=null && f.burningTimer>destroyAfterTime) {
-			GameObject effect = Instantiate(destroyFx, transform.position, transform.rotation) as GameObject;
+			Instantiate(destroyFx, transform.position, transform.rotation);
 			// Clearing f stops the effect spawning again before the deferred Destroy takes effect.
 			f=null;
             Destroy(gameObject);

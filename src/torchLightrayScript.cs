@@ -35,7 +35,7 @@ public class torchLightrayScript : MonoBehaviour
                     g.transform.position = gameObject.transform.position;
                     // Rays are spaced evenly around a cone of this tilt, using sin for pitch and
                     // cos for yaw.
-                    g.transform.rotation = (gameObject.transform.rotation * Quaternion.Euler(angle * Mathf.Sin(((float)j / (float)numRays) * Mathf.PI * 2), angle * Mathf.Cos(((float)j / (float)numRays) * Mathf.PI * 2), 0));
+                    g.transform.rotation = (gameObject.transform.rotation * Quaternion.Euler(angle * Mathf.Sin(((float)j / numRays) * Mathf.PI * 2), angle * Mathf.Cos(((float)j / numRays) * Mathf.PI * 2), 0));
                     g.transform.parent = gameObject.transform;
                     script.updateColor(color);
                     rays.Add(script);
