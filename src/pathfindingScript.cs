@@ -302,9 +302,7 @@ public class waypointLink{
 			Debug.Log("destroyed link accessed");
 			Debug.Break();	
 		}
-		bool b= !thisnode.isClear(linkednode,layers.ALLSCENERYOBSTRUCTIONS());
-	
-		return b;
+		return !thisnode.isClear(linkednode,layers.ALLSCENERYOBSTRUCTIONS());
 	}
 	
 	public bool checkForTraps(){
@@ -316,8 +314,7 @@ public class waypointLink{
 			return true;
 		}
 		
-		bool b= !thisnode.isClear(linkednode,layers.TRAPZONES());
-		return b;
+		return !thisnode.isClear(linkednode,layers.TRAPZONES());
 	}
 }
 
@@ -344,7 +341,7 @@ public class waypointNode : MonoBehaviour{
 	
 	public void init(){
 		links=new List<waypointLink>();
-		id=((UnityEngine.Object)gameObject).GetInstanceID().ToString();
+		id=gameObject.GetInstanceID().ToString();
 		
 		pathtest=new connectionChecker(0.6f,1.4f);
 		pathtest.accuracy=4.0f;
