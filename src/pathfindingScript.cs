@@ -190,10 +190,10 @@ public class pathfindingScript : MonoBehaviour {
 					s.name="sphere";
 					s.transform.parent=g.gameObject.transform;
 					s.transform.position=g.gameObject.transform.position;
-					// Debug spheres go on layer 30, also when the sphere already existed.
-					s.layer=30;
+					// Debug spheres go on the hidden layer, also when the sphere already existed.
+					s.layer=layers.ID_HIDDEN();
 				}else{
-					g.gameObject.transform.Find("sphere").gameObject.layer=30;
+					g.gameObject.transform.Find("sphere").gameObject.layer=layers.ID_HIDDEN();
 				}
 			}
 		}
