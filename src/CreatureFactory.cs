@@ -83,8 +83,7 @@ public class creatureFactory {
 						itemPos = pts[rand].transform.position;
 					}
 				}
-				int qty = multiples;
-				for (int i=0; i < qty; i++) {
+				for (int i=0; i < multiples; i++) {
 					UnityEngine.GameObject newtripwire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(myobj, itemPos, UnityEngine.Quaternion.identity);
 					newtripwire.AddComponent<saveItemScript>();
 					newtripwire.GetComponent<saveItemScript>().initialize(saveItemScript.TYPE.ITEM, name);
@@ -157,7 +156,7 @@ public class creatureFactory {
 	}
 	
 	public static void addGrunt(UnityEngine.Vector3 position) {
-		UnityEngine.GameObject dumb = addMonster(gameData.Instance.currentGrunt, null, position, UnityEngine.Quaternion.identity);
+		addMonster(gameData.Instance.currentGrunt, null, position, UnityEngine.Quaternion.identity);
 	}
 	
 	
