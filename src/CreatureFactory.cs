@@ -177,10 +177,10 @@ public class creatureFactory {
 			UnityEngine.Debug.Log("adding key");
 			// Only the first carrier in the list gets the key; with no carrier the floor is
 			// ungated so it stays passable.
-			UnityEngine.GameObject gate = keyBearers[0];
-			gate.GetComponent<basicCreatureScript>().AddToInventory = new System.Collections.Generic.List<string>();
-			gate.GetComponent<basicCreatureScript>().AddToInventory.Add("decoration_prefabs/_nonplacedmount/key");
-			gameData.Instance.keyBearer = gate.GetComponent<basicCreatureScript>();
+			UnityEngine.GameObject bearer = keyBearers[0];
+			bearer.GetComponent<basicCreatureScript>().AddToInventory = new System.Collections.Generic.List<string>();
+			bearer.GetComponent<basicCreatureScript>().AddToInventory.Add("decoration_prefabs/_nonplacedmount/key");
+			gameData.Instance.keyBearer = bearer.GetComponent<basicCreatureScript>();
 		} else {
 			UnityEngine.Debug.Log("no keybearers");
 			gameData.Instance.floorIsGated = false;
