@@ -172,14 +172,14 @@ public class skeletonScript : standardMonsterScript {
 			break;
 		case standardMonsterScript.STATE.MOVETOMELEE:
 			avoidTraps = false;
-			bool inFrustum = MoveToMelee();
+			bool pathExists = MoveToMelee();
 			if (attention == null || (attention.isIdentified && !attention.isHostile) || 
 				(!attention.isLocatable && inAttackRange(attention.lastKnownPosition,attackEndRange))) {
 				giveUp();
 			} else if (attention.isLocatable && inAttackRange(attention.lastKnownPosition,attackMinRange) && attention.isHostile) {
 				pathfinder.reset();
 				state = standardMonsterScript.STATE.ATTACK;
-			} else if (!inFrustum) {
+			} else if (!pathExists) {
 				state = standardMonsterScript.STATE.TRACK;
 				pathfinder.reset();
             } else if (attention.isIdentified && !attention.isHostile) {
