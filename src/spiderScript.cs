@@ -157,7 +157,7 @@ public class spiderScript : standardMonsterScript
 		const float attackRange=0.9f;
 		// The leave-attack range of 1.1 is larger than the enter range of 0.9, so a target at 1.0
 		// neither starts nor ends an attack.
-		const float InAttackRange=1.1f; //to avoid oscillating between attack and MTM state.
+		const float attackEndRange=1.1f; //to avoid oscillating between attack and MTM state.
 		
 		if (!isRagDolling)
 		{
@@ -301,8 +301,8 @@ public class spiderScript : standardMonsterScript
 				
 			}
 			else
-			if (attention==null || (attention.isVisible==false && (attention.lastKnownPosition-transform.position).sqrMagnitude<InAttackRange*InAttackRange) ) { giveUp(); attackTimer=0; }
-			else if (inAttackRange(attention.lastKnownPosition,InAttackRange)==false) { pathfinder.reset(); state=STATE.MOVETOMELEE; attackTimer=0; }
+			if (attention==null || (attention.isVisible==false && (attention.lastKnownPosition-transform.position).sqrMagnitude<attackEndRange*attackEndRange) ) { giveUp(); attackTimer=0; }
+			else if (inAttackRange(attention.lastKnownPosition,attackEndRange)==false) { pathfinder.reset(); state=STATE.MOVETOMELEE; attackTimer=0; }
 			break;
 			default:
 			state=STATE.PATROL;
