@@ -457,9 +457,9 @@ public class basicCreatureScript:complexAnimatedEntity{
 		}
 		
 		//more turning
-		float unscaledorsomething = Time.deltaTime/(Time.timeScale<0.001f?1:Time.timeScale);
-		lookaxis.transform.RotateAround(Vector3.up,input.look.x*cameraSpeed/180*3.14f*unscaledorsomething*50f);
-		lookaxis.transform.RotateAround(lookaxis.transform.rotation*new Vector3(1f,0,0),-input.look.y*cameraSpeed/180*3.14f*unscaledorsomething*50f);
+		float unscaledDeltaTime = Time.deltaTime/(Time.timeScale<0.001f?1:Time.timeScale);
+		lookaxis.transform.RotateAround(Vector3.up,input.look.x*cameraSpeed/180*3.14f*unscaledDeltaTime*50f);
+		lookaxis.transform.RotateAround(lookaxis.transform.rotation*new Vector3(1f,0,0),-input.look.y*cameraSpeed/180*3.14f*unscaledDeltaTime*50f);
 		var lookangleupdown = lookaxis.transform.rotation.eulerAngles.x;
 		// Euler x comes as 0..360; values above 180 are shifted to negative so pitch can be
 		// compared as a signed angle.
@@ -469,7 +469,7 @@ public class basicCreatureScript:complexAnimatedEntity{
 		// Pitch past 60 degrees up or down is undone by rotating the same amount back, so the look
 		// axis stays within plus or minus 60.
 		if(lookangleupdown<-60 || lookangleupdown>60){
-			lookaxis.transform.RotateAround(lookaxis.transform.rotation*new Vector3(1f,0,0),input.look.y*cameraSpeed/180*3.14f*unscaledorsomething*50f);
+			lookaxis.transform.RotateAround(lookaxis.transform.rotation*new Vector3(1f,0,0),input.look.y*cameraSpeed/180*3.14f*unscaledDeltaTime*50f);
 		}
 		// Yaw gap between look and body in radians, wrapped to roughly -PI..PI below.
 		facinglookingdelta = (lookaxis.transform.eulerAngles.y - transform.eulerAngles.y)/180*3.1415926f;
