@@ -90,11 +90,9 @@ public class sensoryZoneScript : MonoBehaviour {
 	//checks whether a gameobject qualifies as being sensed by the sensory zone. currently the only criteria is that the object must have an 'interestingobjectscript' component on it.
 	bool isValidObject(GameObject g){
 		if(g==null) { return false; }
-		bool result = false;
 		interestingObjectScript inter = g.GetComponent<interestingObjectScript>();
 		// A creature never senses its own interestingObjectScript.
-		result = (inter != null && inter != thisInterestingObjScript);
-		return result;
+		return (inter != null && inter != thisInterestingObjScript);
 	}
 
 	//checks whether 'g' can currently sense/be sensed, by simulating interactions between their interestingObjectScripts and the parent creature's scripts
