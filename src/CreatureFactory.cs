@@ -83,8 +83,7 @@ public class creatureFactory {
 						itemPos = pts[rand].transform.position;
 					}
 				}
-				int qty = multiples;
-				for (int i=0; i < qty; i++) {
+				for (int i=0; i < multiples; i++) {
 					UnityEngine.GameObject newtripwire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(myobj, itemPos, UnityEngine.Quaternion.identity);
 					newtripwire.AddComponent<saveItemScript>();
 					newtripwire.GetComponent<saveItemScript>().initialize(saveItemScript.TYPE.ITEM, name);
@@ -157,7 +156,7 @@ public class creatureFactory {
 	}
 	
 	public static void addGrunt(UnityEngine.Vector3 position) {
-		UnityEngine.GameObject dumb = addMonster(gameData.Instance.currentGrunt, null, position, UnityEngine.Quaternion.identity);
+		addMonster(gameData.Instance.currentGrunt, null, position, UnityEngine.Quaternion.identity);
 	}
 	
 	
@@ -178,10 +177,10 @@ public class creatureFactory {
 			UnityEngine.Debug.Log("adding key");
 			// Only the first carrier in the list gets the key; with no carrier the floor is
 			// ungated so it stays passable.
-			UnityEngine.GameObject gate = keyBearers[0];
-			gate.GetComponent<basicCreatureScript>().AddToInventory = new System.Collections.Generic.List<string>();
-			gate.GetComponent<basicCreatureScript>().AddToInventory.Add("decoration_prefabs/_nonplacedmount/key");
-			gameData.Instance.keyBearer = gate.GetComponent<basicCreatureScript>();
+			UnityEngine.GameObject bearer = keyBearers[0];
+			bearer.GetComponent<basicCreatureScript>().AddToInventory = new System.Collections.Generic.List<string>();
+			bearer.GetComponent<basicCreatureScript>().AddToInventory.Add("decoration_prefabs/_nonplacedmount/key");
+			gameData.Instance.keyBearer = bearer.GetComponent<basicCreatureScript>();
 		} else {
 			UnityEngine.Debug.Log("no keybearers");
 			gameData.Instance.floorIsGated = false;

@@ -190,10 +190,10 @@ public class pathfindingScript : MonoBehaviour {
 					s.name="sphere";
 					s.transform.parent=g.gameObject.transform;
 					s.transform.position=g.gameObject.transform.position;
-					// Debug spheres go on layer 30, also when the sphere already existed.
-					s.layer=30;
+					// Debug spheres go on the hidden layer, also when the sphere already existed.
+					s.layer=layers.ID_HIDDEN();
 				}else{
-					g.gameObject.transform.Find("sphere").gameObject.layer=30;
+					g.gameObject.transform.Find("sphere").gameObject.layer=layers.ID_HIDDEN();
 				}
 			}
 		}
@@ -302,9 +302,7 @@ public class waypointLink{
 			Debug.Log("destroyed link accessed");
 			Debug.Break();	
 		}
-		bool b= !thisnode.isClear(linkednode,layers.ALLSCENERYOBSTRUCTIONS());
-	
-		return b;
+		return !thisnode.isClear(linkednode,layers.ALLSCENERYOBSTRUCTIONS());
 	}
 	
 	public bool checkForTraps(){
@@ -316,8 +314,7 @@ public class waypointLink{
 			return true;
 		}
 		
-		bool b= !thisnode.isClear(linkednode,layers.TRAPZONES());
-		return b;
+		return !thisnode.isClear(linkednode,layers.TRAPZONES());
 	}
 }
 
@@ -344,7 +341,7 @@ public class waypointNode : MonoBehaviour{
 	
 	public void init(){
 		links=new List<waypointLink>();
-		id=((UnityEngine.Object)gameObject).GetInstanceID().ToString();
+		id=gameObject.GetInstanceID().ToString();
 		
 		pathtest=new connectionChecker(0.6f,1.4f);
 		pathtest.accuracy=4.0f;
