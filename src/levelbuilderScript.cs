@@ -1099,22 +1099,22 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                     endscreen = Instantiate(Resources.Load("ui_prefabs/failscreen"), Vector3.zero, Quaternion.identity) as GameObject;
                 }
 
-                // Despite its name, this holds the shortest idle time among players. Kiosk reset
-                // happens only when every player has been idle longer than SECONDS_RESET_AFTER.
+                // This holds the shortest idle time among players. Kiosk reset happens only when
+                // every player has been idle longer than SECONDS_RESET_AFTER.
                 // The 9999 s starting value only matters if every list entry is null.
-                float longestIdleTime = 9999;
+                float shortestIdleTime = 9999;
                 foreach (GameObject player in gameData.Instance.playerList)
                 {
                     if (player)
                     {
-                        if (player.GetComponent<playerScript>().input.idleTime < longestIdleTime)
+                        if (player.GetComponent<playerScript>().input.idleTime < shortestIdleTime)
                         {
-                            longestIdleTime = player.GetComponent<playerScript>().input.idleTime;
+                            shortestIdleTime = player.GetComponent<playerScript>().input.idleTime;
                         }
                     }
                 }
 
-                if (gameData.Instance.playerList.Count > 0 && longestIdleTime > gameData.Instance.SECONDS_RESET_AFTER && gameData.Instance.KIOSK_MODE)
+                if (gameData.Instance.playerList.Count > 0 && shortestIdleTime > gameData.Instance.SECONDS_RESET_AFTER && gameData.Instance.KIOSK_MODE)
                 {
                     statKeeper.Instance.resetAll();
                     gameData.Instance.gotoLevel(0, false, true);
