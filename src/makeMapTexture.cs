@@ -80,22 +80,21 @@ public class makeMapTexture
 
         foreach (Rect r in boundsCollection)
         {
-            // The borders are in world units, so they are scaled with the room. pos_y and pos_w hold
-            // the width and height in pixels, not coordinates.
-            int pos_x = Mathf.FloorToInt((leftBorder + r.x - outerBounds.x)/outerBounds.width*textureSize);
-            int pos_y = Mathf.FloorToInt(r.width/outerBounds.width*textureSize);
+            // The borders are in world units, so they are scaled with the room.
+            int pixelX = Mathf.FloorToInt((leftBorder + r.x - outerBounds.x)/outerBounds.width*textureSize);
+            int pixelWidth = Mathf.FloorToInt(r.width/outerBounds.width*textureSize);
             
-            int pos_z = Mathf.FloorToInt((topBorder + r.y - outerBounds.y)/outerBounds.height*textureSize);
-            int pos_w = Mathf.FloorToInt(r.height/outerBounds.height*textureSize);
+            int pixelY = Mathf.FloorToInt((topBorder + r.y - outerBounds.y)/outerBounds.height*textureSize);
+            int pixelHeight = Mathf.FloorToInt(r.height/outerBounds.height*textureSize);
 
-            for (int cc = pos_x; cc < pos_x+pos_y; cc++)
+            for (int cc = pixelX; cc < pixelX+pixelWidth; cc++)
             {
-                for (int dc = pos_z; dc < pos_z+pos_w; dc++)
+                for (int dc = pixelY; dc < pixelY+pixelHeight; dc++)
                 {
                     Color oldColor = mapTexture.GetPixel(cc, dc );
                     // Edge pixels are darkened by 60% and interior pixels by 10%, blending with
                     // whatever is already drawn. Where rooms overlap, the shading builds up.
-                    if (dc == pos_z || cc == pos_x || dc == pos_z + pos_w - 1 || cc == pos_x+pos_y - 1)
+                    if (dc == pixelY || cc == pixelX || dc == pixelY + pixelHeight - 1 || cc == pixelX+pixelWidth - 1)
                     {
                         mapTexture.SetPixel(cc, dc, Color.Lerp(oldColor, new Color(0.0f,0.0f,0.0f,1.0f),0.6f));
                     }
