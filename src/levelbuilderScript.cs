@@ -186,7 +186,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                     saveItemData dd = loadedlist.rooms[buildcounter++];
                     if (dd.mytype == saveItemScript.TYPE.ROOM)
                     {
-                        GameObject dp = sceneryFactory.createRoom(dd.resource, scenery_root, generic_scenery_StrikeFX) as GameObject;
+                        GameObject dp = sceneryFactory.createRoom(dd.resource, scenery_root, generic_scenery_StrikeFX);
                         dp.transform.position = dd.position;
                         dp.transform.rotation = dd.rotation;
                         dp.GetComponent<saveItemScript>().data.transform = dp.transform;
@@ -274,7 +274,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                 // makeMapTexture.build every time. An empty rooms list would throw on the index
                 // below.
                 makeMapTexture.build(blankpage);
-                d = gameData.Instance.rooms[buildcounter] as GameObject;
+                d = gameData.Instance.rooms[buildcounter];
                 if (d != null)
                 {
                     sceneryFactory.setupRoomWallMeshes(d);
@@ -739,7 +739,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
 
             case 5:
                 makeMapTexture.build(blankpage);
-                d = gameData.Instance.rooms[buildcounter] as GameObject;
+                d = gameData.Instance.rooms[buildcounter];
                 if (d != null)
                 {
                     sceneryFactory.setupRoomWallMeshes(d);
@@ -1003,7 +1003,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
     {
         if (loadscreen == null)
         {
-            var resource = Resources.Load("ui_prefabs/loadingScreen") as UnityEngine.Object;
+            var resource = Resources.Load("ui_prefabs/loadingScreen");
             if (resource)
             {
                 loadscreen = Instantiate(resource, new Vector3(0, 1000, 0), Quaternion.identity) as GameObject;

@@ -120,8 +120,8 @@ public class saveItemData
     protected int setFromBytes(byte[] b, int offset)
     {
 
-        int int_length = System.BitConverter.GetBytes((int)0).Length;
-        int float_length = System.BitConverter.GetBytes((float)0.0f).Length;
+        int int_length = System.BitConverter.GetBytes(0).Length;
+        int float_length = System.BitConverter.GetBytes(0.0f).Length;
 
         mytype = (saveItemScript.TYPE)System.BitConverter.ToInt32(b, offset);
         offset += int_length;
