@@ -821,8 +821,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                 {
                     foreach (Transform child in room.transform.GetComponentsInChildren<Transform>())
                     {
-                        var decorationList = decorations.list;
-                        foreach (decorationCategory item in decorationList)
+                        foreach (decorationCategory item in decorations.list)
                         {
                             //try to get a specific item type: ex:"goblinglow"
                             if (child.gameObject.name.IndexOf(item.name) == 0)
