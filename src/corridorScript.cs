@@ -262,7 +262,7 @@ public class corridorScript : MonoBehaviour {
 			// Waypoints sit on even rings plus the last one, at the centre of the four corner
 			// vertices.
 			if (i % 2 == 0 || i == 0 || i == segments) {
-				Vector3 vm2 = (verts [i * 6] + verts [i * 6 + 1] + verts [i * 6 + 2] + verts [i * 6 + 3]) / 4f;
+				Vector3 vm2 = (verts [i * vPerS] + verts [i * vPerS + 1] + verts [i * vPerS + 2] + verts [i * vPerS + 3]) / 4f;
 				waypoints.Add (vm2);
 				// Room-zone links are placed only away from the two end rings, sized to the
 				// previous ring's opening less 0.1.
@@ -270,9 +270,9 @@ public class corridorScript : MonoBehaviour {
 
 					// create link
 					int c1 = i - 1;
-					Vector3 vm1 = (verts [c1 * 6] + verts [c1 * 6 + 1] + verts [c1 * 6 + 2] + verts [c1 * 6 + 3]) / 4f;
-					float ylen = verts[c1*6+2].y - verts[c1*6+0].y-0.1f;
-					float xlen = (verts[c1*6+0] - verts[c1*6+1]).magnitude-0.1f;
+					Vector3 vm1 = (verts [c1 * vPerS] + verts [c1 * vPerS + 1] + verts [c1 * vPerS + 2] + verts [c1 * vPerS + 3]) / 4f;
+					float ylen = verts[c1*vPerS+2].y - verts[c1*vPerS+0].y-0.1f;
+					float xlen = (verts[c1*vPerS+0] - verts[c1*vPerS+1]).magnitude-0.1f;
 
 					GameObject wl = Instantiate(rzc_res, vm2, Quaternion.LookRotation(vm2-vm1)) as GameObject;
 					wl.transform.parent = transform;
@@ -348,7 +348,7 @@ public class corridorScript : MonoBehaviour {
 
 			
 			Vector3 t = (vert (i, 0) - vert (i, 1)).normalized;
-			for (int j=0; j<6; j++) {
+			for (int j=0; j<vPerS; j++) {
 				tans [(int)mesh.STEP] [i * vPerS+j] = new Vector4 (t.x, t.y, t.z, 1);
 			}
 
@@ -437,7 +437,7 @@ public class corridorScript : MonoBehaviour {
 		MeshFilter m = this.gameObject.GetComponent<MeshFilter> ();
 		// Indexed by the mesh enum, so the enum order must match these four slots; each stays a
 		// separate submesh because mergeSubMeshes is false.
-		CombineInstance[] combine = new CombineInstance[4];
+		CombineInstance[] combine = new CombineInstance[(int)mesh.length];
 
 		combine [(int)mesh.STEP].mesh = makemesh (verts, uvs [(int)mesh.STEP], tris [(int)mesh.STEP], tans[(int)mesh.FLOOR]);
 		combine [(int)mesh.CEIL].mesh = makemesh (verts, uvs [(int)mesh.WALL], tris [(int)mesh.CEIL], tans[(int)mesh.WALL]);

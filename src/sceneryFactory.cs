@@ -252,7 +252,7 @@ public class sceneryFactory {
         mc.convex = true;
         mc.isTrigger = true;
         // Room zones sit on layer 31, apart from other colliders.
-        child.gameObject.layer = 31;
+        child.gameObject.layer = layers.ID_ROOMZONES();
         rb.useGravity = false;
         mc.sharedMesh = child.gameObject.GetComponent<MeshFilter>().sharedMesh;
         mc.gameObject.SetActive(true);
