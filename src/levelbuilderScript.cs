@@ -195,9 +195,9 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                         // itemdata lists names of child objects that were removed before saving,
                         // and they are removed again here. Index 1 is also read below as the
                         // "start" marker, so saved room data needs at least two entries.
-                        foreach (string d5 in dd.itemdata)
+                        foreach (string childName in dd.itemdata)
                         {
-                            GameObject wa = ExpandedMonoBehaviour.FindInside(dp, d5);
+                            GameObject wa = ExpandedMonoBehaviour.FindInside(dp, childName);
                             if (wa)
                             {
                                 DestroyImmediate(wa);
@@ -369,12 +369,12 @@ public class levelbuilderScript : ExpandedMonoBehaviour
             case 98:
                 gameData.Instance.aliveCreatures = 0;
                 gameData.Instance.monsterList = new List<GameObject>();
-                foreach (saveItemData item_dd in loadedlist.monsters)
+                foreach (saveItemData monsterData in loadedlist.monsters)
                 {
-                    if (item_dd.mytype == saveItemScript.TYPE.MONSTER)
+                    if (monsterData.mytype == saveItemScript.TYPE.MONSTER)
                     {
-                        GameObject item_a = creatureFactory.addMonster(item_dd.resource, null, item_dd.position);
-                        restoreSavedStateOf(item_a, item_dd);
+                        GameObject monster = creatureFactory.addMonster(monsterData.resource, null, monsterData.position);
+                        restoreSavedStateOf(monster, monsterData);
                     }
                 }
                 buildstage = 99;
@@ -463,7 +463,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
         {
             sceneryFactory.checkForCollisions();
         }
-        GameObject ds, target, tgt, d;
+        GameObject otherDoor, target, otherRoom, d;
 
 
         switch (buildstage)
@@ -559,14 +559,14 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                     else
                     {
                         gameData.Instance.keepOriginalTextures = UnityEngine.Random.Range(0, 100) > 50;
-                        int tuned = 0;
+                        int tries = 0;
                         // At most 6 tries per frame to find a room and a free door that attach
                         // without failing. If all fail, the frame is simply spent.
                         do
                         {
                             d = sceneryFactory.pickRandomRoom();
                             target = sceneryFactory.pickRandomDoor(d);
-                            if (++tuned > 5)
+                            if (++tries > 5)
                             {
                                 break;
                             }
@@ -710,11 +710,11 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                         {
                             d = sceneryFactory.pickRandomRoom();
                             target = sceneryFactory.pickRandomDoor(d);
-                            tgt = sceneryFactory.pickRandomRoom();
-                            ds = sceneryFactory.pickRandomDoor(tgt);
-                            if (target != null && ds != null)
+                            otherRoom = sceneryFactory.pickRandomRoom();
+                            otherDoor = sceneryFactory.pickRandomDoor(otherRoom);
+                            if (target != null && otherDoor != null)
                             {
-                                Vector3 dv = target.transform.position - ds.transform.position;
+                                Vector3 dv = target.transform.position - otherDoor.transform.position;
                                 // Corridors longer than 20 units are rejected, comparing squared
                                 // distance (400) to avoid a square root.
                                 if (dv.sqrMagnitude > 20 * 20)
@@ -727,10 +727,10 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                             {
                                 break;
                             }
-                        } while (d == null || target == null || tgt == null || ds == null);
-                        if (d != null && target != null && tgt != null && ds != null)
+                        } while (d == null || target == null || otherRoom == null || otherDoor == null);
+                        if (d != null && target != null && otherRoom != null && otherDoor != null)
                         {
-                            GameObject dc = sceneryFactory.createCorridor(target, d, ds, tgt, scenery_root, generic_scenery_StrikeFX);
+                            GameObject dc = sceneryFactory.createCorridor(target, d, otherDoor, otherRoom, scenery_root, generic_scenery_StrikeFX);
                         }
                     }
                     waitForRoomCollisions = 2;
