@@ -538,14 +538,14 @@ public class corridorScript : MonoBehaviour {
 			}
 		}
 
-		int[] verttoe = new int[4];
+		int[] ordered = new int[4];
 
-		verttoe [0] = verts [lo];
-		verttoe [1] = verts [rlo];
-		verttoe [2] = verts [hi];
-		verttoe [3] = verts [rhi];
+		ordered [0] = verts [lo];
+		ordered [1] = verts [rlo];
+		ordered [2] = verts [hi];
+		ordered [3] = verts [rhi];
 
-		return verttoe;
+		return ordered;
 	}
 
 	private void addWayPointsRemovingExcess(List<Vector3> positions) {
