@@ -48,8 +48,7 @@ public class generatedTextures
             Instance.controlsText.Add("handl_equip_txt", controlGuideScript.customText("[r]equip light"));
             Instance.controlsText.Add("handl_swap_txt", controlGuideScript.customText("[r]next light"));
             Instance.controlsText.Add("handl_away_txt", controlGuideScript.customText("[r]put away light"));
-            // The extra arguments are passed only for the centred drop and death hints; the 512 is
-            // kept as given.
+            // The extra arguments are passed only for the centred drop and death hints.
             Instance.controlsText.Add("dropl_txt", controlGuideScript.customText("[c]drop light", true));
             Instance.controlsText.Add("dropr_txt", controlGuideScript.customText("[c]drop item", true));
             Instance.controlsText.Add("dead_txt", controlGuideScript.customText("[c]you may rejoin on the next floor", true, 512));
