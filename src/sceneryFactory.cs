@@ -495,8 +495,8 @@ public class sceneryFactory {
     }
     // A corridor may join two doorways of the same room only when their heights differ by more
     // than 0.5; otherwise the rooms must differ.
-    bool checkTag = (roomorigin != roomdest) || (Math.Abs(gorigin.transform.position.y - gdest.transform.position.y) > 0.5f);
-    if (gorigin != null && gdest != null && gorigin != gdest && checkTag) {
+    bool mayJoin = (roomorigin != roomdest) || (Math.Abs(gorigin.transform.position.y - gdest.transform.position.y) > 0.5f);
+    if (gorigin != null && gdest != null && gorigin != gdest && mayJoin) {
       MeshFilter orig = gorigin.GetComponent<MeshFilter>();
       MeshFilter dest = gdest.GetComponent<MeshFilter>();
 
@@ -580,10 +580,10 @@ public class sceneryFactory {
       MeshFilter doormesh1 = doorobj.GetComponent<MeshFilter>();
       MeshFilter doormesh2 = doorobj2.GetComponent<MeshFilter>();
       addPortalFromDoorway(room, newroom, doormesh1);
-      float rotateip = (doormesh1.transform.rotation.eulerAngles.y) - (doormesh2.transform.rotation.eulerAngles.y);
+      float yawDifference = (doormesh1.transform.rotation.eulerAngles.y) - (doormesh2.transform.rotation.eulerAngles.y);
       // Turns the new room so its doorway faces the existing one: the difference in yaw plus 180
       // degrees. For example, yaws of 90 and 0 give a 270 degree turn.
-      newroom.transform.Rotate(0.0f, rotateip + 180.0f, 0.0f);
+      newroom.transform.Rotate(0.0f, yawDifference + 180.0f, 0.0f);
       // Shifts the room so its chosen doorway lands exactly on the existing doorway. Rotation must
       // come first, because it changes where doorobj2 sits in world space.
       newroom.transform.position = doormesh1.transform.position + newroom.transform.position - doormesh2.transform.position;
