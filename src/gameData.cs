@@ -154,7 +154,7 @@ public class gameData
     /// <summary>
     /// Destroys held items of every live monster so they do not carry over.
     /// </summary>
-    public void saveAndClearMonsterItems()
+    public void clearMonsterItems()
     {
         foreach (GameObject o in monsterList)
         {
@@ -222,7 +222,7 @@ public class gameData
             {
                 saveAndRemoveAlivePlayers();
             }
-            saveAndClearMonsterItems();
+            clearMonsterItems();
         }
         if (clearSaveData)
         {
