@@ -186,7 +186,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                     saveItemData dd = loadedlist.rooms[buildcounter++];
                     if (dd.mytype == saveItemScript.TYPE.ROOM)
                     {
-                        GameObject dp = sceneryFactory.createRoom(dd.resource, scenery_root, generic_scenery_StrikeFX) as GameObject;
+                        GameObject dp = sceneryFactory.createRoom(dd.resource, scenery_root, generic_scenery_StrikeFX);
                         dp.transform.position = dd.position;
                         dp.transform.rotation = dd.rotation;
                         dp.GetComponent<saveItemScript>().data.transform = dp.transform;
@@ -195,9 +195,9 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                         // itemdata lists names of child objects that were removed before saving,
                         // and they are removed again here. Index 1 is also read below as the
                         // "start" marker, so saved room data needs at least two entries.
-                        foreach (string d5 in dd.itemdata)
+                        foreach (string childName in dd.itemdata)
                         {
-                            GameObject wa = ExpandedMonoBehaviour.FindInside(dp, d5);
+                            GameObject wa = ExpandedMonoBehaviour.FindInside(dp, childName);
                             if (wa)
                             {
                                 DestroyImmediate(wa);
@@ -274,7 +274,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                 // makeMapTexture.build every time. An empty rooms list would throw on the index
                 // below.
                 makeMapTexture.build(blankpage);
-                d = gameData.Instance.rooms[buildcounter] as GameObject;
+                d = gameData.Instance.rooms[buildcounter];
                 if (d != null)
                 {
                     sceneryFactory.setupRoomWallMeshes(d);
@@ -369,12 +369,12 @@ public class levelbuilderScript : ExpandedMonoBehaviour
             case 98:
                 gameData.Instance.aliveCreatures = 0;
                 gameData.Instance.monsterList = new List<GameObject>();
-                foreach (saveItemData item_dd in loadedlist.monsters)
+                foreach (saveItemData monsterData in loadedlist.monsters)
                 {
-                    if (item_dd.mytype == saveItemScript.TYPE.MONSTER)
+                    if (monsterData.mytype == saveItemScript.TYPE.MONSTER)
                     {
-                        GameObject item_a = creatureFactory.addMonster(item_dd.resource, null, item_dd.position);
-                        restoreSavedStateOf(item_a, item_dd);
+                        GameObject monster = creatureFactory.addMonster(monsterData.resource, null, monsterData.position);
+                        restoreSavedStateOf(monster, monsterData);
                     }
                 }
                 buildstage = 99;
@@ -463,7 +463,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
         {
             sceneryFactory.checkForCollisions();
         }
-        GameObject ds, target, tgt, d;
+        GameObject otherDoor, target, otherRoom, d;
 
 
         switch (buildstage)
@@ -559,14 +559,14 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                     else
                     {
                         gameData.Instance.keepOriginalTextures = UnityEngine.Random.Range(0, 100) > 50;
-                        int tuned = 0;
+                        int tries = 0;
                         // At most 6 tries per frame to find a room and a free door that attach
                         // without failing. If all fail, the frame is simply spent.
                         do
                         {
                             d = sceneryFactory.pickRandomRoom();
                             target = sceneryFactory.pickRandomDoor(d);
-                            if (++tuned > 5)
+                            if (++tries > 5)
                             {
                                 break;
                             }
@@ -710,11 +710,11 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                         {
                             d = sceneryFactory.pickRandomRoom();
                             target = sceneryFactory.pickRandomDoor(d);
-                            tgt = sceneryFactory.pickRandomRoom();
-                            ds = sceneryFactory.pickRandomDoor(tgt);
-                            if (target != null && ds != null)
+                            otherRoom = sceneryFactory.pickRandomRoom();
+                            otherDoor = sceneryFactory.pickRandomDoor(otherRoom);
+                            if (target != null && otherDoor != null)
                             {
-                                Vector3 dv = target.transform.position - ds.transform.position;
+                                Vector3 dv = target.transform.position - otherDoor.transform.position;
                                 // Corridors longer than 20 units are rejected, comparing squared
                                 // distance (400) to avoid a square root.
                                 if (dv.sqrMagnitude > 20 * 20)
@@ -727,10 +727,10 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                             {
                                 break;
                             }
-                        } while (d == null || target == null || tgt == null || ds == null);
-                        if (d != null && target != null && tgt != null && ds != null)
+                        } while (d == null || target == null || otherRoom == null || otherDoor == null);
+                        if (d != null && target != null && otherRoom != null && otherDoor != null)
                         {
-                            GameObject dc = sceneryFactory.createCorridor(target, d, ds, tgt, scenery_root, generic_scenery_StrikeFX);
+                            GameObject dc = sceneryFactory.createCorridor(target, d, otherDoor, otherRoom, scenery_root, generic_scenery_StrikeFX);
                         }
                     }
                     waitForRoomCollisions = 2;
@@ -739,7 +739,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
 
             case 5:
                 makeMapTexture.build(blankpage);
-                d = gameData.Instance.rooms[buildcounter] as GameObject;
+                d = gameData.Instance.rooms[buildcounter];
                 if (d != null)
                 {
                     sceneryFactory.setupRoomWallMeshes(d);
@@ -821,8 +821,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                 {
                     foreach (Transform child in room.transform.GetComponentsInChildren<Transform>())
                     {
-                        var decorationList = decorations.list;
-                        foreach (decorationCategory item in decorationList)
+                        foreach (decorationCategory item in decorations.list)
                         {
                             //try to get a specific item type: ex:"goblinglow"
                             if (child.gameObject.name.IndexOf(item.name) == 0)
@@ -1003,7 +1002,7 @@ public class levelbuilderScript : ExpandedMonoBehaviour
     {
         if (loadscreen == null)
         {
-            var resource = Resources.Load("ui_prefabs/loadingScreen") as UnityEngine.Object;
+            var resource = Resources.Load("ui_prefabs/loadingScreen");
             if (resource)
             {
                 loadscreen = Instantiate(resource, new Vector3(0, 1000, 0), Quaternion.identity) as GameObject;
@@ -1099,22 +1098,22 @@ public class levelbuilderScript : ExpandedMonoBehaviour
                     endscreen = Instantiate(Resources.Load("ui_prefabs/failscreen"), Vector3.zero, Quaternion.identity) as GameObject;
                 }
 
-                // Despite its name, this holds the shortest idle time among players. Kiosk reset
-                // happens only when every player has been idle longer than SECONDS_RESET_AFTER.
+                // This holds the shortest idle time among players. Kiosk reset happens only when
+                // every player has been idle longer than SECONDS_RESET_AFTER.
                 // The 9999 s starting value only matters if every list entry is null.
-                float longestIdleTime = 9999;
+                float shortestIdleTime = 9999;
                 foreach (GameObject player in gameData.Instance.playerList)
                 {
                     if (player)
                     {
-                        if (player.GetComponent<playerScript>().input.idleTime < longestIdleTime)
+                        if (player.GetComponent<playerScript>().input.idleTime < shortestIdleTime)
                         {
-                            longestIdleTime = player.GetComponent<playerScript>().input.idleTime;
+                            shortestIdleTime = player.GetComponent<playerScript>().input.idleTime;
                         }
                     }
                 }
 
-                if (gameData.Instance.playerList.Count > 0 && longestIdleTime > gameData.Instance.SECONDS_RESET_AFTER && gameData.Instance.KIOSK_MODE)
+                if (gameData.Instance.playerList.Count > 0 && shortestIdleTime > gameData.Instance.SECONDS_RESET_AFTER && gameData.Instance.KIOSK_MODE)
                 {
                     statKeeper.Instance.resetAll();
                     gameData.Instance.gotoLevel(0, false, true);
