@@ -1,0 +1,95 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class limits2D {
+	public Vector2	min = Vector2.zero;
+	public Vector2	max = Vector2.zero;
+}
+
+public class planeMergeData {
+	//position/direction data
+	public 	float	px;
+	public	float	py;
+	
+	/// <summary>
+	/// Reciprocal of px, so callers can multiply instead of divide.
+	/// </summary>
+	public	float	pxs;	//one over px			(*= is faster than /=)
+	public	float	pys;	//same for py
+	
+	//calculate sample offsets
+	public	int	pxmin;
+	public	int	pxmax;
+	public	int	pymin;
+	public	int	pymax;
+	
+	//resample sizes
+	public	int	pwidth;
+	public	int	pheight;
+	public	float twidth;	//ratio of texture width covered by me, on other texture
+	public	float theight;
+}
+
+public class allPlanes {
+	public List<particlePlane> all;
+	public int	freeid;
+	
+	public	allPlanes() {
+		all 	= new List<particlePlane>();
+	}
+	
+	public void Add(particlePlane p) {
+		all.Add(p);
+	}
+	
+	public void Remove(particlePlane p) {
+		all.Remove(p);
+	}
+	
+	/// <summary>
+	/// Returns a group id per plane in the order of all; 0 means the plane overlaps no other, and
+	/// ids start at 1.
+	/// </summary>
+	public int[] Groups() {
+		int[] all_to_alpha = new int[all.Count];
+		for (int i = 0; i < all.Count; ++i) 
+			all_to_alpha[i] = 0;
+		
+			
+		freeid = 1;
+		
+		//find groups
+		for (int i = 0; i < all.Count-1; ++i) {
+			for (int j = i+1 ; j < all.Count; ++j) {
+				// Planes without a game object or already merged are left out and keep id 0.
+				if (all[i].gameObj != null && all[j].gameObj != null) {
+					if (all[i].planeHasBeenMerged == false && all[j].planeHasBeenMerged == false) {
+						if (particlePlane.planesIntersect(all[i], all[j])) {
+							
+							if (all_to_alpha[i] == 0 && all_to_alpha[j] == 0) {
+								all_to_alpha[i] = freeid;
+								all_to_alpha[j] = freeid;
+								freeid ++;
+							} else if (all_to_alpha[i] == 0) {
+								all_to_alpha[i] = all_to_alpha[j];
+							} else if (all_to_alpha[j] == 0) {
+								all_to_alpha[j] = all_to_alpha[i];
+							} else {
+								
+								//set all equals to alpha[i] to alpha[j]
+								int oldId = all_to_alpha[i];
+								for (int a = 0; a < all.Count; ++a) {
+									if (all_to_alpha[a] == oldId) {
+										all_to_alpha[a] = all_to_alpha[j];
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+		
+		return all_to_alpha;
+	}
+}
