@@ -22,7 +22,7 @@ public class RandomlyTriggeredSoundInstanceScript : SoundInstanceScript
         banks = new System.Collections.Generic.List<SoundBankScript>();
         foreach (GameObject snd in sound)
         {
-            GameObject instance = (GameObject)Instantiate(snd);
+            GameObject instance = Instantiate(snd);
             instance.transform.parent = transform;
             instance.transform.position = transform.position;
 

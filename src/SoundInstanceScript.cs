@@ -12,7 +12,7 @@ public class SoundInstanceScript : MonoBehaviour
     {
         foreach (GameObject snd in sound)
         {
-            GameObject instance = (GameObject)Instantiate(snd);
+            GameObject instance = Instantiate(snd);
             instance.transform.parent = transform;
             instance.transform.position = transform.position;
         }

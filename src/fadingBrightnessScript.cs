@@ -14,7 +14,7 @@ void Update () {
 	// once the light is spent.
 	GetComponent<Light>().intensity = Mathf.Max(0, GetComponent<Light>().intensity -Time.deltaTime*speed);
 	if(GetComponent<Light>().intensity == 0) {
-		(GetComponent<Light>() as Light).enabled = false;
+		GetComponent<Light>().enabled = false;
 	}
 }
 }

@@ -213,7 +213,7 @@ void Update() {
 	if(timer > 0.5  && allParticlesStatic()) {
 		drawParticles();
 		timer = -99999.0f;
-		(gameObject.GetComponent<ParticleRenderer>() as ParticleRenderer).enabled = false;
+		gameObject.GetComponent<ParticleRenderer>().enabled = false;
 	}
 }
 

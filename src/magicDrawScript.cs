@@ -22,7 +22,7 @@ public class magicDrawScript : MonoBehaviour {
 		if(currentLine && currentLine.tempMesh) {
 			(currentLine.tempMesh).gameObject.SetActive(false);
 		}
-		Object g = (Object)virtualResources.Instance.Load("effect_prefabs/drawline");
+		Object g = virtualResources.Instance.Load("effect_prefabs/drawline");
 		GameObject test = (GameObject)Object.Instantiate(g, pos, Quaternion.identity);
 		currentLine = test.GetComponent<magicLineScript>();
 		currentLine.add(pos, norm);
@@ -35,7 +35,7 @@ public class magicDrawScript : MonoBehaviour {
 		
 		if(drawingGuide) {
 			(guide.GetComponent<Renderer>()).enabled = true;
-			guide.layer = layers.ONLYSHOWCAM_ID((transform.parent.GetComponent<playerScript>() as playerScript).camScript.cameraID);
+			guide.layer = layers.ONLYSHOWCAM_ID(transform.parent.GetComponent<playerScript>().camScript.cameraID);
 			RaycastHit hit;
 			bool found = Physics.Raycast(transform.position, transform.rotation*new Vector3(0,0,3.0f), out hit, 3.0f, layers.STATICCOLLIDERS());
 			if(found) {
@@ -84,7 +84,7 @@ public class magicDrawScript : MonoBehaviour {
 					currentLine.tempMesh.transform.localScale = new Vector3(1, 1, display);
 					
 
-					(currentLine.tempMesh.GetComponent<MeshRenderer>() as MeshRenderer).material.mainTextureScale = new Vector2(1.0f, display/0.01f/4);
+					currentLine.tempMesh.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(1.0f, display/0.01f/4);
 					currentLine.tempMesh.gameObject.SetActive(display > 0.002f);
 				}
 				
