@@ -47,8 +47,7 @@ public class persistentParticleScript : MonoBehaviour {
 		List<particlePlane> planes = new List<particlePlane>();
 		for (int i = 0; i < parts.Length; i++)
 		{
-			Vector3 vel =  parts[i].velocity;
-			if (vel.sqrMagnitude <= 0.01f)
+			if (parts[i].velocity.sqrMagnitude <= 0.01f)
 			{
 				// Size is scaled before the copy into the plane, and the scaled sizes are written
 				// back below.
@@ -91,8 +90,7 @@ public class persistentParticleScript : MonoBehaviour {
 		particlesystem.GetParticles(parts);
 		for (int i = 0; i < parts.Length; i++)
 		{
-			Vector3 vel =  parts[i].velocity;
-			if (vel.sqrMagnitude > 0.01f)
+			if (parts[i].velocity.sqrMagnitude > 0.01f)
 				return false;
 		}
 		return true;
@@ -105,8 +103,7 @@ public class persistentParticleScript : MonoBehaviour {
 		particlesystem.GetParticles(parts);
 		for (int i = 0; i < parts.Length; i++)
 		{
-			Vector3 vel =  parts[i].velocity;
-			if (vel.sqrMagnitude <= 0.01f)
+			if (parts[i].velocity.sqrMagnitude <= 0.01f)
 			{
 				parts[i].color = new Color32(0,0,0,0);
 			}

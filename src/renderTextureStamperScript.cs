@@ -61,7 +61,6 @@ public class renderTextureStamperScript : MonoBehaviour {
 
 
 	public void Release (RenderTexture r) {
-		int before = createdTextures.Count;
 		createdTextures.Remove(r);
 		
 		// The texture is released even when it is not in the list.
