@@ -48,14 +48,13 @@ public class RumbleListenerScript : MonoBehaviour
                 if (e.isPlaying() && e.playOnTheseControls(control))
                 {
 
-                    // Despite the name this is the plain distance, which is what the falloff curve
-                    // is evaluated with.
-                    float sqrdist = (e.position - gameObject.transform.position).magnitude;
+                    // The falloff curve is evaluated with the plain distance, not its square.
+                    float distance = (e.position - gameObject.transform.position).magnitude;
 
-                    if (e.GetHeavyMagnitude(sqrdist) > heavymag)
-                        heavymag = e.GetHeavyMagnitude(sqrdist);
-                    if (e.GetLightMagnitude(sqrdist) > lightmag)
-                        lightmag = e.GetLightMagnitude(sqrdist);
+                    if (e.GetHeavyMagnitude(distance) > heavymag)
+                        heavymag = e.GetHeavyMagnitude(distance);
+                    if (e.GetLightMagnitude(distance) > lightmag)
+                        lightmag = e.GetLightMagnitude(distance);
                 }
             }
             control.setRumble(heavymag, lightmag);

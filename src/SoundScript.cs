@@ -129,10 +129,10 @@ public class SoundScript : MonoBehaviour
     public static SoundScript getAttached(string snd, GameObject gameobject)
     {
         SoundScript[] sounds = gameobject.GetComponentsInChildren<SoundScript>();
-        foreach (SoundScript chlren in sounds)
+        foreach (SoundScript child in sounds)
         {
-            if (chlren.id == snd)
-                return chlren;
+            if (child.id == snd)
+                return child;
         }
         return null;
     }
@@ -140,30 +140,30 @@ public class SoundScript : MonoBehaviour
     public static void triggerAttached(string snd, GameObject gameobject)
     {
         SoundScript[] sounds = gameobject.GetComponentsInChildren<SoundScript>();
-        foreach (SoundScript chlren in sounds)
+        foreach (SoundScript child in sounds)
         {
-            if (chlren.id == snd)
-                chlren.Play();
+            if (child.id == snd)
+                child.Play();
         }
     }
 
     public static void stopAttached(string snd, GameObject gameobject)
     {
         SoundScript[] sounds = gameobject.GetComponentsInChildren<SoundScript>();
-        foreach (SoundScript chlren in sounds)
+        foreach (SoundScript child in sounds)
         {
-            if (chlren.id == snd)
-                chlren.Stop();
+            if (child.id == snd)
+                child.Stop();
         }
     }
 
     public static void soundVol(string snd, float vol, GameObject gameobject)
     {
         SoundScript[] sounds = gameobject.GetComponentsInChildren<SoundScript>();
-        foreach (SoundScript chlren in sounds)
+        foreach (SoundScript child in sounds)
         {
-            if (chlren.id == snd)
-                chlren.volume = vol;
+            if (child.id == snd)
+                child.volume = vol;
         }
     }
 }
