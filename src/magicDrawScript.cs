@@ -23,8 +23,8 @@ public class magicDrawScript : MonoBehaviour {
 			(currentLine.tempMesh).gameObject.SetActive(false);
 		}
 		Object g = virtualResources.Instance.Load("effect_prefabs/drawline");
-		GameObject test = (GameObject)Object.Instantiate(g, pos, Quaternion.identity);
-		currentLine = test.GetComponent<magicLineScript>();
+		GameObject lineObject = (GameObject)Object.Instantiate(g, pos, Quaternion.identity);
+		currentLine = lineObject.GetComponent<magicLineScript>();
 		currentLine.add(pos, norm);
 		lastmarkedposition = pos;
 		currentlineNum = 0;

@@ -213,7 +213,7 @@ public class magicLineScript : MonoBehaviour {
 	protected Mesh makeMesh() {
 		float	angleTreshold	= 0.05f;//when straightening the line
 		drawSegments	= new List<magicLineSeg>();
-		magicLineSeg	larger	= null;
+		magicLineSeg	lastKept	= null;
 		int	temp_index	= 0;
 		for (int i = 0; i < segments.Count; ++i) {	//strip lines to make looks nicer
 			segments[i].temp_index = i;
@@ -222,7 +222,7 @@ public class magicLineScript : MonoBehaviour {
 			// which read i-2 to i+2, stay in range.
 			if (i == 0 || i == 1 || i == segments.Count-1 || i == segments.Count-2) add = true;
 			
-			else if (Mathf.Abs(magicLineSeg.deltaAngle(segments[i].angle2d, larger.angle2d)) > angleTreshold) add = true;
+			else if (Mathf.Abs(magicLineSeg.deltaAngle(segments[i].angle2d, lastKept.angle2d)) > angleTreshold) add = true;
 			
 			else if (Mathf.Abs(magicLineSeg.deltaAngle(segments[i].angle2d, segments[i-1].angle2d)) > angleTreshold) add = true;
 			else if (Mathf.Abs(magicLineSeg.deltaAngle(segments[i].angle2d, segments[i+1].angle2d)) > angleTreshold) add = true;
@@ -232,7 +232,7 @@ public class magicLineScript : MonoBehaviour {
 			
 			if (add) {
 				drawSegments.Add(segments[i]);
-				larger	= segments[i];
+				lastKept	= segments[i];
 			}
 		}
 		
