@@ -51,9 +51,9 @@ public class allPlanes {
 	/// ids start at 1.
 	/// </summary>
 	public int[] Groups() {
-		int[] all_to_alpha = new int[all.Count];
+		int[] groupIds = new int[all.Count];
 		for (int i = 0; i < all.Count; ++i) 
-			all_to_alpha[i] = 0;
+			groupIds[i] = 0;
 		
 			
 		freeid = 1;
@@ -66,21 +66,21 @@ public class allPlanes {
 					if (all[i].planeHasBeenMerged == false && all[j].planeHasBeenMerged == false) {
 						if (particlePlane.planesIntersect(all[i], all[j])) {
 							
-							if (all_to_alpha[i] == 0 && all_to_alpha[j] == 0) {
-								all_to_alpha[i] = freeid;
-								all_to_alpha[j] = freeid;
+							if (groupIds[i] == 0 && groupIds[j] == 0) {
+								groupIds[i] = freeid;
+								groupIds[j] = freeid;
 								freeid ++;
-							} else if (all_to_alpha[i] == 0) {
-								all_to_alpha[i] = all_to_alpha[j];
-							} else if (all_to_alpha[j] == 0) {
-								all_to_alpha[j] = all_to_alpha[i];
+							} else if (groupIds[i] == 0) {
+								groupIds[i] = groupIds[j];
+							} else if (groupIds[j] == 0) {
+								groupIds[j] = groupIds[i];
 							} else {
 								
-								//set all equals to alpha[i] to alpha[j]
-								int oldId = all_to_alpha[i];
+								//set all equals to groupIds[i] to groupIds[j]
+								int oldId = groupIds[i];
 								for (int a = 0; a < all.Count; ++a) {
-									if (all_to_alpha[a] == oldId) {
-										all_to_alpha[a] = all_to_alpha[j];
+									if (groupIds[a] == oldId) {
+										groupIds[a] = groupIds[j];
 									}
 								}
 							}
@@ -90,6 +90,6 @@ public class allPlanes {
 			}
 		}
 		
-		return all_to_alpha;
+		return groupIds;
 	}
 }

@@ -386,16 +386,16 @@ public class particlePlane {
 		
 		int textureSize = 512;
 		int oldLayer = planes[0].gameObj.layer;
-		Texture intek;
+		Texture bakedTexture;
 		
 		// Each plane is drawn with planemat but keeps its own baked texture, so the stamp captures
 		// every plane.
 		foreach (particlePlane p in planes)
 		{
 			p.gameObj.layer = layers.ID_TEMPSTAMP();
-			intek = p.gameObj.GetComponent<Renderer>().material.mainTexture;
+			bakedTexture = p.gameObj.GetComponent<Renderer>().material.mainTexture;
 			p.gameObj.GetComponent<Renderer>().material = planemat;
-			p.gameObj.GetComponent<Renderer>().material.mainTexture = intek;
+			p.gameObj.GetComponent<Renderer>().material.mainTexture = bakedTexture;
 		}
 			
 		var dd = mergemm.max - mergemm.min;
