@@ -11,7 +11,7 @@ public class billboardScript : MonoBehaviour {
 	void Start () {
 		this.gameObject.AddComponent<MeshRenderer>() ;
 		this.gameObject.AddComponent<MeshFilter>() ;
-		this.gameObject.GetComponent<MeshFilter>().mesh = makeBox(size) ;
+		this.gameObject.GetComponent<MeshFilter>().mesh = makeQuad(size) ;
 		GetComponent<MeshRenderer>().material = texture ;
 	}
 	
@@ -23,7 +23,7 @@ public class billboardScript : MonoBehaviour {
 	/// <summary>
 	/// Builds a 1 by 1 quad scaled in the XY plane; scale 0.2 gives corners at plus or minus 0.1.
 	/// </summary>
-	public static Mesh makeBox(float scale) {
+	public static Mesh makeQuad(float scale) {
 		Mesh mesh = new Mesh() ;
 		Vector3[] verts = new Vector3[4] ;
 		Vector3[] normals = new Vector3[4] ;
