@@ -12,9 +12,9 @@ public class planeMergeData {
 	public	float	py;
 	
 	/// <summary>
-	/// Reciprocal of px, so callers can multiply instead of divide.
+	/// Width of this plane on the merged texture, in texels; pxmax is px plus pxs.
 	/// </summary>
-	public	float	pxs;	//one over px			(*= is faster than /=)
+	public	float	pxs;
 	public	float	pys;	//same for py
 	
 	//calculate sample offsets
