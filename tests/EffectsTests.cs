@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 31: the visual effects are followed through the code (no renderer here); their mesh helper is run.
+// The visual effects are followed through the code (no renderer here); their mesh helper is run.
 public class EffectsTests
 {
     // Two drops that came to rest on the floor (the second still creeping, and hidden as resting) are baked, at the

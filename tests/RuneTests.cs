@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 15: strokes drawn on a wall through magicLineScript.add, point by point as magicDrawScript feeds them.
+// Strokes drawn on a wall through magicLineScript.add, point by point as magicDrawScript feeds them.
 public class RuneTests
 {
     // From the origin heading up, each leg turns by its corner, then runs its steps of 0.5 turning by its arc
@@ -44,7 +44,7 @@ public class RuneTests
         Assert.Equal(0, unlike.transform.childCount);
     }
 
-    // Job 15, the ribbon: magicLineScript.add over a straight stroke, as magicDrawScript feeds a
+    // The ribbon: magicLineScript.add over a straight stroke, as magicDrawScript feeds a
     // fresh line: no rune, and a ribbon with two vertices 4 cm apart across the line at each kept
     // point; the straight run's middle points (3 to 5) are dropped.
     [Fact]
@@ -61,7 +61,7 @@ public class RuneTests
         Assert.True(ribbon.vertices[8] == new Vector3(0.35f, 0.02f, -0.001f) && ribbon.vertices[9] == new Vector3(0.35f, -0.02f, -0.001f));
     }
 
-    // Job 15, the pen: magicDrawScript aims at a wall 1.5 m ahead, draws a stroke of two points and lets go; a
+    // The pen: magicDrawScript aims at a wall 1.5 m ahead, draws a stroke of two points and lets go; a
     // stroke started 0.2 m from where that one ended begins a fresh line holding its first point once.
     [Fact]
     public void ANewStrokeNearTheLastEndStartsWithOnePoint()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 26: sounds heard by every local listener; rumble by distance on the listener's pad.
+// Sounds heard by every local listener; rumble by distance on the listener's pad.
 public class SoundTests
 {
     [Fact]
