@@ -33,7 +33,7 @@ public class SeverRagDoll {
 		}
 		if (boneObject != null && target != null && target.transform != null ) {
 			// create duplicate
-			GameObject clone = Object.Instantiate(target,target.transform.position, target.transform.rotation) ;
+			GameObject clone = Object.Instantiate(target,target.transform.position, target.transform.rotation) as GameObject ;
 			// find all renderers in target
 			SkinnedMeshRenderer[] renderers = findAllRenderers(target) ;
 			SkinnedMeshRenderer[] cloneRenderers = findAllRenderers(clone) ;
@@ -110,9 +110,9 @@ public class SeverRagDoll {
 			if (particleEffect != null) {
 				// Effect on the severed side is flipped 180 degrees to face the opposite way from
 				// the one on the body.
-				GameObject nclone = Object.Instantiate(particleEffect,fromClone.transform.TransformPoint(pointOfChop), Quaternion.Euler(180,0,0) * planeOfChop * fromClone.transform.rotation) ;
+				GameObject nclone = Object.Instantiate(particleEffect,fromClone.transform.TransformPoint(pointOfChop), Quaternion.Euler(180,0,0) * planeOfChop * fromClone.transform.rotation) as GameObject ;
 				nclone.transform.parent = fromClone.transform ;
-				GameObject nclone2 = Object.Instantiate(particleEffect,boneObject.transform.TransformPoint(pointOfChop), planeOfChop * boneObject.transform.rotation) ;
+				GameObject nclone2 = Object.Instantiate(particleEffect,boneObject.transform.TransformPoint(pointOfChop), planeOfChop * boneObject.transform.rotation) as GameObject ;
 				nclone2.transform.parent = boneObject.transform ;
 			}
 			

@@ -28,7 +28,7 @@ public class gunScript : MonoBehaviour
         }
         if (reloadTimer > 0.8333333f)
         {
-            GameObject t = Instantiate(reloadFX, transform.position, transform.rotation);
+            GameObject t = Instantiate(reloadFX, transform.position, transform.rotation) as GameObject;
             t.transform.parent = transform;
             reloadTimer = -999;
         }
@@ -53,7 +53,7 @@ public class gunScript : MonoBehaviour
         if (f != null) { Destroy(f); }
         Transform t_shootpoint = transform.Find("shootpoint");
 
-        f = Instantiate(fx, transform.position, t_shootpoint.transform.rotation);
+        f = Instantiate(fx, transform.position, t_shootpoint.transform.rotation) as GameObject;
         f.transform.parent = transform;
             List<RaycastHit> hits = whenStruckScript.strikeRay(t_shootpoint.position, t_shootpoint.rotation, 100f, shot_creature_force, shot_object_force, chop_width, damageSource, true);
             

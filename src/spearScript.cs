@@ -95,7 +95,7 @@ public class spearScript : MonoBehaviour
 
         foreach (RaycastHit hit in hits)
         {
-            GameObject jointgo = Instantiate((GameObject)virtualResources.Instance.Load("trap_prefabs/spearJoint"), hit.point, transform.rotation);
+            GameObject jointgo = (GameObject)Instantiate((GameObject)virtualResources.Instance.Load("trap_prefabs/spearJoint"), hit.point, transform.rotation);
             jointgo.transform.parent = transform;
             ConfigurableJoint j = jointgo.GetComponent<ConfigurableJoint>();
             // Hits without a rigidbody leave the joint unconnected; it is still kept in the list.

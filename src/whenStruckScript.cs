@@ -71,7 +71,7 @@ public class whenStruckScript : MonoBehaviour {
 				// interestingObjectAutomationScript.
 				rootScript.triggerSoundOnImpact.shortNoise=3;
 			}
-			GameObject particle = Instantiate(effect, hit_position, hitrotation);
+			GameObject particle = Instantiate(effect, hit_position, hitrotation) as GameObject;
 			// Below speed 10, volume scales with speed (speed 5 gives 0.05) and every child
 			// without a SoundScript is destroyed.
 			if (impactSpeed<10f) {

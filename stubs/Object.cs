@@ -39,7 +39,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Clone(original, false, default, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, true, position, rotation);
 
         internal void NewIdentity() { id = ++nextId; destroyed = false; }
 
